@@ -40,7 +40,7 @@ public class Aim : MonoBehaviour {
 		set_alpha_phase();
 	}
 	void Update(){
-		if(alpha_phase<0.2f&&GameController.Events.EVS.Count==0){
+		if(alpha_phase<0.2f&&GameController.Events.EventQueue.Count==0){
 			if(alpha_phase_hold==0){
 				alpha_phase+=Time.deltaTime*3;
 				if(alpha_phase>0.2f)alpha_phase=0.2f;
@@ -55,7 +55,7 @@ public class Aim : MonoBehaviour {
 		foreach (var item_chain in chain) {
 			foreach (var item_part in item_chain.Parts) {
 				if(item_part.PointObject.active){
-					LevelObject atack_target=GameController.GAME.get_obj(item_part.PointTransform.position);
+					LevelObject atack_target=GameController.GAME.get_obj(item_part.PointTransform.position, null);
 					if(atack_target&&atack_target.transform==Target)return true;
 				}
 			}
@@ -85,7 +85,7 @@ public class Aim : MonoBehaviour {
 				bool already_show=false;
 				foreach (var item_part in item_chain.Parts) {
 					if(GameController.GAME.out_of_world(item_part.PointTransform.position))pass=false;
-					LevelObject under=GameController.GAME.get_obj(item_part.PointTransform.position);
+					LevelObject under=GameController.GAME.get_obj(item_part.PointTransform.position, null);
 					if(pass&&under){
 						if(under.aiming){
 							if(npc==under.Npc){

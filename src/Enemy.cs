@@ -130,10 +130,10 @@ public class Enemy : MonoBehaviour {
 		var dy = 0f;
 		var dx = 0f;
 		var ph = 0f;
-		if (GameController.Events.EVS.Count>0) {
+		if (GameController.Events.EventQueue.Count>0) {
 			// ph runs from 1 down to 0 as the first queued event advances, so the squash is
 			// strongest at the start of the step.
-			ph = 1 - GameController.Events.EVS[0].phase;
+			ph = 1 - GameController.Events.EventQueue[0].phase;
 			if (OBJ.FromPosition.z<OBJ.ToPosition.z) {
 				dy = Mathf.Sin((ph-0.15f)*180*Mathf.Deg2Rad);
 				dx = Mathf.Cos((ph)*180*Mathf.Deg2Rad);
@@ -154,7 +154,7 @@ public class Enemy : MonoBehaviour {
 
 
 
-		if (GameController.Events.EVS.Count>0 && GameController.Events.EVS[0].phase>0.2f && GameController.Events.EVS[0].phase<0.8f) {
+		if (GameController.Events.EventQueue.Count>0 && GameController.Events.EventQueue[0].phase>0.2f && GameController.Events.EventQueue[0].phase<0.8f) {
 			OBJ.Animation.frame = anim.walk;
 		} else {
 			OBJ.Animation.frame = anim.stay;
@@ -166,7 +166,7 @@ public class Enemy : MonoBehaviour {
 	public
 	void veloc_anim () {
 		
-		if ((GameController.Events.EVS.Count>0 && GameController.Events.EVS[0].phase<0.9f) || (OBJ.life_enable && OBJ.life<1) ) {
+		if ((GameController.Events.EventQueue.Count>0 && GameController.Events.EventQueue[0].phase<0.9f) || (OBJ.life_enable && OBJ.life<1) ) {
 			OBJ.Animation.frame = anim.veloc;
 		} else {
 			OBJ.Animation.frame = anim.stay;

@@ -1155,9 +1155,9 @@ public class GameController : MonoBehaviour {
 
 				foreach (Aim._chain this_chain in level.heroS.items[level.heroS.cur_item].AIM.chain ){
 					
-					foreach (Aim._chain_part this_chain_part in this_chain.GO ){
+					foreach (Aim._chain_part this_chain_part in this_chain.Parts ){
 						
-						if (hit.transform ==  this_chain_part.T){
+						if (hit.transform ==  this_chain_part.PointTransform){
 							if (level.heroS.items[level.heroS.cur_item].name == "jetpack"){
 								skip_AI_start = true;
 							}

@@ -318,7 +318,7 @@ public class GameUi : MonoBehaviour
     {
 
         // Pause opens only when no game events are queued.
-        if (GameController.Events.EVS.Count == 0)
+        if (GameController.Events.EventQueue.Count == 0)
         {
             show_group("pause");
             pause_lvl_txt.text = GameController.GAME.level.name.ToUpper().Replace("_", " ");
@@ -345,7 +345,7 @@ public class GameUi : MonoBehaviour
             {
                 if (GameController.Player.unlock_checkpoints)
                 {
-                   if(GameController.GAME.level.lvl_N % 2 == 0) {  get_char = 2;}
+                   if(GameController.GAME.level.LevelNumber % 2 == 0) {  get_char = 2;}
                 }
                 if (!GameController.Player.unlock_checkpoints) { get_char = 2; }
             }

@@ -59,7 +59,7 @@ public class PlayerController : MonoBehaviour {
 	/// <summary>
 	/// Frame 10 is shown while the leading event is under 0.9 or the hero has no life left.
 	/// </summary>
-	public void veloc_anim() {		if(GameController.Events.EVS.Count > 0 && GameController.Events.EVS[0].phase < 0.9f || OBJ.life_enable && OBJ.life < 1)		{			OBJ.Animation.setframe(10 );		}		else {stay_anim();}}
+	public void veloc_anim() {		if(GameController.Events.EventQueue.Count > 0 && GameController.Events.EventQueue[0].phase < 0.9f || OBJ.life_enable && OBJ.life < 1)		{			OBJ.Animation.setframe(10 );		}		else {stay_anim();}}
 	
 	/// <summary>
 	/// Slot 0 with its item disabled shows frame 0, the pose with nothing in hand.
@@ -70,8 +70,8 @@ public class PlayerController : MonoBehaviour {
 		float phaseZ = 0; float phaseX = 0; float phase = 0;
 
 		
-		if(GameController.Events.EVS.Count > 0) {
-			phase = 1-GameController.Events.EVS[0].phase;
+		if(GameController.Events.EventQueue.Count > 0) {
+			phase = 1-GameController.Events.EventQueue[0].phase;
 			// Squash and stretch along the move axis is given by the event phase; for a side move,
 			// Z and X take another curve.
 			if(OBJ.FromPosition.z < OBJ.ToPosition.z) {phaseZ = Mathf.Sin((phase-0.15f)*180*Mathf.Deg2Rad); phaseX = Mathf.Cos((phase)*180*Mathf.Deg2Rad);}
@@ -82,7 +82,7 @@ public class PlayerController : MonoBehaviour {
 		// Both components are scaled by phase, so the child is back at scale 1 when phase is 0.
 		transform.GetChild(0).localScale = new Vector3(1,1,1) - new Vector3(phaseZ, 0, phaseX)*phase*0.3f;
 		
-		if(GameController.Events.EVS.Count > 0 && GameController.Events.EVS[0].phase >0.2f && GameController.Events.EVS[0].phase < 0.8f) 	{			    if(items[cur_item].enable == false && cur_item == 0) {OBJ.Animation.setframe(12);} else {OBJ.Animation.setframe(items[cur_item].walk_frame);}		}
+		if(GameController.Events.EventQueue.Count > 0 && GameController.Events.EventQueue[0].phase >0.2f && GameController.Events.EventQueue[0].phase < 0.8f) 	{			    if(items[cur_item].enable == false && cur_item == 0) {OBJ.Animation.setframe(12);} else {OBJ.Animation.setframe(items[cur_item].walk_frame);}		}
 				                                                                             else {               if(items[cur_item].enable == false && cur_item == 0) {OBJ.Animation.setframe(0);} else {OBJ.Animation.setframe(items[cur_item].stay_frame);}}
 	}
 	

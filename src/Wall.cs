@@ -97,7 +97,7 @@ public class Wall : MonoBehaviour {
 	{
 		if(!GameController.GAME.out_of_world(pos))
 		{
-			LevelObject Ob = GameController.GAME.get_obj(pos);
+			LevelObject Ob = GameController.GAME.get_obj(pos, null);
 			if(Ob)
 			if(Ob.is_wall)
 			return true;
@@ -136,7 +136,7 @@ public class Wall : MonoBehaviour {
 			for(int x = -1;x<2;x++)
 			if(!(z==0 & x == 0))
 			{
-				LevelObject Ob = GameController.GAME.get_obj(transform.position + new Vector3(x,0,z));
+				LevelObject Ob = GameController.GAME.get_obj(transform.position + new Vector3(x,0,z), null);
 				if(Ob)
 				if(Ob.is_wall)
 				Ob.is_wall.rebuild_wall();

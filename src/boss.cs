@@ -43,7 +43,7 @@ public class boss : MonoBehaviour {
 				BODYOBJ.hide_from_get_obj=false;
 			}
 			Vector3 v=GameController.GAME.level.heroT.position+new Vector3(UnityEngine.Random.Range(1,4)*(UnityEngine.Random.Range(0,2)*2-1),0,UnityEngine.Random.Range(1,4)*(UnityEngine.Random.Range(0,2)*2-1));
-			if(!GameController.GAME.get_obj(v)&&!GameController.GAME.out_of_world(v)&&GameController.GAME.astar_alarm(v,GameController.GAME.level.heroO,8,false)){
+			if(!GameController.GAME.get_obj(v, null)&&!GameController.GAME.out_of_world(v)&&GameController.GAME.astar_alarm(v,GameController.GAME.level.heroO,8,false)){
 				wait_add_child=true;
 				add_child_v3=v;
 				child_culldown=5;
@@ -97,7 +97,7 @@ public class boss : MonoBehaviour {
 						Vector3 toEnemy=(GameController.GAME.level.heroT.position-transform.position-new Vector3(0.5f,0,0.5f)).normalized;
 						pos_arrow=GameController.get_arrow(toEnemy);
 						foreach (var BODYOBJ in BODYOBJS) { 
-							if(GameController.GAME.get_obj(BODYOBJ.FromPosition+pos_arrow)||GameController.GAME.out_of_world(BODYOBJ.FromPosition+pos_arrow)){
+							if(GameController.GAME.get_obj(BODYOBJ.FromPosition+pos_arrow, null)||GameController.GAME.out_of_world(BODYOBJ.FromPosition+pos_arrow)){
 								passx=false;
 								break;
 							}
@@ -118,7 +118,7 @@ public class boss : MonoBehaviour {
 								pos_arrow=GameController.rnd_arrow();
 								passx=true;
 								foreach (var BODYOBJ in BODYOBJS) { 
-									if(GameController.GAME.get_obj(BODYOBJ.FromPosition+pos_arrow)||GameController.GAME.out_of_world(BODYOBJ.FromPosition+pos_arrow)){
+									if(GameController.GAME.get_obj(BODYOBJ.FromPosition+pos_arrow, null)||GameController.GAME.out_of_world(BODYOBJ.FromPosition+pos_arrow)){
 										passx=false;
 										break;
 									}

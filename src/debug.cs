@@ -57,7 +57,7 @@ public class debug : MonoBehaviour {
 		GUI.color = new Color(1,1,1,1);
 		// Screen y is flipped because GUI counts from the top while WorldToScreenPoint counts from
 		// the bottom.
-		GUI.Label(new Rect(pos.x - 5, - pos.y + Screen.height - 10,60,20),GameController.GAME.level.grid[N,T].A.ToString());
+		GUI.Label(new Rect(pos.x - 5, - pos.y + Screen.height - 10,60,20),GameController.GAME.level.grid[N,T].Score.ToString());
 		}
 
 					}//for

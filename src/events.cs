@@ -872,13 +872,13 @@ public class events : MonoBehaviour {
         if (EV.phase>0.9f + rnd && EV.phase <1.6f+rnd){
           objs[k].transform.localScale = new Vector3(offset,1f,1f);
           
-          float newX = Mathf.Lerp(objs[k].ToPosition.x, copter.rope[node].pos2.x + offset*0.3f +  objs[k].rope_node_offset.x,Mathf.Clamp01((EV.phase - (0.9f+rnd)) * 1.75f));
+          float newX = Mathf.Lerp(objs[k].ToPosition.x, copter.rope[node].FlatPosition.x + offset*0.3f +  objs[k].rope_node_offset.x,Mathf.Clamp01((EV.phase - (0.9f+rnd)) * 1.75f));
           // Rider height drops by 0.1 per index, so overlapping sprites keep a fixed draw order.
           // Rider 0 is at 3.45.
           float newY = 2.25f + (12 - k)*0.1f; 
           
-          float newZ = Mathf.Lerp(objs[k].ToPosition.z, copter.rope[node].pos2.y + objs[k].rope_node_offset.z, Mathf.Clamp01((EV.phase - (0.9f+rnd)) * 2.6f));
-          float Z2 = Mathf.Lerp(newZ, copter.rope[node].pos2.y + objs[k].rope_node_offset.z + GameController.GAME.curves.copter_rope.Evaluate((EV.phase - (0.9f+rnd)) * 1.45f) * node * 0.5f, (EV.phase - (0.9f+rnd)) * 1.45f);
+          float newZ = Mathf.Lerp(objs[k].ToPosition.z, copter.rope[node].FlatPosition.y + objs[k].rope_node_offset.z, Mathf.Clamp01((EV.phase - (0.9f+rnd)) * 2.6f));
+          float Z2 = Mathf.Lerp(newZ, copter.rope[node].FlatPosition.y + objs[k].rope_node_offset.z + GameController.GAME.curves.copter_rope.Evaluate((EV.phase - (0.9f+rnd)) * 1.45f) * node * 0.5f, (EV.phase - (0.9f+rnd)) * 1.45f);
           objs[k].transform.position = new Vector3(newX,newY,Z2);
           
      if (EV.phase>1.3f+rnd) {
@@ -1086,20 +1086,20 @@ public class events : MonoBehaviour {
         }
       }
       if (check2){
-        if (GameController.GAME.level.heroT && f.AUV.frame!=2f){
+        if (GameController.GAME.level.heroT && f.UvAnimator.frame!=2f){
           // Volume drops linearly by 0.125 per unit and is ignored below 0.1. A place 4 units away
           // gives 0.5.
           float Vol = Mathf.Clamp01(1f-(f.transform.position - GameController.GAME.level.heroT.position).magnitude * 0.125f);
           if (Vol>max_burn && Vol>0.1f) max_burn = Vol;
         }
-        f.AUV.setframe(2f);
+        f.UvAnimator.setframe(2f);
       } else {
-        f.AUV.setframe(0f);
+        f.UvAnimator.setframe(0f);
       }
     } else {
-      f.AUV.frame++;if (f.AUV.frame>2f) f.AUV.frame = 0f;
-      f.AUV.setframe();
-      if (f.AUV.frame == 2f && GameController.GAME.level.heroT) {
+      f.UvAnimator.frame++;if (f.UvAnimator.frame>2f) f.UvAnimator.frame = 0f;
+      f.UvAnimator.setframe();
+      if (f.UvAnimator.frame == 2f && GameController.GAME.level.heroT) {
         float Vol = Mathf.Clamp01(1f-(f.transform.position - GameController.GAME.level.heroT.position).magnitude * 0.125f);
         if (Vol>max_burn && Vol>0.1f) max_burn = Vol;
       }
@@ -1116,7 +1116,7 @@ public class events : MonoBehaviour {
   void EV_check_burning_place(){
     bool dh = false; bool chup = false;
     foreach(Fobj f in GameController.GAME.level.FOBJS){
-    if (f.name=="burning_place" && f.AUV.frame==2f){
+    if (f.name=="burning_place" && f.UvAnimator.frame==2f){
       LevelObject obj = GameController.GAME.get_obj(f.transform.position,null);
       if (obj && !obj.skip_dmg){
          obj.skip_dmg = true;
@@ -1168,7 +1168,7 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
          if (o) {
            PuzzleGate g = o.GetComponent<PuzzleGate>(); 
            if (g && !g.opened) {
-             f.AUV.setframe(0f);
+             f.UvAnimator.setframe(0f);
            }
          }
        }    
@@ -1176,7 +1176,7 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
      foreach(Fobj f in GameController.GAME.level.CHARGINGPS){
       LevelObject o = GameController.GAME.get_obj(f.transform.position-new Vector3(1f,0f,0f),null);
            if (o && o.name=="battery") {
-         f.AUV.setframe(1f);
+         f.UvAnimator.setframe(1f);
          o = GameController.GAME.get_obj(f.transform.position,null);
          if (o && o==GameController.GAME.level.heroO){
              PlayerController h = GameController.GAME.level.heroS; int i = h.item_I("jetpack");
@@ -1193,7 +1193,7 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
              }
          }
           } else {
-            f.AUV.setframe(0f);
+            f.UvAnimator.setframe(0f);
           }
           }
                  next_EV();
@@ -1301,7 +1301,7 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
      foreach(LevelObject obj in GameController.GAME.level.OBJS){
         if (obj.ToPosition!=obj.FromPosition && obj.veloced){
 
-        if (obj.Animation) obj.veloc_anim();
+        if (obj.Animation) obj.veloc_anim.Invoke();
      if (phase==0f) {
        Fobj f2 = GameController.GAME.get_Fobj(obj.FromPosition,null);
        if (f2 && f2.name=="broken_place"){f2.check=true;}
@@ -1454,13 +1454,13 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
              Vector3 VD = new Vector3();
              bool fheavy = false;
              foreach(Aim._chain ch in EV.TargetEnemy.AimIndicator.chain){
-               foreach(Aim._chain_part cp in ch.GO){
-                 LevelObject objee = GameController.GAME.get_obj(cp.T.position,null);
+               foreach(Aim._chain_part cp in ch.Parts){
+                 LevelObject objee = GameController.GAME.get_obj(cp.PointTransform.position,null);
                  if (objee){
                    // The single & is a non-short-circuit bool AND; both sides are already bools.
                    if (objee.life_enable & objee.Npc>-1)
                      {
-                       GameController.GAME.add_effect("dead_effect", cp.T.position + new Vector3(0f,1f,0f),1);
+                       GameController.GAME.add_effect("dead_effect", cp.PointTransform.position + new Vector3(0f,1f,0f),1);
                        GameController.GAME.play_sound("hit_body",false,true);
                        objee.substract_life(EV.TargetEnemy.damage);
                        GameController.GAME.add_effect(EV.TargetEnemy.OBJ.dead_effect, EV.TargetEnemy.transform.position + new Vector3(0f,1f,0f),1);
@@ -1470,10 +1470,10 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
                    // The push direction is the last matching axis test, so z wins over x when both
                    // differ by more than 1. Cells within 1 of the centre on both axes keep a zero
                    // push.
-                   if (cp.T.position.x +1f <V.x) VD = new Vector3(-1f,0f,0f);
-                   if (cp.T.position.x -1f >V.x) VD = new Vector3(1f,0f,0f);
-                   if (cp.T.position.z +1f <V.z) VD = new Vector3(0f,0f,-1f);
-                   if (cp.T.position.z -1f >V.z) VD = new Vector3(0f,0f,1f);
+                   if (cp.PointTransform.position.x +1f <V.x) VD = new Vector3(-1f,0f,0f);
+                   if (cp.PointTransform.position.x -1f >V.x) VD = new Vector3(1f,0f,0f);
+                   if (cp.PointTransform.position.z +1f <V.z) VD = new Vector3(0f,0f,-1f);
+                   if (cp.PointTransform.position.z -1f >V.z) VD = new Vector3(0f,0f,1f);
                    
                    if(objee.velocable || objee.moveable){
                      print ("velocable ");
@@ -1721,7 +1721,7 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
              if(new Vector2(obj.ToPosition.x - GameController.CamRoot.position.x, obj.ToPosition.z - GameController.CamRoot.position.z).magnitude<5f) hit = true;
            }
          }
-        if (obj.Animation) obj.walk_anim();
+        if (obj.Animation) obj.walk_anim.Invoke();
         if (obj.Npc>-1) {
           obj.transform.position = Vector3.Lerp(obj.ToPosition, obj.FromPosition, GameController.GAME.curves.phase_go.Evaluate(1f-EV.phase));
         } else {

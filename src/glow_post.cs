@@ -12,7 +12,7 @@ public class glow_post : MonoBehaviour
 		bool exit = false;
 		
 		// While the daily event leads the queue, the fade is held at its current alpha.
-		if(GameController.Events.EVS.Count > 0 && GameController.Events.EVS[0].name == "EV_open_daily") {exit = true;}
+		if(GameController.Events.EventQueue.Count > 0 && GameController.Events.EventQueue[0].name == "EV_open_daily") {exit = true;}
 		
 		if(!exit) {
 			phase -= Time.deltaTime;

@@ -38,7 +38,7 @@ public class level : MonoBehaviour {
                 {
                     // The win check and the wave advance only run while the event queue is empty,
                     // so queued events pause the chase.
-                    if (GameController.Events.EVS.Count == 0)
+                    if (GameController.Events.EventQueue.Count == 0)
                     {
                         // check_battery_places makes the battery test run once per stretch of
                         // empty queue. It is cleared whenever events appear, so the test runs
@@ -49,7 +49,7 @@ public class level : MonoBehaviour {
                             bool win = true;
                             foreach (Transform tr in battery_places)
                             {
-                                LevelObject o = GameController.GAME.get_obj(tr.position);
+                                LevelObject o = GameController.GAME.get_obj(tr.position, null);
                                 // The level is won only if every slot holds an object named
                                 // exactly "battery". With an empty battery_places list the test
                                 // passes at once.
@@ -60,9 +60,9 @@ public class level : MonoBehaviour {
                                 }
                             }
                             if (win)
-                                GameController.Events.add_EV("EV_win_daily");
+                                GameController.Events.add_EV("EV_win_daily", false);
                         }
-                        if (GameController.Events.EVS.Count == 0)
+                        if (GameController.Events.EventQueue.Count == 0)
                         {
                             if (GameController.Interface.cur_group == "game_level" || GameController.Interface.cur_group == "dead_screen")
                             {
@@ -75,7 +75,7 @@ public class level : MonoBehaviour {
                                 if (GameController.GAME.level.heroT ? (GameController.GAME.share_objs.jelly_wave_z > GameController.GAME.level.heroT.position.z & GameController.GAME.level.heroO.life > 0) : false)
                                 {                                 
                                     GameController.GAME.level.heroO.life = 0;
-                                    GameController.Events.add_EV_check_npc_lifes();
+                                    GameController.Events.add_EV_check_npc_lifes(false);
                                 }
                             }
                         }
@@ -101,7 +101,7 @@ public class level : MonoBehaviour {
             }
             else
             {
-                if (GameController.Events.EVS.Count>0 && GameController.Events.EVS[0].name== "EV_move")
+                if (GameController.Events.EventQueue.Count>0 && GameController.Events.EventQueue[0].name== "EV_move")
                 {
                     GameController.GAME.play_sound("jelly_wave_start");
                     start_wave = true;
@@ -666,7 +666,7 @@ public class level : MonoBehaviour {
                 burn_frame = burn_frame + burn_lenth;
                 if (burn_frame > 2)
                     burn_frame = 0;
-                add_obj("burning_place", new Vector3(x, 0, z_build - 1)).GetComponent<Fobj>().Animation.setframe(burn_frame);
+                add_obj("burning_place", new Vector3(x, 0, z_build - 1)).GetComponent<Fobj>().UvAnimator.setframe(burn_frame);
             }
         }
 
@@ -1317,7 +1317,7 @@ public class level : MonoBehaviour {
             for (int x = -4; x < 5; x++)
             {
                 add_obj(str1, new Vector3(x, 0, z_build));
-                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().Animation.setframe(1);
+                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().UvAnimator.setframe(1);
             }
             z_build++;
         }
@@ -1327,7 +1327,7 @@ public class level : MonoBehaviour {
             for (int x = -4; x < 5; x++)
             {
                 add_obj(str1, new Vector3(x, 0, z_build));
-                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().Animation.setframe(2);
+                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().UvAnimator.setframe(2);
             }
             z_build++;
         }
@@ -1342,8 +1342,8 @@ public class level : MonoBehaviour {
                 // phase.
                 if (cnt1 > 2)
                     cnt1 = 0;
-                add_obj(str1, new Vector3(x, 0, z_build)).GetComponent<Fobj>().Animation.setframe(cnt1);
-                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().Animation.setframe(cnt1);
+                add_obj(str1, new Vector3(x, 0, z_build)).GetComponent<Fobj>().UvAnimator.setframe(cnt1);
+                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().UvAnimator.setframe(cnt1);
             }
             z_build++;
         }
@@ -1356,11 +1356,11 @@ public class level : MonoBehaviour {
                 cnt1++;
                 if (cnt1 > 2)
                     cnt1 = 0;
-                add_obj(str1, new Vector3(x, 0, z_build)).GetComponent<Fobj>().Animation.setframe(cnt1);
+                add_obj(str1, new Vector3(x, 0, z_build)).GetComponent<Fobj>().UvAnimator.setframe(cnt1);
                 cnt1++;
                 if (cnt1 > 2)
                     cnt1 = 0;
-                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().Animation.setframe(cnt1);
+                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().UvAnimator.setframe(cnt1);
             }
             z_build++;
         }
@@ -1374,11 +1374,11 @@ public class level : MonoBehaviour {
                 cnt1 = cnt1 + 2;
                 if (cnt1 > 2)
                     cnt1 = 0;
-                add_obj(str1, new Vector3(x, 0, z_build)).GetComponent<Fobj>().Animation.setframe(cnt1);
+                add_obj(str1, new Vector3(x, 0, z_build)).GetComponent<Fobj>().UvAnimator.setframe(cnt1);
                 cnt1 = cnt1 + 2;
                 if (cnt1 > 2)
                     cnt1 = 0;
-                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().Animation.setframe(cnt1);
+                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().UvAnimator.setframe(cnt1);
             }
             z_build++;
         }
@@ -1391,15 +1391,15 @@ public class level : MonoBehaviour {
                 cnt1++;
                 if (cnt1 > 2)
                     cnt1 = 0;
-                add_obj(str1, new Vector3(x, 0, z_build)).GetComponent<Fobj>().Animation.setframe(cnt1);
+                add_obj(str1, new Vector3(x, 0, z_build)).GetComponent<Fobj>().UvAnimator.setframe(cnt1);
                 cnt1++;
                 if (cnt1 > 2)
                     cnt1 = 0;
-                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().Animation.setframe(cnt1);
+                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().UvAnimator.setframe(cnt1);
                 cnt1++;
                 if (cnt1 > 2)
                     cnt1 = 0;
-                add_obj(str1, new Vector3(x, 0, z_build + 2)).GetComponent<Fobj>().Animation.setframe(cnt1);
+                add_obj(str1, new Vector3(x, 0, z_build + 2)).GetComponent<Fobj>().UvAnimator.setframe(cnt1);
             }
             z_build = z_build + 2;
         }
@@ -1412,9 +1412,9 @@ public class level : MonoBehaviour {
                 cnt1++;
                 if (cnt1 > 2)
                     cnt1 = 0;
-                add_obj(str1, new Vector3(x, 0, z_build)).GetComponent<Fobj>().Animation.setframe(cnt1);
-                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().Animation.setframe(cnt1);
-                add_obj(str1, new Vector3(x, 0, z_build + 2)).GetComponent<Fobj>().Animation.setframe(cnt1);
+                add_obj(str1, new Vector3(x, 0, z_build)).GetComponent<Fobj>().UvAnimator.setframe(cnt1);
+                add_obj(str1, new Vector3(x, 0, z_build + 1)).GetComponent<Fobj>().UvAnimator.setframe(cnt1);
+                add_obj(str1, new Vector3(x, 0, z_build + 2)).GetComponent<Fobj>().UvAnimator.setframe(cnt1);
             }
             z_build = z_build + 2;
         }

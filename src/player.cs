@@ -102,7 +102,7 @@ public class player : MonoBehaviour {
         // of range here.
         for (int A = 0; A < 25; A++) {
             if (GameController.GAME.levels_group[GameController.Player.cur_levels_group].levels[A] == GameController.GAME.level.name) {
-                GameController.GAME.level.lvl_N = A;
+                GameController.GAME.level.LevelNumber = A;
                 if (GameController.GAME.levels_group[GameController.Player.cur_levels_group].rate_ask[A]) {
                     // The key includes the version, so each new version asks again once per
                     // flagged level.

@@ -60,19 +60,19 @@ public class tutor : MonoBehaviour {
 			if (GameController.GAME.level.heroS  && 
 			GameController.GAME.level.heroS.items[0].AIM  && 
 			GameController.GAME.level.heroS.items[0].AIM.gameObject.active  &&
-			GameController.Events.EVS.Count == 0
+			GameController.Events.EventQueue.Count == 0
 			) {
 			
 				foreach(Aim._chain CH in GameController.GAME.level.heroS.items[0].AIM.chain)
-					foreach(Aim._chain_part CP in CH.GO)
-						if (CP.G.active) {
+					foreach(Aim._chain_part CP in CH.Parts)
+						if (CP.PointObject.active) {
 							// Only a segment whose tint alpha is above half counts as lit; the
 							// hand points at the first such segment and stops searching.
-							if (CP.MR.material.GetColor("_TintColor").a > 0.5f) {
+							if (CP.PointRenderer.material.GetColor("_TintColor").a > 0.5f) {
 								hendIM.color = new Color(1,1,1, Mathf.Clamp01(hendIM.color.a + Time.deltaTime*10));
 								// The world point, shifted 0.15 to the right, is mapped into the
 								// hint canvas's plane.
-								Vector2 screen = RectTransformUtility.WorldToScreenPoint(Camera.main, CP.T.position + new Vector3(0.15f,0,0));
+								Vector2 screen = RectTransformUtility.WorldToScreenPoint(Camera.main, CP.PointTransform.position + new Vector3(0.15f,0,0));
 									Vector3 outPos; 
 									if (RectTransformUtility.ScreenPointToWorldPointInRectangle(
 										GameController.Interface.tutor_attak.GetComponent<RectTransform>(), screen, Camera.main, out outPos

@@ -20,7 +20,7 @@ public class victim : MonoBehaviour {
 	
 	public void veloc_anim() {
 		
-		if ((GameController.Events.EVS.Count > 0 && GameController.Events.EVS[0].phase < 0.9f) ||
+		if ((GameController.Events.EventQueue.Count > 0 && GameController.Events.EventQueue[0].phase < 0.9f) ||
 		   (OBJ.life_enable && OBJ.life < 1)
 		   ) OBJ.Animation.setframe(10);
 			else OBJ.Animation.setframe(0);
@@ -34,9 +34,9 @@ public class victim : MonoBehaviour {
 		float E = 0;
 		// E runs from 1 down to 0 as the current event progresses, so the squash fades out toward
 		// the step's end.
-		if (GameController.Events.EVS.Count > 0) E = 1 - GameController.Events.EVS[0].phase;
+		if (GameController.Events.EventQueue.Count > 0) E = 1 - GameController.Events.EventQueue[0].phase;
 		
-		if (GameController.Events.EVS.Count > 0) {
+		if (GameController.Events.EventQueue.Count > 0) {
 			if (OBJ.FromPosition.z < OBJ.ToPosition.z) {
 				X = Mathf.Sin((E-0.15f)*180f*Mathf.Deg2Rad);
 				Y = Mathf.Cos(E*180f*Mathf.Deg2Rad);
@@ -53,8 +53,8 @@ public class victim : MonoBehaviour {
 		
 		transform.GetChild(0).localScale = new Vector3(1,1,1) - new Vector3(X, 0, Y)*E*0.3f;
 		
-		if (GameController.Events.EVS.Count > 0 && GameController.Events.EVS[0].phase > 0.2f &&
-			GameController.Events.EVS[0].phase < 0.8f) OBJ.Animation.setframe(12); else  OBJ.Animation.setframe(0);
+		if (GameController.Events.EventQueue.Count > 0 && GameController.Events.EventQueue[0].phase > 0.2f &&
+			GameController.Events.EventQueue[0].phase < 0.8f) OBJ.Animation.setframe(12); else  OBJ.Animation.setframe(0);
 	}
 	
 	public void start_phase() {

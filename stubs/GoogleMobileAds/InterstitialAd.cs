@@ -1,0 +1,34 @@
+// Stand-in for Google Mobile Ads' InterstitialAd: written from this project's callers, not from Google's code.
+// LoadAd loads at once; Show reports an "ad" happening and the ad is closed at once; a shown ad is used up.
+using System;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public class InterstitialAd
+    {
+        readonly string adUnitId;
+        bool loaded;
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
+
+        public void LoadAd(AdRequest request)
+        {
+            loaded = true;
+            if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+        }
+
+        public bool IsLoaded() { return loaded; }
+
+        public void Show()
+        {
+            if (!loaded) return;
+            loaded = false;
+            Engine.Report("ad", "interstitial");
+            if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+        }
+    }
+}
