@@ -236,17 +236,29 @@ namespace Host
 
         static bool Settled()
         {
-            if (Engine.PendingSceneOps > 0 || !GameController.GAME || !GameController.Events) return false;
+            if (Engine.PendingSceneOps > 0 || Engine.Unstarted || !GameController.GAME || !GameController.Events) return false;
             if (GameController.Events.EventQueue != null && GameController.Events.EventQueue.Count > 0) return false;
+            if (Pending("prepare_level_request") || Pending("first_end_phase")) return false;
             Transform hero = GameController.GAME.level.heroT;
             return !hero || (hero.position - GameController.GAME.level.heroO.ToPosition).magnitude < 0.01f;
+        }
+
+        static bool Pending(string counter)
+        {
+            FieldInfo field = typeof(GameController).GetField(counter, BindingFlags.Instance | BindingFlags.NonPublic);
+            return (int)field.GetValue(GameController.GAME) > 0;
         }
 
         string Report(string said)
         {
             var sb = new StringBuilder();
             if (!string.IsNullOrEmpty(said)) sb.AppendLine(said);
-            foreach (string h in Engine.Happenings) sb.AppendLine("  " + h);
+            for (int i = 0; i < Engine.Happenings.Count; i++)
+            {
+                int same = 1;
+                while (i + 1 < Engine.Happenings.Count && Engine.Happenings[i + 1] == Engine.Happenings[i]) { i++; same++; }
+                sb.AppendLine("  " + Engine.Happenings[i] + (same > 1 ? " (x" + same + ")" : ""));
+            }
             Engine.Happenings.Clear();
             sb.Append(State());
             return sb.ToString();
@@ -264,6 +276,8 @@ namespace Host
             }
             sb.AppendLine("screen: " + GameController.Interface.cur_group + "   level: " + game.level.name
                 + "   coins: " + GameController.decod(GameController.Player.coins));
+            var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name);
+            sb.AppendLine("buttons: " + string.Join(" ", buttons));
             var queue = GameController.Events.EventQueue;
             if (queue != null && queue.Count > 0)
                 sb.AppendLine("queue: " + queue[0].name + " (" + queue.Count + " queued)");
@@ -277,6 +291,8 @@ namespace Host
                     + "/" + hero.max_life + "   items: " + string.Join(", ", items));
                 sb.Append(Grid(game));
             }
+            foreach (string drawn in GUI.drawn)
+                if (!drawn.EndsWith(": ")) sb.AppendLine("gui " + drawn);
             return sb.ToString();
         }
 

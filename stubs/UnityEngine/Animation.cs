@@ -22,7 +22,7 @@ namespace UnityEngine
 
         [NonSerialized] string state;
         [NonSerialized] float stateStart;
-        [NonSerialized] bool started;
+        [NonSerialized] bool stateChosen;
         [NonSerialized] float playedAt = -1f;
 
         float Length(string stateName)
@@ -37,18 +37,18 @@ namespace UnityEngine
         {
             state = stateName;
             stateStart = Time.time - normalizedTime * Length(stateName);
-            started = true;
+            stateChosen = true;
             playedAt = Time.time;
         }
 
-        /// <summary>The current state; one that nobody started with Play starts at the first call.</summary>
+        /// <summary>The current state; one that no Play chose starts at the first call.</summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            if (!started)
+            if (!stateChosen)
             {
                 state = defaultState;
                 stateStart = Time.time;
-                started = true;
+                stateChosen = true;
             }
             return new AnimatorStateInfo { normalizedTime = (Time.time - stateStart) / Length(state) };
         }
@@ -57,8 +57,8 @@ namespace UnityEngine
         // in this same frame already chose the state (a parent's OnEnable may run before this one).
         void OnEnable()
         {
-            if (started && playedAt == Time.time) return;
-            started = false;
+            if (stateChosen && playedAt == Time.time) return;
+            stateChosen = false;
         }
     }
 

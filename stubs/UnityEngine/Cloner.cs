@@ -28,7 +28,11 @@ namespace UnityEngine
                 clone.transform.localPosition = place.HasValue ? place.Value.position : source.transform.position;
                 clone.transform.localRotation = place.HasValue ? place.Value.rotation : source.transform.rotation;
                 foreach (var pair in map)
-                    if (pair.Key is Component from && !(from is Transform)) CopyFields(from, pair.Value, map);
+                    if (pair.Key is Component from && !(from is Transform))
+                    {
+                        CopyFields(from, pair.Value, map);
+                        if (from is Behaviour b) ((Behaviour)pair.Value).enabled = b.enabled;
+                    }
             }
             finally
             {
@@ -75,7 +79,7 @@ namespace UnityEngine
             for (Type t = type; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                     bool ours = t.Assembly == engine;
                     if (!ours && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (!ours && !Serializable(f.FieldType)) continue;

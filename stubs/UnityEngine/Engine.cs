@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -23,13 +24,18 @@ namespace UnityEngine
         public static readonly List<string> Errors = new List<string>();
         public static readonly List<Scene> LoadedScenes = new List<Scene>();
         public static string DataPath { get; private set; } = ".";
-        public static bool QuitRequested { get; internal set; }
+        public static bool QuitRequested { get; set; }
         public static int FrameCount { get; private set; }
         public static int PendingSceneOps { get { return sceneOps.Count; } }
 
         /// <summary>A fresh engine: no objects, scenes or happenings; PlayerPrefs read from dataDir.</summary>
         public static void Reset(string dataDir)
         {
+            foreach (GameObject go in objects)
+            {
+                foreach (Component c in go.components) c.destroyed = true;
+                go.destroyed = true;
+            }
             objects.Clear();
             builders.Clear();
             destroyQueue.Clear();
@@ -51,6 +57,8 @@ namespace UnityEngine
             Application.Reset();
             PlayerPrefs.Load(System.IO.Path.Combine(DataPath, "PlayerPrefs.txt"));
             Random.InitState(Environment.TickCount);
+            Shader.Reset();
+            Advertisement.Reset();
         }
 
         public static void RegisterScene(string name, Action build) { builders[name] = build; }
@@ -188,6 +196,18 @@ namespace UnityEngine
                 if (Running(b) && b.started) Call(b, "OnGUI");
             EndOfFrame();
             Input.EndFrame();
+        }
+
+        /// <summary>Whether some running behaviour has not had its Start yet (a scene was just loaded).</summary>
+        public static bool Unstarted
+        {
+            get
+            {
+                foreach (GameObject go in objects)
+                    foreach (Component c in go.components)
+                        if (c is MonoBehaviour b && !b.started && Running(b)) return true;
+                return false;
+            }
         }
 
         static bool Running(Behaviour b) { return !b.destroyed && b.awoken && b.enabled && b.gameObject.activeInHierarchy; }

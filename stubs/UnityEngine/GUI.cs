@@ -1,5 +1,5 @@
 // Stand-in for Unity's immediate-mode GUI: written from this project's callers, not from Unity's code.
-// Nothing is drawn: Box and Label keep what they were asked to draw this frame and report its text as a "gui" happening.
+// Nothing is drawn: Box and Label keep what they were asked to draw this frame, which the host prints.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,7 +18,6 @@ namespace UnityEngine
         static void Draw(string what, string text)
         {
             drawn.Add(what + ": " + text);
-            if (!string.IsNullOrEmpty(text)) Engine.Report("gui", text);
         }
 
         /// <summary>Called by the engine before the frame's OnGUI calls.</summary>

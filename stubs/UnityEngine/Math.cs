@@ -145,34 +145,29 @@ namespace UnityEngine
         {
             get
             {
-                // Rows of the rotation matrix that this quaternion makes (unit length assumed).
-                float m00 = 1f - 2f * (y * y + z * z);
-                float m02 = 2f * (x * z + w * y);
-                float m10 = 2f * (x * y + w * z);
-                float m11 = 1f - 2f * (x * x + z * z);
-                float m12 = 2f * (y * z - w * x);
-                float m20 = 2f * (x * z - w * y);
-                float m22 = 1f - 2f * (x * x + y * y);
-                // Ry * Rx * Rz has m12 = -sin(ax), m02/m22 = tan(ay), m10/m11 = tan(az).
-                double ax, ay, az;
-                double sx = -m12;
-                if (sx >= 0.99999)
+                // Entries of the rotation matrix that this quaternion makes (unit length assumed).
+                double qx = x, qy = y, qz = z, qw = w;
+                double m00 = 1 - 2 * (qy * qy + qz * qz);
+                double m02 = 2 * (qx * qz + qw * qy);
+                double m10 = 2 * (qx * qy + qw * qz);
+                double m11 = 1 - 2 * (qx * qx + qz * qz);
+                double m12 = 2 * (qy * qz - qw * qx);
+                double m20 = 2 * (qx * qz - qw * qy);
+                double m22 = 1 - 2 * (qx * qx + qy * qy);
+                // Ry * Rx * Rz has m12 = -sin(ax), (m10, m11) = cos(ax) * (sin(az), cos(az)),
+                // (m02, m22) = cos(ax) * (sin(ay), cos(ay)).
+                double cx = Math.Sqrt(m10 * m10 + m11 * m11);
+                double ax = Math.Atan2(-m12, cx), ay, az;
+                if (cx > 1e-6)
                 {
-                    ax = Math.PI / 2;
-                    ay = Math.Atan2(-m20, m00);
-                    az = 0;
-                }
-                else if (sx <= -0.99999)
-                {
-                    ax = -Math.PI / 2;
-                    ay = Math.Atan2(-m20, m00);
-                    az = 0;
+                    ay = Math.Atan2(m02, m22);
+                    az = Math.Atan2(m10, m11);
                 }
                 else
                 {
-                    ax = Math.Asin(sx);
-                    ay = Math.Atan2(m02, m22);
-                    az = Math.Atan2(m10, m11);
+                    // Looking straight up or down: only ay - az (or ay + az) is fixed, so az is taken as 0.
+                    ay = Math.Atan2(-m20, m00);
+                    az = 0;
                 }
                 return new Vector3(Degrees(ax), Degrees(ay), Degrees(az));
             }

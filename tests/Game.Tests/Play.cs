@@ -1,0 +1,41 @@
+// Shared set-up: each test gets a fresh engine, game and data folder, started as Program starts it.
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    public abstract class Play : IDisposable
+    {
+        protected readonly string Data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        protected GameHost Host;
+        protected string Out;
+
+        protected string Start()
+        {
+            Host = new GameHost(Data);
+            return Out = Host.Start();
+        }
+
+        protected string Run(params string[] commands)
+        {
+            foreach (string c in commands) Out = Host.Run(c);
+            return Out;
+        }
+
+        protected static Vector3 HeroCell { get { return GameController.GAME.level.heroT.position; } }
+
+        protected static int Coins { get { return GameController.decod(GameController.Player.coins); } }
+
+        protected static string Screen { get { return GameController.Interface.cur_group; } }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(Data)) Directory.Delete(Data, true);
+        }
+    }
+}
