@@ -247,7 +247,7 @@ public static class GameScene
 
     static T Add<T>(GameObject go) where T : Component
     {
-        return SceneDefaults.Fill(go.AddComponent<T>());
+        return go.AddComponent<T>();
     }
 
     static GameObject Child(Transform parent, string name, bool rect = false)
@@ -455,7 +455,7 @@ public static class GameScene
 
     static GameController._levels_group Group(string name, Color color)
     {
-        var g = SceneDefaults.Fill(new GameController._levels_group());
+        var g = Engine.Defaults(new GameController._levels_group());
         g.name = name;
         g.lable_color = color;
         for (int i = 0; i < 25; i++) g.levels[i] = "";
@@ -464,14 +464,14 @@ public static class GameScene
 
     static my_UnityAds._rewardeds Rewarded(string name)
     {
-        var r = SceneDefaults.Fill(new my_UnityAds._rewardeds());
+        var r = Engine.Defaults(new my_UnityAds._rewardeds());
         r.name = name;
         return r;
     }
 
     static Purchaser._products_id Product(string name)
     {
-        var p = SceneDefaults.Fill(new Purchaser._products_id());
+        var p = Engine.Defaults(new Purchaser._products_id());
         p.name = name;
         p.ID = "com.example.rescue." + name;
         p.P_type = ProductType.NonConsumable;
@@ -521,55 +521,9 @@ public static class LoadingScene
         splash.transform.SetParent(canvas.transform, false);
         var image = splash.AddComponent<Image>();
         image.color = new Color(1f, 1f, 1f, 1f);
-        var ld = SceneDefaults.Fill(new GameObject("loading").AddComponent<loading>());
+        var ld = Engine.Defaults(new GameObject("loading").AddComponent<loading>());
         ld.fps = 60;
         ld.ProgressImage = image;
     }
 }
 
-// Gives null serialized fields the values a Unity scene object has: "" for strings, empty lists and arrays,
-// new instances of [Serializable] classes, AnimationCurves and UnityEvents (recursively, as Unity does).
-public static class SceneDefaults
-{
-    public static T Fill<T>(T target)
-    {
-        Fill(target, 0);
-        return target;
-    }
-
-    static void Fill(object target, int depth)
-    {
-        if (target == null || depth > 7) return;
-        for (Type t = target.GetType(); t != null && t != typeof(object) && t.Assembly != typeof(UnityEngine.Object).Assembly; t = t.BaseType)
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                object value = f.GetValue(target);
-                if (value == null) {
-                    value = Make(f.FieldType);
-                    if (value == null) continue;
-                    f.SetValue(target, value);
-                }
-                if (value is IList list) {
-                    foreach (object item in list)
-                        if (item != null && IsPlain(item.GetType())) Fill(item, depth + 1);
-                } else if (IsPlain(value.GetType())) Fill(value, depth + 1);
-            }
-    }
-
-    static bool IsPlain(Type t)
-    {
-        return t.IsClass && t != typeof(string) && !typeof(UnityEngine.Object).IsAssignableFrom(t)
-            && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(UnityEngine.Object).Assembly;
-    }
-
-    static object Make(Type t)
-    {
-        if (t == typeof(string)) return "";
-        if (t.IsArray) return t.GetArrayRank() == 1 ? Array.CreateInstance(t.GetElementType(), 0) : null;
-        if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
-        if (t == typeof(AnimationCurve) || typeof(UnityEngine.Events.UnityEvent).IsAssignableFrom(t)) return Activator.CreateInstance(t);
-        if (IsPlain(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
-        return null;
-    }
-}

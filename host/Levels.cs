@@ -51,6 +51,9 @@ public static class Levels
                 Level.ColorTheme = game.color_themes[theme % game.color_themes.Length];
             if (objects != null) Rows(objects, Objects);
             if (floor != null) Rows(floor, Floors);
+            // As the editor leaves them: each wall and hole shows the shape its neighbours give.
+            foreach (Wall w in Root.GetComponentsInChildren<Wall>()) w.rebuild_wall_ed();
+            foreach (HoleTile h in Root.GetComponentsInChildren<HoleTile>()) h.rebuild_hole_ed();
         }
 
         void Rows(string[] rows, Dictionary<char, string> key)
@@ -107,13 +110,14 @@ public static class Levels
     }
 
     // lvl_1: the first steps. Tutor hand on the first cell, off after one step; find the victim, then either
-    // walk to the evacuation point or to the trigger beside the copter (level-one outro).
+    // walk to the evacuation point or to the trigger beside the copter (level-one outro). The copter stands on
+    // 2x2 cells: itself at the lower left, dummies on the other three.
     static void Lvl1()
     {
         var l = new Layout(0, new[] {
             "#########",   // z6
-            "#..$...H#",   // z5  coin (3,5), copter (7,5)
-            "#.......#",   // z4
+            "#..$..nn#",   // z5  coin (3,5)
+            "#.....Hn#",   // z4  copter (6,4)
             "#.v.#...#",   // z3  victim (2,3)
             "#...#.b.#",   // z2  box (6,2)
             "#@......#",   // z1  hero (1,1)
@@ -121,7 +125,7 @@ public static class Levels
         }, new[] {
             ".........",
             ".........",
-            "......t..",   // z4  (6,4) level-one outro
+            ".....t...",   // z4  (5,4) level-one outro
             ".........",
             ".t.......",   // z2  (1,2) child of (2,1)
             ".tt....E.",   // z1  (1,1) tutor on, (2,1) tutor off, evacuation (7,1)
@@ -131,7 +135,7 @@ public static class Levels
         l.At<Fobj>(7, 1).Targets.Add(l.Go<victim>(2, 3));
         l.On(1, 1, "enable_tutor_move", true);
         l.On(2, 1, "enable_tutor_move", false).childs.Add(l.At<trigger>(1, 2).transform);
-        l.On(6, 4, "add_EV_level_01_end");
+        l.On(5, 4, "add_EV_level_01_end");
     }
 
     // lvl_2: the items. Shotgun, grenade and jetpack start disabled and are picked up (with tutor hints);
@@ -278,7 +282,7 @@ public static class Levels
             "#####....k#",   // z6  kraken (9,6)
             "#...#....m#",   // z5  mops (9,5) waits for the focus trigger
             "#.m.D.....#",   // z4  mops (2,4) waits for the door (4,4)
-            "#...#.b.b.#",   // z3  boxes of rnd_obj (6,3) (8,3)
+            "#...K.b.b.#",   // z3  door_block (4,3), boxes of rnd_obj (6,3) (8,3)
             "#####....m#",   // z2  mops (9,2) waits for the trigger_autodestroy
             "#@........#",   // z1  hero (1,1)
             "###########",   // z0
@@ -327,20 +331,20 @@ public static class Levels
         l.On(9, 9, "goto_main_menu");
     }
 
-    // lvl_6: boss1 on (4..5, 6..7); box and barrel before it, health and power-up behind the hero. The evacuation
-    // point waits for the victim and for the boss to die.
+    // lvl_6: boss1 on (6..7, 6..7) with its life lowered to 4 (two powered shots); the power-up is beside the hero,
+    // health above it, box and barrel on the way. The evacuation point waits for the victim and for the boss to die.
     static void Lvl6()
     {
         var l = new Layout(5, new[] {
             "##########",   // z9
             "#v.......#",   // z8  victim (1,8)
-            "#...ww...#",   // z7
-            "#...Ww...#",   // z6  boss1 (4,6)
+            "#.....ww.#",   // z7
+            "#.....Ww.#",   // z6  boss1 (6,6)
             "#........#",   // z5
-            "#..b..x..#",   // z4  box (3,4), barrel (6,4)
-            "#........#",   // z3
-            "#+...S...#",   // z2  health (1,2), power-up (5,2)
-            "#@.......#",   // z1  hero (1,1)
+            "#........#",   // z4
+            "#.b....x.#",   // z3  box (2,3), barrel (7,3)
+            "#+.......#",   // z2  health (1,2)
+            "#@S......#",   // z1  hero (1,1), power-up (2,1)
             "##########",   // z0
         }, new[] {
             "..........",
@@ -354,7 +358,8 @@ public static class Levels
             "........E.",   // z1  evacuation (8,1)
             "..........",
         });
-        boss boss1 = l.At<boss>(4, 6);
+        boss boss1 = l.At<boss>(6, 6);
+        boss1.life = 4;
         // The body parts stand beside the boss under the level root, each moved by its own grid step.
         foreach (LevelObject part in boss1.BODYOBJS)
             if (part.gameObject != boss1.gameObject) part.transform.SetParent(l.Root.transform, true);

@@ -24,12 +24,13 @@ public static class Prefabs
         holder = parent;
 
         // Aims first: the hero and the enemies point at them.
-        Aim aimShotgun = AimOf("aim_shotgun", Lines(3), false, false);
-        Aim aimGrenade = AimOf("aim_grenade", Lines(2), true, false);
-        Aim aimJetpack = AimOf("aim_jetpack", Lines(2), true, true);
-        Aim aimMelee = AimOf("aim_melee", Lines(1), false, false);
-        Aim aimSpider = AimOf("aim_spider", Lines(3), false, false);
-        Aim aimBoss = AimOf("aim_boss1", BossRing(), false, false);
+        // Only the hero's aims take taps, so only their points have colliders.
+        Aim aimShotgun = AimOf("aim_shotgun", Lines(3), false, false, true);
+        Aim aimGrenade = AimOf("aim_grenade", Lines(2), true, false, true);
+        Aim aimJetpack = AimOf("aim_jetpack", Lines(2), true, true, true);
+        Aim aimMelee = AimOf("aim_melee", Lines(1), false, false, false);
+        Aim aimSpider = AimOf("aim_spider", Lines(3), false, false, false);
+        Aim aimBoss = AimOf("aim_boss1", BossRing(), false, false, false);
 
         // Ground and walls.
         Hole();
@@ -183,7 +184,6 @@ public static class Prefabs
         GameObject g = Prefab(prefab);
         GameObject[] shapes = Shapes(g, "wall");
         LevelObject o = Obj(g, "wall", flags, life);
-        o.dead_effect_sound = "wall_break";
         Wall w = g.AddComponent<Wall>();
         w.walls = shapes;
         o.is_wall = w;
@@ -398,8 +398,8 @@ public static class Prefabs
         };
     }
 
-    /// <summary>An Aim: one chain per array, each part a point (SphereCollider + MeshRenderer) at a cell offset from root.</summary>
-    static Aim AimOf(string name, Vector3[][] chains, bool force, bool onlyEmpty)
+    /// <summary>An Aim: one chain per array, each part a point (MeshRenderer, SphereCollider if tappable) at a cell offset from root.</summary>
+    static Aim AimOf(string name, Vector3[][] chains, bool force, bool onlyEmpty, bool tappable)
     {
         GameObject g = Prefab(name);
         Aim a = g.AddComponent<Aim>();
@@ -419,7 +419,7 @@ public static class Prefabs
                 ch.Parts[i] = new Aim._chain_part {
                     PointTransform = point.transform,
                     PointObject = point,
-                    PointCollider = point.AddComponent<SphereCollider>(),
+                    PointCollider = tappable ? point.AddComponent<SphereCollider>() : null,
                     PointRenderer = Mesh(point)
                 };
             }

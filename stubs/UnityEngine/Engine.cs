@@ -61,6 +61,13 @@ namespace UnityEngine
             Advertisement.Reset();
         }
 
+        /// <summary>A plain [Serializable] object as the Inspector makes it: no null string, list, array or nested object.</summary>
+        public static T Defaults<T>(T target)
+        {
+            Cloner.FillDefaults(target, 0);
+            return target;
+        }
+
         public static void RegisterScene(string name, Action build) { builders[name] = build; }
 
         public static bool HasScene(string name) { return builders.ContainsKey(name); }
