@@ -15,6 +15,10 @@ namespace Host
     public class GameHost
     {
         public const int MaxFrames = 900;
+
+        /// <summary>One frame, 1/30 s; not exactly 1/30, so that an event phase never lands exactly on a threshold
+        /// that the events compare from both sides.</summary>
+        public const float FrameTime = 0.0333f;
         const int MinFrames = 3;
 
         static readonly Dictionary<string, char> Letters = new Dictionary<string, char>
@@ -29,10 +33,13 @@ namespace Host
             ["daily_pump"] = 'P', ["evacuation_point"] = 'E', ["check_point"] = 'C',
         };
 
-        public GameHost(string dataDir)
+        /// <summary>A fresh engine and game on the data folder; a seed makes Random's sequence repeat (tests).</summary>
+        public GameHost(string dataDir, int? seed = null)
         {
             CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
             Engine.Reset(dataDir);
+            Time.deltaTime = FrameTime;
+            if (seed.HasValue) UnityEngine.Random.InitState(seed.Value);
             Directory.CreateDirectory(Path.Combine(Engine.DataPath, "screenshots"));
             Engine.RegisterScene("loading", LoadingScene.Build);
             Engine.RegisterScene("GAME", GameScene.Build);

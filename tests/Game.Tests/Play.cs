@@ -17,7 +17,7 @@ namespace Game.Tests
 
         protected string Start()
         {
-            Host = new GameHost(Data);
+            Host = new GameHost(Data, 1);
             return Out = Host.Start();
         }
 
