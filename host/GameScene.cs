@@ -234,12 +234,13 @@ public static class GameScene
         fps.fps = 60;
         fps.print_fps = false;
         fps.FpsText = Child(overlay.transform, "FpsText", true).AddComponent<Text>();
+        // The menu's own panel, its levels and other blocks and its title, as the menu screen holds them.
         Transform menu = MainMenuGroup(ui);
-        var layout = Child(menu != null ? menu : overlay.transform, "MM_layout", true);
-        fps.MAIN.main = (RectTransform)layout.transform;
-        fps.MAIN.levels = (RectTransform)Child(layout.transform, "MM_levels", true).transform;
-        fps.MAIN.other = (RectTransform)Child(layout.transform, "MM_other", true).transform;
-        fps.MAIN.GAMELABLE = Child(layout.transform, "GAMELABLE", true);
+        Transform panel = menu.Find("main_menu_panel");
+        fps.MAIN.main = (RectTransform)panel;
+        fps.MAIN.levels = (RectTransform)panel.Find("levels");
+        fps.MAIN.other = (RectTransform)panel.Find("other");
+        fps.MAIN.GAMELABLE = panel.Find("game_title").gameObject;
         fps.MAIN.scale = new AnimationCurve(new Keyframe(0.5f, 0.8f), new Keyframe(1f, 0.9f), new Keyframe(1.78f, 1f), new Keyframe(2.4f, 1f));
 
         Hr2Promo(menu, menu != null ? menu.GetComponent<nui_group>() : null);

@@ -25,10 +25,10 @@ public class loading : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		ProgressImage.color = new Color(ProgressImage.color.r, ProgressImage.color.g, ProgressImage.color.b, phase);
 		// Alpha drops 0.035 per frame from 1, so the splash takes about 29 frames, roughly half a
 		// second at 60 fps.
 		phase = Mathf.Clamp01(phase - 0.035f);
+		ProgressImage.color = new Color(ProgressImage.color.r, ProgressImage.color.g, ProgressImage.color.b, phase);
 		// Clamp01 pins phase to exactly 0, so this equality does fire.
 		if (phase == 0)
 		{
