@@ -66,6 +66,7 @@ public static class GameScene
         dpad.dpad_light.gameObject.AddComponent<Image>();
         js.Dpad = dpad;
 
+        // events before GameUi: events.Update reads GameUi.confirm before GameUi.Update counts it down, so _confirm(1) is seen.
         var ev = Add<events>(new GameObject("events"));
 
         // GameUi wakes here; UiBuilder fills it below, once the objects its buttons call exist.

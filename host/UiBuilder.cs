@@ -279,6 +279,9 @@ public static class UiBuilder
     {
         Transform p = Group("fin_level_screen", "update_level_statistic");
         On(GroupOf(p).start_event, ui, "start_fin_screen");
+        // the level's results: best rescue count (saved_npc), group figures, cur_level, analytics
+        On(GroupOf(p).start_event, typeof(player), "add_opened_victims");
+        On(GroupOf(p).start_event, typeof(GameUi), "report_level_stat"); // after the line above (wired later)
         ui.fin_screen_lvl_name = Txt("fin_level_name", p, 0, 200);
         // the middle statistics are an element so that Show brings them back after a panel offer hid them
         GameObject mid = ui.FS_statistic_middle = Obj("statistic_middle", GroupOf(p).transform, 0, 0, false);
