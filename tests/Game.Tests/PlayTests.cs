@@ -33,7 +33,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job1_KeysArrowsAndDpadStepOneCellAndWallsStop()
+        public void Job1_KeysArrowsSwipeAndDpadStepOneCellAndWallsStop()
         {
             Start();
             Run("d");
@@ -41,7 +41,7 @@ namespace Game.Tests
             Run("up");
             Assert.Equal(Cell(2, 2), HeroCell);
             Assert.True(Game.level.VICTIMS[0].find_hero); // the turn's events ran (victim.end_phase)
-            Run("left", "a");
+            Run("swipe left", "left");
             Assert.Equal(Cell(1, 2), HeroCell); // wall at (0,2)
             Assert.True(Game.out_of_world(Cell(-1, 2)));
             Run("call player.enable_Dpad true", "press pause", "press play", "press dpad_down");
@@ -116,6 +116,7 @@ namespace Game.Tests
             Assert.Equal("confirm_evacuation", Screen);
             Assert.Contains("queue: EV_start_evacuation", Out);
             Assert.True(Game.level.heroT.position.y > 1); // on the rope
+            Assert.True(Game.share_objs.copter_big.gameObject.activeSelf);
             Assert.Equal(1, Player.saved_lvl_victims);
             Run("call GameUi._confirm -1");
             Assert.Equal("game_level", Screen);
@@ -131,6 +132,8 @@ namespace Game.Tests
             Run("call GameUi._confirm 1");
             GameUi ui = GameController.Interface;
             Assert.Equal("fin_level_screen", Screen);
+            Assert.False(Game.level.heroT.gameObject.activeSelf); // lifted out with the victim
+            Assert.Empty(Game.level.VICTIMS);
             Assert.Equal("LVL 1 COMPLETE!", ui.fin_screen_lvl_name.text);
             Assert.Equal("1/1", ui.result_victims.text);
             Assert.Equal("1/1", ui.result_coins.text);
