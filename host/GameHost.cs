@@ -231,14 +231,29 @@ namespace Host
         /// <summary>Runs frames until nothing is queued or moving, at most MaxFrames.</summary>
         public int RunFrames()
         {
-            int frames = 0;
+            int frames = 0, still = 0;
+            string last = null;
             while (frames < MaxFrames && !Engine.QuitRequested)
             {
                 Engine.Frame();
                 frames++;
-                if (frames >= MinFrames && Settled()) break;
+                string now = Waiting();
+                still = now != null && now == last ? still + 1 : 0;
+                last = now;
+                if (frames >= MinFrames && (Settled() || still >= 30)) break;
             }
             return frames;
+        }
+
+        /// <summary>The queue's head when it waits for an answer: parked at one phase, or behind a screen that
+        /// takes the player's input; null otherwise.</summary>
+        static string Waiting()
+        {
+            if (!GameController.Events || GameController.Events.EventQueue == null || GameController.Events.EventQueue.Count == 0) return null;
+            events._events head = GameController.Events.EventQueue[0];
+            string screen = GameController.Interface ? GameController.Interface.cur_group : "";
+            bool menu = screen != "" && screen != "game_level" && screen != "cinematic" && screen != "cutscene_01";
+            return head.name + " " + GameController.Events.EventQueue.Count + " " + (menu ? screen : head.phase.ToString(CultureInfo.InvariantCulture));
         }
 
         static bool Settled()
