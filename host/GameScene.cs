@@ -432,19 +432,21 @@ public static class GameScene
         return list.ToArray();
     }
 
-    // All level names in groups of 25 (the code's slot count), then an in_developing group so the group
-    // arrows can be tried. The last level of the first group needs 1 rescued victim (laboratory), level 2 asks for a rating.
+    // Level names in groups of six (of the code's 25 slots): lvl_1..lvl_6 in SECTOR 1, lvl_7 in SECTOR 2 (numbering
+    // across groups), then an in_developing group so the group arrows can be tried. The last level of the first
+    // group needs 1 rescued victim (laboratory), level 2 asks for a rating.
     static GameController._levels_group[] LevelGroups(string[] names)
     {
+        const int perGroup = 6;
         var groups = new List<GameController._levels_group>();
         var colors = new[] { new Color(0.95f, 0.6f, 0.2f), new Color(0.3f, 0.7f, 0.95f), new Color(0.6f, 0.6f, 0.6f) };
-        for (int start = 0; start < names.Length || groups.Count == 0; start += 25) {
+        for (int start = 0; start < names.Length || groups.Count == 0; start += perGroup) {
             var g = Group("SECTOR " + (groups.Count + 1), colors[groups.Count % 2]);
-            for (int i = 0; i < 25 && start + i < names.Length; i++) g.levels[i] = names[start + i];
+            for (int i = 0; i < perGroup && start + i < names.Length; i++) g.levels[i] = names[start + i];
             groups.Add(g);
         }
         var first = groups[0];
-        int count = Math.Min(names.Length, 25);
+        int count = Math.Min(names.Length, perGroup);
         if (count >= 3) first.victim_block[count - 1] = 1;
         if (count >= 3) first.rate_ask[1] = true;
         var dev = Group("SOON", colors[2]);

@@ -1,10 +1,10 @@
-// Level scenes "lvl_1".."lvl_6" and "daily": the host's own small layouts, written as text rows, and their wiring.
+// Level scenes "lvl_1".."lvl_7" and "daily": the host's own small layouts, written as text rows, and their wiring.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class Levels
 {
-    public static string[] Names = { "lvl_1", "lvl_2", "lvl_3", "lvl_4", "lvl_5", "lvl_6" };
+    public static string[] Names = { "lvl_1", "lvl_2", "lvl_3", "lvl_4", "lvl_5", "lvl_6", "lvl_7" };
 
     // Object layer: one char a cell; the top row is the highest z, the column is x. 'w' is boss1's body (its children).
     static readonly Dictionary<char, string> Objects = new Dictionary<char, string>
@@ -32,6 +32,7 @@ public static class Levels
         Engine.RegisterScene("lvl_4", Lvl4);
         Engine.RegisterScene("lvl_5", Lvl5);
         Engine.RegisterScene("lvl_6", Lvl6);
+        Engine.RegisterScene("lvl_7", Lvl7);
         Engine.RegisterScene("daily", Daily);
     }
 
@@ -366,6 +367,27 @@ public static class Levels
         Fobj evac = l.At<Fobj>(8, 1);
         evac.Targets.Add(l.Go<victim>(1, 8));
         evac.Targets.Add(boss1.gameObject);
+    }
+
+    // lvl_7: the first level of the second group (SECTOR 2). The victim (1,3) follows after `w`; the exit trigger
+    // (5,1) reports the level (past the coin at (3,1)) and goes to the main menu.
+    static void Lvl7()
+    {
+        var l = new Layout(6, new[] {
+            "#######",   // z4
+            "#v....#",   // z3  victim (1,3)
+            "#.....#",   // z2
+            "#@.$..#",   // z1  hero (1,1), coin (3,1)
+            "#######",   // z0
+        }, new[] {
+            ".......",
+            ".......",
+            ".......",
+            ".....t.",   // z1  (5,1) report and menu
+            ".......",
+        });
+        l.On(5, 1, "fin_level_report");
+        l.On(5, 1, "goto_main_menu");
     }
 
     // daily: only the level (is_daily) and the hero at (0,0); level.build_daily adds the rest around them.

@@ -888,10 +888,12 @@ public class GameUi : MonoBehaviour
     {
 
         bool found = false;
+        int N_level = 0;
         foreach (GameController._levels_group LG in GameController.GAME.levels_group)//проверка фиксации результатов
         {
             for (int N = 0; N < 25; N++)
             {
+                if (LG.levels[N] != "") { N_level++; }
                 if (LG.levels[N] == GameController.GAME.level.name)//на случай если у игрока устаревшая версия данных про результаты прохождения
                 {
                     LG.coin_max[N] = GameController.Player.total_lvl_coins;
@@ -907,26 +909,15 @@ public class GameUi : MonoBehaviour
 
         }
 
-        // N_level counts the non-empty slots up to the finished level, giving its 1-based position
-        // in the current group. Progress advances only when that equals cur_level, which means
-        // replaying an earlier level does not unlock anything.
-        int N_level = 0;
-        for (int N = 0; N < 25; N++)
+        // N_level counts the non-empty slots of all groups up to the finished level, giving its
+        // 1-based position across groups, as set_levels_group numbers the buttons. Progress
+        // advances only when that equals cur_level, which means replaying an earlier level does
+        // not unlock anything.
+        if (found && N_level == GameController.Player.cur_level)
         {
-            if (GameController.GAME.levels_group[GameController.Player.cur_levels_group].levels[N] != "")
-            {
-                N_level++;
-            }
-            if (GameController.GAME.levels_group[GameController.Player.cur_levels_group].levels[N] == GameController.GAME.level.name)
-            {
-                if (N_level == GameController.Player.cur_level)
-                {
 
-                    GameController.ANAL.fin_level(GameController.GAME.level.name, GameController.Player.total_lvl_coins, GameController.Player.saved_lvl_coins, GameController.Player.total_lvl_victims, GameController.Player.saved_lvl_victims);
-                    GameController.Player.cur_level++;
-                }
-                break;
-            }
+            GameController.ANAL.fin_level(GameController.GAME.level.name, GameController.Player.total_lvl_coins, GameController.Player.saved_lvl_coins, GameController.Player.total_lvl_victims, GameController.Player.saved_lvl_victims);
+            GameController.Player.cur_level++;
         }
         // Saves progress even when nothing advanced, so the result figures written above are kept.
         GameController.SaveLoad.save_progress();
