@@ -13,7 +13,15 @@ namespace UnityEngine
     {
         public static int width { get; set; }
         public static int height { get; set; }
-        public static ScreenOrientation orientation { get; set; }
+        static ScreenOrientation current;
+
+        /// <summary>Setting AutoRotation lets the device turn by itself: reading still gives the orientation that the
+        /// screen is in (player.switch_hold_screen_orintation holds that one).</summary>
+        public static ScreenOrientation orientation
+        {
+            get { return current; }
+            set { if (value != ScreenOrientation.AutoRotation) current = value; }
+        }
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; }
