@@ -246,14 +246,14 @@ namespace Host
         }
 
         /// <summary>The queue's head when it waits for an answer: parked at one phase, or behind a screen that
-        /// takes the player's input; null otherwise.</summary>
+        /// takes the player's input (the finish screen leaves the lift at the head); null otherwise.</summary>
         static string Waiting()
         {
             if (!GameController.Events || GameController.Events.EventQueue == null || GameController.Events.EventQueue.Count == 0) return null;
             events._events head = GameController.Events.EventQueue[0];
             string screen = GameController.Interface ? GameController.Interface.cur_group : "";
-            bool menu = screen != "" && screen != "game_level" && screen != "cinematic" && screen != "cutscene_01";
-            return head.name + " " + GameController.Events.EventQueue.Count + " " + (menu ? screen : head.phase.ToString(CultureInfo.InvariantCulture));
+            bool input = Array.IndexOf(new[] { "", "game_level", "cinematic", "cutscene_01", "main_menu" }, screen) < 0;
+            return head.name + " " + GameController.Events.EventQueue.Count + " " + (input ? screen : head.phase.ToString(CultureInfo.InvariantCulture));
         }
 
         static bool Settled()
