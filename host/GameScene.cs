@@ -222,12 +222,11 @@ public static class GameScene
             products.Add(p);
         }
         iap.products = products.ToArray();
-        // A purchase or restore that ends (failed, cancelled or restored) goes back to the screen it started from.
-        iap.fail_action.AddPersistentListener(ui, "previous_group");
-        iap.cancel_action.AddPersistentListener(ui, "previous_group");
-        iap.fail_purchase.AddPersistentListener(ui, "previous_group");
-        iap.restore_action.AddPersistentListener(ui, "previous_group");
-        iap.restore_fail_action.AddPersistentListener(ui, "previous_group");
+        // A purchase or restore that ends (failed, cancelled or restored) takes the wait screen away and leaves the
+        // player on the screen it was asked from (Purchase opens no screen; the success events navigate themselves).
+        // RestorePurchases without a store calls fail_action and leaves the wait screen up: this takes it away.
+        foreach (var e in new[] { iap.fail_action, iap.cancel_action, iap.fail_purchase, iap.restore_action, iap.restore_fail_action })
+            e.AddPersistentListener(ui.post.wait, "SetActive", false);
 
         // set_fps: its counter text and the main menu layout it arranges for the screen's aspect.
         var overlay = new GameObject("overlay", typeof(RectTransform));

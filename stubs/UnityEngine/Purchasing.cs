@@ -71,8 +71,6 @@ namespace UnityEngine.Purchasing
                 if (p.definition.id == id) return p;
             return null;
         }
-
-        public Product[] all { get { return products.ToArray(); } }
     }
 
     public class PurchaseEventArgs
