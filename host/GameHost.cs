@@ -246,6 +246,8 @@ namespace Host
             if (Engine.PendingSceneOps > 0 || Engine.Unstarted || !GameController.GAME || !GameController.Events) return false;
             if (GameController.Events.EventQueue != null && GameController.Events.EventQueue.Count > 0) return false;
             if (Pending("prepare_level_request") || Pending("first_end_phase")) return false;
+            // A screen that GameUi.delay_show_group holds back (after an interstitial closes) is still queued.
+            if (GameController.Interface && (int)typeof(GameUi).GetField("delay_show_group_int", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameController.Interface) > 0) return false;
             Transform hero = GameController.GAME.level.heroT;
             return !hero || (hero.position - GameController.GAME.level.heroO.ToPosition).magnitude < 0.01f;
         }

@@ -1,5 +1,5 @@
 // Stand-in for Google Mobile Ads' AdRequest and its Builder: written from this project's callers, not from Google's code.
-// A request only keeps what it was given.
+// A request only keeps what it was given (nothing in the game reads it back).
 using System;
 using System.Collections.Generic;
 
@@ -7,10 +7,10 @@ namespace GoogleMobileAds.Api
 {
     public class AdRequest
     {
-        public List<string> Keywords { get; private set; }
-        public Gender? Gender { get; private set; }
-        public DateTime? Birthday { get; private set; }
-        public bool? TagForChildDirectedTreatment { get; private set; }
+        internal List<string> Keywords { get; private set; }
+        internal Gender? Gender { get; private set; }
+        internal DateTime? Birthday { get; private set; }
+        internal bool? TagForChildDirectedTreatment { get; private set; }
 
         AdRequest(Builder builder)
         {

@@ -1,5 +1,6 @@
 // Stand-in for Google Mobile Ads' InterstitialAd: written from this project's callers, not from Google's code.
-// LoadAd loads at once; Show reports an "ad" happening and the ad is closed at once; a shown ad is used up.
+// LoadAd loads at once (reported as an "ad" happening); Show reports an "ad" happening and the ad is closed at once
+// (OnAdClosed); a shown ad is used up.
 using System;
 using UnityEngine;
 
@@ -10,7 +11,6 @@ namespace GoogleMobileAds.Api
         readonly string adUnitId;
         bool loaded;
 
-        public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<EventArgs> OnAdClosed;
 
         public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
@@ -18,7 +18,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request)
         {
             loaded = true;
-            if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+            Engine.Report("ad", "interstitial loaded (" + adUnitId + ")");
         }
 
         public bool IsLoaded() { return loaded; }
