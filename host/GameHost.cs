@@ -198,6 +198,7 @@ namespace Host
             UnityEngine.Object obj = Find(target.Substring(0, dot), out string error);
             if (error != null) return error;
             string name = target.Substring(dot + 1);
+            if (Purchased(obj, name)) return name + " is what a completed purchase does: only the store calls it";
             int count = arg == null ? 0 : 1;
             MethodInfo method = obj.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == count);
@@ -216,9 +217,17 @@ namespace Host
             if (error != null) return error;
             FieldInfo field = obj.GetType().GetField(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (field == null) return "no field " + target;
+            if (obj is player && field.Name == "unlock_checkpoints") return field.Name + " is what a completed purchase sets: only the store sets it";
             field.SetValue(obj, Parse(value, field.FieldType));
             RunFrames();
             return "";
+        }
+
+        /// <summary>Whether the method is a purchase's reward, wired to a product's OnSuccess: billing stays in force.</summary>
+        static bool Purchased(UnityEngine.Object target, string method)
+        {
+            Purchaser store = GameController.Purchaser;
+            return store && store.products.Any(p => p.OnSuccess.PersistentCalls.Any(c => c.target == target && c.methodName == method));
         }
 
         static object Parse(string text, Type type)

@@ -40,6 +40,8 @@ namespace Game.Tests
             Assert.Equal("select_hero", Screen);
             Assert.False(Waiting);
             Assert.False(GameController.GAME.CHARS[1].opened);
+            Run("call player.purchase_char 1", "set player.unlock_checkpoints true");
+            Assert.False(GameController.GAME.CHARS[1].opened || GameController.Player.unlock_checkpoints);
 
             Sell("char_01");
             Run("wait 1");
@@ -179,7 +181,8 @@ namespace Game.Tests
             Assert.Equal("fin_level_screen", Screen);
             Assert.Equal(2, GameController.AdMob.show_culldown);
 
-            Run("set player.unlock_checkpoints true", "call GameUi.show_group game_level", "call player.check_rate_before_fin_screen",
+            GameController.Player.unlock_checkpoints = true; // the test's own unlock, as a completed purchase does
+            Run("call GameUi.show_group game_level", "call player.check_rate_before_fin_screen",
                 "call GameUi.show_group game_level", "call player.check_rate_before_fin_screen");
             Assert.DoesNotContain("ad: interstitial", Out);
             Assert.Equal(2, GameController.AdMob.show_culldown);
