@@ -246,6 +246,8 @@ namespace Host
             if (Engine.PendingSceneOps > 0 || Engine.Unstarted || !GameController.GAME || !GameController.Events) return false;
             if (GameController.Events.EventQueue != null && GameController.Events.EventQueue.Count > 0) return false;
             if (Pending("prepare_level_request") || Pending("first_end_phase")) return false;
+            // in a cinematic the game starts its own turns until it ends (or the hero is gone)
+            if (GameController.GAME.level.cinematic_mod && GameController.GAME.level.heroT) return false;
             Transform hero = GameController.GAME.level.heroT;
             return !hero || (hero.position - GameController.GAME.level.heroO.ToPosition).magnitude < 0.01f;
         }

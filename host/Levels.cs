@@ -101,6 +101,14 @@ public static class Levels
             return t;
         }
 
+        /// <summary>The trigger at (x,z) fires the parent's event; is_child set as in the Inspector, whatever the Start order.</summary>
+        public void Child(trigger parent, int x, int z)
+        {
+            trigger t = At<trigger>(x, z);
+            t.is_child = true;
+            parent.childs.Add(t.transform);
+        }
+
         public void Items(bool shotgun, bool grenade, bool jetpack)
         {
             Level.enable_shotgun = shotgun;
@@ -134,7 +142,7 @@ public static class Levels
         l.Items(false, false, false);
         l.At<Fobj>(7, 1).Targets.Add(l.Go<victim>(2, 3));
         l.On(1, 1, "enable_tutor_move", true);
-        l.On(2, 1, "enable_tutor_move", false).childs.Add(l.At<trigger>(1, 2).transform);
+        l.Child(l.On(2, 1, "enable_tutor_move", false), 1, 2);
         l.On(5, 4, "add_EV_level_01_end");
     }
 
@@ -256,6 +264,7 @@ public static class Levels
         l.At<PuzzleGate>(5, 6).battery_places.Add(place.transform);
         l.At<Fobj>(3, 5).Targets.Add(place);
         l.At<Fobj>(6, 9).Targets.Add(l.Go<victim>(1, 9));
+        l.At<Fobj>(6, 9).Targets.Add(l.Go<PuzzleGate>(5, 6));
         l.At<Crate>(2, 2).content = Prefabs.Get("coin");
         LevelObject first = l.At<battery>(2, 4).GetComponent<LevelObject>();
         LevelObject second = l.At<battery>(8, 3).GetComponent<LevelObject>();
@@ -307,15 +316,17 @@ public static class Levels
         fogB.targets.Add(doorB);
         fogB.attached.Add(l.Place("hider", 3, 9).GetComponent<hider>());
         l.At<Enemy>(2, 4).show_after.Add(doorA);
+        l.At<Enemy>(2, 4).cinematic = true;
         l.At<Enemy>(8, 7).show_after.Add(victimB);
         l.At<Enemy>(9, 2).show_after.Add(l.Go<trigger>(5, 2));
         Enemy focused = l.At<Enemy>(9, 5);
         trigger focus = l.On(6, 5, "show_hiden_ene_focus", focused);
         focused.show_after.Add(focus.gameObject);
         focus.trigger_event.AddPersistentListener(focus, "destroy_thisGO");
-        l.At<trigger>(5, 2).childs.Add(l.At<trigger>(5, 1).transform);
+        l.Child(l.At<trigger>(5, 2), 5, 1);
         l.At<Crate>(6, 3).content = Prefabs.Get("rnd_obj");
-        l.At<Crate>(8, 3).content = Prefabs.Get("rnd_obj");
+        l.At<Crate>(6, 3).childs.Add(l.At<Crate>(8, 3));
+        l.At<Crate>(8, 3).content = Prefabs.Get("coin");
         l.At<Fobj>(9, 1).Targets.Add(victimB);
 
         var sign = new GameObject("sign");
