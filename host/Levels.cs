@@ -232,7 +232,8 @@ public static class Levels
     // cycles) and the fire (3,5) lights. Jetpack over the holes into the pocket (coin, charging place lit by the
     // battery on its left refills the jetpack). Upstairs: shoot the bang tank to blow the cracked walls open to the
     // victim; broken floor, a cycling fire, cacti before a coin. Box (2,2) holds a coin; barrel, iron box.
-    // Triggers put the batteries back: (1,5) move_obj_to_CP, (6,3) to_checkpoint_place.
+    // Triggers put the batteries back: (1,5) move_obj_to_CP, (6,3) to_checkpoint_place. The evacuation point waits
+    // for the gate and the victim.
     static void Lvl4()
     {
         var l = new Layout(3, new[] {
@@ -279,7 +280,8 @@ public static class Levels
 
     // lvl_5: hidden things. Fog (hiders) over two rooms until their door goes; hidden enemies that drop in when
     // the door opens (2,4), the victim is found (8,7), a trigger_autodestroy is stepped on (9,2), or a focus trigger
-    // fires (9,5); a sucker and a kraken; two boxes of random content. Trigger row: (2,1) shows a sign, (9,3) the
+    // fires (9,5); the door's mops is a cinematic ambush; a sucker and a kraken; two boxes whose contents (rnd_obj,
+    // coin) are shuffled at the start. Trigger row: (2,1) shows a sign, (9,3) the
     // pause screen; exits at the top: (5,9) lvl_1, (7,9) level report + next level, (9,9) main menu.
     static void Lvl5()
     {
@@ -290,8 +292,8 @@ public static class Levels
             "#...Q...r.#",   // z7  door_break (4,7), spider (8,7) waits for the victim
             "#####....k#",   // z6  kraken (9,6)
             "#...#....m#",   // z5  mops (9,5) waits for the focus trigger
-            "#.m.D.....#",   // z4  mops (2,4) waits for the door (4,4)
-            "#...K.b.b.#",   // z3  door_block (4,3), boxes of rnd_obj (6,3) (8,3)
+            "#.m.D.....#",   // z4  mops (2,4) waits for the door (4,4), cinematic
+            "#...K.b.b.#",   // z3  door_block (4,3), boxes (6,3) rnd_obj, (8,3) coin, shuffled
             "#####....m#",   // z2  mops (9,2) waits for the trigger_autodestroy
             "#@........#",   // z1  hero (1,1)
             "###########",   // z0

@@ -203,6 +203,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FoundVictimDropsTheSpiderAndUnlocksTheEvacuation()
+        {
+            Load("lvl_5");
+            Enemy spider = Obj(8, 7).GetComponent<Enemy>();
+            Fobj evac = Floor(9, 1);
+            Run("d", "d", "d", "d", "w", "w", "tap 6 3", "w", "w", "w", "w", "tap 4 7", "a");
+            Assert.Single(spider.show_after);
+            Assert.False(evac.gameObject.activeSelf);
+            Run("a");
+            Assert.True(Obj(2, 8).GetComponent<victim>().find_hero);
+            Assert.Contains("sound: bloob_fall", Out);
+            Assert.Empty(spider.show_after);
+            Assert.Contains("sound: smoke_bomb_start", Out);
+            Assert.True(evac.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void LevelOneCutsceneOpeningAndCopterEnding()
         {
             Start();
