@@ -102,6 +102,14 @@ public static class Levels
             return t;
         }
 
+        /// <summary>The trigger at (x,z) fires the parent's event; is_child set as in the Inspector, whatever the Start order.</summary>
+        public void Child(trigger parent, int x, int z)
+        {
+            trigger t = At<trigger>(x, z);
+            t.is_child = true;
+            parent.childs.Add(t.transform);
+        }
+
         public void Items(bool shotgun, bool grenade, bool jetpack)
         {
             Level.enable_shotgun = shotgun;
@@ -135,7 +143,7 @@ public static class Levels
         l.Items(false, false, false);
         l.At<Fobj>(7, 1).Targets.Add(l.Go<victim>(2, 3));
         l.On(1, 1, "enable_tutor_move", true);
-        l.On(2, 1, "enable_tutor_move", false).childs.Add(l.At<trigger>(1, 2).transform);
+        l.Child(l.On(2, 1, "enable_tutor_move", false), 1, 2);
         l.On(5, 4, "add_EV_level_01_end");
     }
 
@@ -225,7 +233,8 @@ public static class Levels
     // cycles) and the fire (3,5) lights. Jetpack over the holes into the pocket (coin, charging place lit by the
     // battery on its left refills the jetpack). Upstairs: shoot the bang tank to blow the cracked walls open to the
     // victim; broken floor, a cycling fire, cacti before a coin. Box (2,2) holds a coin; barrel, iron box.
-    // Triggers put the batteries back: (1,5) move_obj_to_CP, (6,3) to_checkpoint_place.
+    // Triggers put the batteries back: (1,5) move_obj_to_CP, (6,3) to_checkpoint_place. The evacuation point waits
+    // for the gate and the victim.
     static void Lvl4()
     {
         var l = new Layout(3, new[] {
@@ -257,6 +266,7 @@ public static class Levels
         l.At<PuzzleGate>(5, 6).battery_places.Add(place.transform);
         l.At<Fobj>(3, 5).Targets.Add(place);
         l.At<Fobj>(6, 9).Targets.Add(l.Go<victim>(1, 9));
+        l.At<Fobj>(6, 9).Targets.Add(l.Go<PuzzleGate>(5, 6));
         l.At<Crate>(2, 2).content = Prefabs.Get("coin");
         LevelObject first = l.At<battery>(2, 4).GetComponent<LevelObject>();
         LevelObject second = l.At<battery>(8, 3).GetComponent<LevelObject>();
@@ -271,7 +281,8 @@ public static class Levels
 
     // lvl_5: hidden things. Fog (hiders) over two rooms until their door goes; hidden enemies that drop in when
     // the door opens (2,4), the victim is found (8,7), a trigger_autodestroy is stepped on (9,2), or a focus trigger
-    // fires (9,5); a sucker and a kraken; two boxes of random content. Trigger row: (2,1) shows a sign, (9,3) the
+    // fires (9,5); the door's mops is a cinematic ambush; a sucker and a kraken; two boxes whose contents (rnd_obj,
+    // coin) are shuffled at the start. Trigger row: (2,1) shows a sign, (9,3) the
     // pause screen; exits at the top: (5,9) lvl_1, (7,9) level report + next level, (9,9) main menu.
     static void Lvl5()
     {
@@ -282,8 +293,8 @@ public static class Levels
             "#...Q...r.#",   // z7  door_break (4,7), spider (8,7) waits for the victim
             "#####....k#",   // z6  kraken (9,6)
             "#...#....m#",   // z5  mops (9,5) waits for the focus trigger
-            "#.m.D.....#",   // z4  mops (2,4) waits for the door (4,4)
-            "#...K.b.b.#",   // z3  door_block (4,3), boxes of rnd_obj (6,3) (8,3)
+            "#.m.D.....#",   // z4  mops (2,4) waits for the door (4,4), cinematic
+            "#...K.b.b.#",   // z3  door_block (4,3), boxes (6,3) rnd_obj, (8,3) coin, shuffled
             "#####....m#",   // z2  mops (9,2) waits for the trigger_autodestroy
             "#@........#",   // z1  hero (1,1)
             "###########",   // z0
@@ -308,15 +319,17 @@ public static class Levels
         fogB.targets.Add(doorB);
         fogB.attached.Add(l.Place("hider", 3, 9).GetComponent<hider>());
         l.At<Enemy>(2, 4).show_after.Add(doorA);
+        l.At<Enemy>(2, 4).cinematic = true;
         l.At<Enemy>(8, 7).show_after.Add(victimB);
         l.At<Enemy>(9, 2).show_after.Add(l.Go<trigger>(5, 2));
         Enemy focused = l.At<Enemy>(9, 5);
         trigger focus = l.On(6, 5, "show_hiden_ene_focus", focused);
         focused.show_after.Add(focus.gameObject);
         focus.trigger_event.AddPersistentListener(focus, "destroy_thisGO");
-        l.At<trigger>(5, 2).childs.Add(l.At<trigger>(5, 1).transform);
+        l.Child(l.At<trigger>(5, 2), 5, 1);
         l.At<Crate>(6, 3).content = Prefabs.Get("rnd_obj");
-        l.At<Crate>(8, 3).content = Prefabs.Get("rnd_obj");
+        l.At<Crate>(6, 3).childs.Add(l.At<Crate>(8, 3));
+        l.At<Crate>(8, 3).content = Prefabs.Get("coin");
         l.At<Fobj>(9, 1).Targets.Add(victimB);
 
         var sign = new GameObject("sign");
