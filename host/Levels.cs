@@ -151,7 +151,7 @@ public static class Levels
             "####D#####",   // z5  door (4,5)
             "#+......b#",   // z4  health (1,4), box (8,4)
             "#.S.x..v.#",   // z3  power-up (2,3), barrel (4,3), victim (7,3)
-            "#.g...j..#",   // z2  grenade (2,2), jetpack (6,2)
+            "#.g...j.B#",   // z2  grenade (2,2), jetpack (6,2), iron box (8,2) for a grenade at (8,1) to push
             "#@s......#",   // z1  hero (1,1), shotgun (2,1)
             "##########",   // z0
         }, new[] {

@@ -57,5 +57,78 @@ namespace Game.Tests
             Assert.Equal("2", Hero.items[0].modiferT.text);
             Assert.True(Hero.items[0].modiferT.transform.parent.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void AimShowsItsTargetsByTheItemsRules()
+        {
+            Load("lvl_2");
+            Run("d", "w", "w");   // hero (2,3): barrel (4,3) right, wall (0,3) left, (2,5) above
+            Aim gun = Item("shotgun").AIM;
+            // Shotgun: every free cell of a line is shown, a target is tappable and ends its line, a wall ends it too.
+            Assert.Equal("oC-", new string(new[] { Point(gun, 3, 3), Point(gun, 4, 3), Point(gun, 5, 3) }));
+            Assert.Equal("o--", new string(new[] { Point(gun, 2, 4), Point(gun, 2, 5), Point(gun, 2, 6) }));
+            // Grenade (force_aim): only the last cell, whatever stands there, a wall too; the cells on the way hidden.
+            Run("tab");
+            Aim grenade = Item("grenade").AIM;
+            Assert.Equal("-C-C-C", new string(new[] { Point(grenade, 3, 3), Point(grenade, 4, 3), Point(grenade, 1, 3),
+                Point(grenade, 0, 3), Point(grenade, 2, 2), Point(grenade, 2, 1) }));
+            // Jetpack (force_aim, only_empty_grid): only an empty landing cell.
+            Hero.set_item_enable("jetpack", true);
+            Run("tab");
+            Aim jet = Item("jetpack").AIM;
+            Assert.True(jet.gameObject.activeSelf);
+            Assert.Equal("---C", new string(new[] { Point(jet, 4, 3), Point(jet, 0, 3), Point(jet, 2, 5), Point(jet, 2, 1) }));
+            // An empty item shows its aim in the reload material, with nothing to tap.
+            Hero.set_item_count("shotgun", 0);
+            G.set_hero_item(0);
+            Assert.Equal('o', Point(gun, 4, 3));
+            Assert.Equal("aim_shotgun_reload", gun.chain[0].Parts[0].PointRenderer.sharedMaterial.name);
+        }
+
+        [Fact]
+        public void TappingAnAimedCellShootsThrowsAndBlastsButATapOffTheAimDoesNothing()
+        {
+            Load("lvl_2");
+            Run("d", "w", "w");
+            Run("tap 3 3");   // shown but nothing to hit there: not tappable
+            Assert.Equal(2, Item("shotgun").count);
+            Assert.DoesNotContain("shotgun_fire", Out);
+            Run("tap 4 3");   // the barrel: shot, then it blows up
+            Assert.Contains("sound: shotgun_fire_pup", Out);
+            Assert.Contains("sound: bang", Out);
+            Assert.Null(ObjAt(4, 3));
+            Assert.Equal(1, Item("shotgun").count);
+            Run("s", "s", "d", "d", "d", "d", "press item_grenade");   // hero (6,1): grenade lands on (8,1)
+            Assert.Equal('C', Point(Item("grenade").AIM, 8, 1));
+            Run("tap 8 1");
+            Assert.Contains("sound: throwing", Out);
+            Assert.Contains("effect: bang_wave", Out);
+            Assert.Equal("iron_box", ObjAt(8, 3).name);   // pushed up from (8,2) by the blast
+            Assert.Null(ObjAt(8, 2));
+            Assert.Equal(0, Item("grenade").count);
+            Assert.Equal(0, Hero.cur_item);   // the last grenade gone: back to the shotgun
+            Assert.Equal(new Vector3(6, 0, 1), HeroCell);
+        }
+
+        [Fact]
+        public void PowerUpChargesGoFirstThenPlainShots()
+        {
+            Load("lvl_2");
+            Run("d", "w", "w");   // the power-up: shotgun full and two powered charges
+            Assert.Equal("shotgun_powerUP", Item("shotgun").modifer);
+            Run("tap 4 3");
+            Assert.Contains("sound: shotgun_fire_pup", Out);
+            Assert.Equal(1, Item("shotgun").modifer_count);
+            Run("d", "d", "d", "w");   // hero (5,4), the box (8,4) in line; two steps reloaded the shotgun
+            Assert.Equal(2, Item("shotgun").count);
+            Run("tap 8 4");
+            Assert.Contains("sound: shotgun_fire_pup", Out);
+            Assert.Null(ObjAt(8, 4));
+            Assert.Equal("", Item("shotgun").modifer);
+            Assert.False(Item("shotgun").modiferT.transform.parent.gameObject.activeSelf);
+            Run("s", "s", "tap 8 2");   // the iron box: a plain shot
+            Assert.Contains("sound: shotgun_fire", Out);
+            Assert.DoesNotContain("shotgun_fire_pup", Out);
+        }
     }
 }
