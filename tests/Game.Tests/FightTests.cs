@@ -130,5 +130,43 @@ namespace Game.Tests
             Assert.Contains("sound: shotgun_fire", Out);
             Assert.DoesNotContain("shotgun_fire_pup", Out);
         }
+
+        [Fact]
+        public void AfterTheHerosTurnAnAlarmedEnemyNextToHimAttacksAndTheHeartsShowIt()
+        {
+            Load("lvl_3");
+            Enemy mops = EnemyAt(3, 2), spider = EnemyAt(1, 9), other = EnemyAt(2, 6);
+            Assert.Equal(5, mops.alarmed);   // the hero (1,1) within its alarm range
+            Run("tab");   // the grenade is empty: on to the jetpack
+            Assert.Equal(2, Hero.cur_item);
+            Run("tap 3 1");   // jump next to the mops: only alarmed enemies act this turn
+            Assert.Equal(new Vector3(3, 0, 1), HeroCell);
+            Assert.Contains("sound: jelly_attack", Out);
+            Assert.Equal(1, Life);
+            Assert.Equal('o', Point(mops.AimIndicator, 3, 1));
+            Assert.Equal(new Vector3(3, 0, 2), mops.OBJ.ToPosition);
+            Assert.Equal(new Vector3(1, 0, 9), spider.OBJ.ToPosition);
+            Assert.Equal(new Vector3(2, 0, 6), other.OBJ.ToPosition);
+            Image[] hearts = GameController.Interface.hero_life;
+            Assert.Equal(new[] { true, true, false }, hearts.Select(h => h.gameObject.activeSelf));
+            Assert.Equal(new[] { new Color(1, 1, 1), new Color(0, 0, 0) }, hearts.Take(2).Select(h => h.color));
+        }
+
+        [Fact]
+        public void EnemiesAreAlarmedWithinRangeByPathAndStepAlongTheShortestPath()
+        {
+            Load("lvl_3");
+            Assert.Equal(0, EnemyAt(2, 6).alarmed);   // 5 rows away
+            Assert.Equal(0, EnemyAt(1, 9).alarmed);
+            LevelObject hero = G.level.heroO;   // (1,1); from (1,5) the way round the wall row z4 takes 8 steps
+            Assert.False(G.astar_alarm(new Vector3(1, 0, 5), hero, 7, true));
+            Assert.True(G.astar_alarm(new Vector3(1, 0, 5), hero, 8, true));
+            Assert.Equal(new Vector3(2, 0, 5), G.astar(new Vector3(1, 0, 5), hero, 10));
+            Assert.Equal(-1f, G.astar(new Vector3(1, 0, 5), hero, 7).x);
+            Enemy mops = EnemyAt(3, 2);
+            Run("w");   // the alarmed mops follows: a step to a cell next to the hero (1,2)
+            Assert.Equal(new Vector3(2, 0, 2), mops.OBJ.ToPosition);
+            Assert.Equal(2, Life);
+        }
     }
 }
