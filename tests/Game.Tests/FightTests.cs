@@ -29,7 +29,7 @@ namespace Game.Tests
         /// <summary>Loads a level as the menu does, then seeds Random so its enemies move the same way whatever ran before.</summary>
         void Load(string level)
         {
-            Start();
+            if (Host == null) Start();
             Run("call GameController.load_level " + level);
             UnityEngine.Random.InitState(1);
         }
@@ -167,6 +167,106 @@ namespace Game.Tests
             Run("w");   // the alarmed mops follows: a step to a cell next to the hero (1,2)
             Assert.Equal(new Vector3(2, 0, 2), mops.OBJ.ToPosition);
             Assert.Equal(2, Life);
+        }
+
+        [Fact]
+        public void AtZeroLifeTheDeadScreenComesAndRestartReloadsTheLevel()
+        {
+            Load("lvl_3");
+            // Hit once on landing; then, with one mops below and one beside, shooting the lower one lets the other hit.
+            Run("tab", "tap 3 1", "d", "a", "d", "w", "w", "d", "w", "w");
+            Assert.Equal(1, Life);
+            Run("tap 5 4");
+            Assert.Equal("dead_screen", Screen);
+            Assert.False(G.level.heroT);
+            Assert.Contains("analytics: fail_lvl_3", Out);
+            Assert.DoesNotContain("ad:", Out);
+            Run("press restart");
+            Assert.Equal("game_level", Screen);
+            Assert.Equal(new Vector3(1, 0, 1), HeroCell);
+            Assert.Equal(2, Life);
+            Assert.Equal(1, Item("jetpack").count);
+            Assert.Equal(3, G.level.ENES.Count);
+        }
+
+        [Fact]
+        public void EveryMaxCulldownthDeathShowsAnInterstitialFirstUnlessCheckpointsAreBought()
+        {
+            Load("lvl_3");
+            AdMobAds ads = Object.FindObjectOfType<AdMobAds>();
+            Run("call GameController.hero_dead");
+            Assert.Equal("dead_screen", Screen);
+            Assert.Equal(1, ads.show_culldown);
+            Assert.DoesNotContain("ad:", Out);
+            Run("press restart", "call GameController.hero_dead");
+            Assert.Contains("ad: interstitial", Out);
+            Run("wait 5");   // the closed ad opens the dead screen 3 frames later
+            Assert.Equal("dead_screen", Screen);
+            Assert.Equal(ads.max_culldown, ads.show_culldown);
+            GameController.Player.unlock_checkpoints = true;
+            Run("press restart", "call GameController.hero_dead", "press restart", "call GameController.hero_dead");
+            Assert.DoesNotContain("ad:", Out);
+            Assert.Equal("dead_screen", Screen);
+            Assert.Equal(ads.max_culldown, ads.show_culldown);
+        }
+
+        static check_point CheckpointAt(int x, int z)
+        {
+            Fobj f = G.get_Fobj(new Vector3(x, 0, z), null);
+            return f ? f.is_checkpoint : null;
+        }
+
+        const string ToLockedCheckpoint = "d d d w w w w w w w";   // lvl_3: over the open checkpoint (4,5) to the locked one (4,8)
+
+        [Fact]
+        public void CheckpointsSaveTheSpotAndAfterADeathTheLevelGoesOnFromThere()
+        {
+            Load("lvl_3");
+            Run(ToLockedCheckpoint.Split(' ').Take(7).ToArray());
+            Assert.Equal("game_level", Screen);   // the open one saved at once
+            Assert.True(GameController.Player.use_checkpoint);
+            Assert.Equal(new Vector3(4, 0, 5), GameController.Player.checkpoint);
+            Assert.Null(CheckpointAt(4, 5));
+            Run("w", "w", "w");
+            Assert.Equal("checkpoint_screen", Screen);
+            Assert.Contains("button 'checkpoint_coins' is not interactable", Run("press checkpoint_coins"));   // 0 coins
+            Run("press checkpoint_ad");
+            Assert.Equal("game_level", Screen);
+            Assert.Contains("analytics: ad_rewarded_checkpoint", Out);
+            Assert.Equal(new Vector3(4, 0, 8), GameController.Player.checkpoint);
+            Assert.Contains("PL_opened_checkpoints_level_0", File.ReadAllText(Path.Combine(Data, "PlayerPrefs.txt")));
+            Run("d");   // the spider shoots along row 8
+            Assert.Equal("dead_screen", Screen);
+            Run("press restart");
+            Assert.Equal(new Vector3(4, 0, 8), HeroCell);
+            Assert.Equal(2, Life);
+            Assert.Null(CheckpointAt(4, 8));
+            Assert.Null(CheckpointAt(4, 5));   // consumed with the one it was linked to
+            Assert.Equal("ene", ObjAt(3, 2).name);
+        }
+
+        [Fact]
+        public void ALockedCheckpointIsPaidWithCoinsAndStaysOpenOnTheNextVisit()
+        {
+            Start();
+            Run("call GameController.goto_main_menu", "press buy_coins", "press watch_ad", "press coins_back");
+            Assert.Equal(7, Coins);
+            Load("lvl_3");
+            Assert.False(CheckpointAt(4, 8).opened);
+            Run(ToLockedCheckpoint.Split(' '));
+            Assert.True(GameController.Interface.checkpoint_screen.coin.interactable);
+            Run("press checkpoint_coins");
+            Assert.Equal("game_level", Screen);
+            Assert.Equal(4, Coins);
+            Assert.Equal(new Vector3(4, 0, 8), GameController.Player.checkpoint);
+            Run("press pause", "press pause_restart");   // restart_level starts the level afresh
+            Assert.Equal(new Vector3(1, 0, 1), HeroCell);
+            Assert.False(GameController.Player.use_checkpoint);
+            Assert.True(CheckpointAt(4, 8).opened);
+            Assert.True(CheckpointAt(4, 8).open_mesh.activeSelf);
+            Start();   // a new run reads the opened checkpoint back
+            Run("call GameController.load_level lvl_3");
+            Assert.True(CheckpointAt(4, 8).opened);
         }
     }
 }
