@@ -170,6 +170,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEnemyAttacksAVictimInItsAimToo()
+        {
+            Load("lvl_3");
+            Run("d d d w w w w d d d w".Split(' '));   // the hero at (7,6) below the victim (7,9)
+            Enemy spider = G.level.ENES.First(e => e.name == "spider");
+            Assert.Equal("victim", spider.target.name);
+            Run("w");   // the spider, three cells left of the victim, shoots it
+            Assert.Contains("sound: jelly_attack", Out);
+            Assert.Empty(G.level.VICTIMS);
+            Assert.Contains(new Vector3(7, 0, 9), GameController.Player.dead_victims);
+            Assert.Equal(2, Life);
+        }
+
+        [Fact]
         public void AtZeroLifeTheDeadScreenComesAndRestartReloadsTheLevel()
         {
             Load("lvl_3");
