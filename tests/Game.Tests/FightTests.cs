@@ -241,15 +241,17 @@ namespace Game.Tests
             Assert.True(GameController.Player.use_checkpoint);
             Assert.Equal(new Vector3(4, 0, 5), GameController.Player.checkpoint);
             Assert.Null(CheckpointAt(4, 5));
-            Run("w", "w", "w");
+            Run("d d d w w a w s".Split(' '));   // the spider shoots the victim (7,9)
+            Run("tap 6 6", "tap 4 8", "a", "a", "a");   // a mops, the spider, then to (4,8)
             Assert.Equal("checkpoint_screen", Screen);
+            Assert.Empty(G.level.VICTIMS);
             Assert.Contains("button 'checkpoint_coins' is not interactable", Run("press checkpoint_coins"));   // 0 coins
             Run("press checkpoint_ad");
             Assert.Equal("game_level", Screen);
             Assert.Contains("analytics: ad_rewarded_checkpoint", Out);
             Assert.Equal(new Vector3(4, 0, 8), GameController.Player.checkpoint);
             Assert.Contains("PL_opened_checkpoints_level_0", File.ReadAllText(Path.Combine(Data, "PlayerPrefs.txt")));
-            Run("d");   // the spider shoots along row 8
+            Run("s", "s");
             Assert.Equal("dead_screen", Screen);
             Run("press restart");
             Assert.Equal(new Vector3(4, 0, 8), HeroCell);
@@ -257,6 +259,8 @@ namespace Game.Tests
             Assert.Null(CheckpointAt(4, 8));
             Assert.Null(CheckpointAt(4, 5));   // consumed with the one it was linked to
             Assert.Equal("ene", ObjAt(3, 2).name);
+            Assert.Empty(G.level.VICTIMS);   // dead when the checkpoint was taken: dead again
+            Assert.Equal(3, G.level.ENES.Count);
         }
 
         [Fact]
