@@ -313,8 +313,9 @@ public static class UiBuilder
         Button unlock = Btn("dead_unlock_cp", p, 0, 20);
         On(unlock.onClick, ui, "show_group", "purchase_noADS");
         ui.ds_unlock_cp = unlock.gameObject;
-        // load_level("") reloads the current level and keeps a set checkpoint (restart_level clears it).
-        On(Btn("restart", p, -80, -100).onClick, typeof(GameController), "load_level", "");
+        On(Btn("restart", p, -80, -100).onClick, typeof(GameController), "restart_level");
+        // load_level("") reloads the current level and goes on from a set checkpoint (restart_level clears it).
+        On(Btn("continue", p, 0, -100).onClick, typeof(GameController), "load_level", "");
         On(Btn("menu", p, 80, -100).onClick, typeof(GameController), "goto_main_menu");
     }
 

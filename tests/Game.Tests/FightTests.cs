@@ -253,7 +253,7 @@ namespace Game.Tests
             Assert.Contains("PL_opened_checkpoints_level_0", File.ReadAllText(Path.Combine(Data, "PlayerPrefs.txt")));
             Run("s", "s");
             Assert.Equal("dead_screen", Screen);
-            Run("press restart");
+            Run("press continue");
             Assert.Equal(new Vector3(4, 0, 8), HeroCell);
             Assert.Equal(2, Life);
             Assert.Null(CheckpointAt(4, 8));
