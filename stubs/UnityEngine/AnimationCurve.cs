@@ -37,19 +37,6 @@ namespace UnityEngine
             Array.Sort(this.keys, (p, q) => p.time.CompareTo(q.time));
         }
 
-        /// <summary>A straight line from (timeStart, valueStart) to (timeEnd, valueEnd).</summary>
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        /// <summary>From (timeStart, valueStart) to (timeEnd, valueEnd), flat at both ends.</summary>
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
-
         public float Evaluate(float time)
         {
             if (keys == null || keys.Length == 0) return 0f;

@@ -74,8 +74,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Transform transform { get; internal set; }
-        public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
     }
 
@@ -101,7 +99,7 @@ namespace UnityEngine
                 if (distance < 0) distance = along;
                 if (distance < 0 || distance > maxDistance || (found && distance >= hit.distance)) continue;
                 found = true;
-                hit = new RaycastHit { transform = s.transform, collider = s, point = ray.origin + ray.direction * distance, distance = distance };
+                hit = new RaycastHit { transform = s.transform, distance = distance };
             }
             return found;
         }

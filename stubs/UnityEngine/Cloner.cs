@@ -52,7 +52,7 @@ namespace UnityEngine
             if (source.transform is RectTransform rect)
             {
                 copy.components.Remove(copy.transform);
-                var newRect = new RectTransform { owner = copy, sizeDelta = rect.sizeDelta };
+                var newRect = new RectTransform { owner = copy };
                 copy.components.Insert(0, newRect);
                 typeof(GameObject).GetField("ownTransform", Fields).SetValue(copy, newRect);
             }

@@ -21,11 +21,9 @@ namespace UnityEngine
         static int suspended;
 
         public static readonly List<string> Happenings = new List<string>();
-        public static readonly List<string> Errors = new List<string>();
-        public static readonly List<Scene> LoadedScenes = new List<Scene>();
+        static readonly List<Scene> LoadedScenes = new List<Scene>();
         public static string DataPath { get; private set; } = ".";
         public static bool QuitRequested { get; set; }
-        public static int FrameCount { get; private set; }
         public static int PendingSceneOps { get { return sceneOps.Count; } }
 
         /// <summary>A fresh engine: no objects, scenes or happenings; PlayerPrefs read from dataDir.</summary>
@@ -42,12 +40,10 @@ namespace UnityEngine
             sceneOps.Clear();
             LoadedScenes.Clear();
             Happenings.Clear();
-            Errors.Clear();
             pendingWake = null;
             building = default(Scene);
             activeScene = default(Scene);
             suspended = 0;
-            FrameCount = 0;
             QuitRequested = false;
             DataPath = System.IO.Path.GetFullPath(dataDir);
             System.IO.Directory.CreateDirectory(DataPath);
@@ -79,7 +75,6 @@ namespace UnityEngine
 
         internal static void Error(string text)
         {
-            Errors.Add(text);
             Happenings.Add("error: " + text);
         }
 
@@ -182,7 +177,6 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, Update, LateUpdate, OnGUI, then the deferred destroys and scene loads.</summary>
         public static void Frame()
         {
-            FrameCount++;
             Time.Advance();
             var behaviours = new List<Behaviour>();
             foreach (GameObject go in objects.ToArray())

@@ -95,9 +95,6 @@ namespace UnityEngine
 
         public static void SetGlobalFloat(string name, float value) { globalFloats[name] = value; }
 
-        /// <summary>The value last given to SetGlobalFloat, 0 if none.</summary>
-        public static float GetGlobalFloat(string name) { float v; return globalFloats.TryGetValue(name, out v) ? v : 0f; }
-
         internal static void Reset() { globalFloats.Clear(); }
     }
 

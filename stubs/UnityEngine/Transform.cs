@@ -38,18 +38,7 @@ namespace UnityEngine
 
         public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
 
-        public int childCount { get { return children.Count; } }
-
         public Transform GetChild(int index) { return children[index]; }
-
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform == null) return;
-            parentTransform.children.Remove(this);
-            parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
-        }
 
         public Transform Find(string childName)
         {
@@ -101,15 +90,9 @@ namespace UnityEngine
             Vector3 p = Quaternion.Inverse(rotation) * (point - position);
             return new Vector3(s.x == 0 ? 0 : p.x / s.x, s.y == 0 ? 0 : p.y / s.y, s.z == 0 ? 0 : p.z / s.z);
         }
-
-        public void Translate(Vector3 translation) { position += rotation * translation; }
-
-        public void Rotate(Vector3 eulers) { localRot = localRot * Quaternion.Euler(eulers); }
     }
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta;
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
     }
 }
