@@ -70,7 +70,7 @@ namespace Host
             {
                 said = "error: " + (e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e).Message;
             }
-            return Report(said);
+            return Engine.QuitRequested ? said : Report(said);
         }
 
         string Execute(string[] words)
