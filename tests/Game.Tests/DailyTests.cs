@@ -62,7 +62,7 @@ namespace Game.Tests
             Run("set player.cur_level " + (after + 1), "press settings", "press settings_back");
             Assert.Equal("daily_unlocked", Screen);
             Assert.True(GameController.Player.daily_open);
-            Assert.Contains("daily_open\t1", File.ReadAllText(Path.Combine(Data, "PlayerPrefs.txt")));
+            Assert.Contains("daily_open\t1", Prefs);
             Run("press daily_ok");
             Assert.Contains("daily", Buttons(Out));
             Assert.DoesNotContain("daily_locked", Buttons(Out));

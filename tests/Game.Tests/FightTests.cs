@@ -250,7 +250,7 @@ namespace Game.Tests
             Assert.Equal("game_level", Screen);
             Assert.Contains("analytics: ad_rewarded_checkpoint", Out);
             Assert.Equal(new Vector3(4, 0, 8), GameController.Player.checkpoint);
-            Assert.Contains("PL_opened_checkpoints_level_0", File.ReadAllText(Path.Combine(Data, "PlayerPrefs.txt")));
+            Assert.Contains("PL_opened_checkpoints_level_0", Prefs);
             Run("s", "s");
             Assert.Equal("dead_screen", Screen);
             Run("press continue");

@@ -242,7 +242,7 @@ namespace Game.Tests
             Assert.Contains("sound: copter_turn_up", Out);
             Assert.Contains("analytics: fin_lvl_1", Out);
             Assert.Equal("main_menu", Screen);
-            Assert.Contains("PL_saved_npc_count_0\t1", File.ReadAllText(Path.Combine(Data, "PlayerPrefs.txt")));
+            Assert.Contains("PL_saved_npc_count_0\t1", Prefs);
         }
 
         [Fact]

@@ -11,15 +11,6 @@ namespace Game.Tests
     {
         static GameUi Ui { get { return GameController.Interface; } }
         static player Pl { get { return GameController.Player; } }
-        string Prefs { get { return File.ReadAllText(Path.Combine(Data, "PlayerPrefs.txt")); } }
-
-        /// <summary>A data folder started once: the game opens on the main menu.</summary>
-        void Menu()
-        {
-            Start();
-            Run("quit");
-            Start();
-        }
 
         /// <summary>The first start plays lvl_1; its outro (the trigger by the copter) reports it and ends on the menu.</summary>
         void Level1Outro()
@@ -73,7 +64,7 @@ namespace Game.Tests
         [Fact]
         public void LevelButtonsNumberAcrossGroupsAndFinishingCountsThere()
         {
-            Menu();
+            StartAtMenu();
             SetLevel(6);
             // lvl_6 needs a rescued victim: its button shows the lock and opens the laboratory
             GameUi._level_UI sixth = Ui.level_UI[5];
@@ -126,7 +117,7 @@ namespace Game.Tests
         [Fact]
         public void HeroShopBuysForCoinsAndTheNextLevelWearsTheHero()
         {
-            Menu();
+            StartAtMenu();
             Run("press heroes", "press next_hero");
             Assert.Equal(1, Ui.NUI_select_hero.cur_shown);
             Assert.Contains("MEDIC", Ui.NUI_select_hero.name.text);
@@ -155,7 +146,7 @@ namespace Game.Tests
         [Fact]
         public void HeroShopWrapsAroundAndFollowsTheJoystick()
         {
-            Menu();
+            StartAtMenu();
             Run("press heroes", "press prev_hero");
             int last = GameController.GAME.CHARS.Length - 1;
             Assert.Equal(last, Ui.NUI_select_hero.cur_shown);
@@ -179,7 +170,7 @@ namespace Game.Tests
         [Fact]
         public void FinishScreenOffersAHeroAndOpensTheShopOnIt()
         {
-            Menu();
+            StartAtMenu();
             // fin_level, as the lift ends a level (after the lift the evacuation event holds the queue for 900 frames)
             Run("set player.cur_level 4", "press 1", "call GameController.fin_level");
             Assert.Equal("fin_level_screen", Screen);
@@ -195,7 +186,7 @@ namespace Game.Tests
         [Fact]
         public void SettingsSwitchAndAreSavedAndAppliedInTheLevel()
         {
-            Menu();
+            StartAtMenu();
             Run("press settings", "press sound", "press music", "press dpad_control", "press flip_controls", "press lock_orientation");
             Assert.False(Pl.enable_sound || Pl.enable_music);
             Assert.True(Ui.sets_screen.sound_off.activeSelf && Ui.sets_screen.music_off.activeSelf);
@@ -248,7 +239,7 @@ namespace Game.Tests
         [Fact]
         public void PauseShowsTheLevelAndEscapeAsksBeforeQuitting()
         {
-            Menu();
+            StartAtMenu();
             Run("press 1", "press pause");
             Assert.Equal("pause", Screen);
             Assert.Equal("LVL 1", Ui.pause_lvl_txt.text);
@@ -268,7 +259,7 @@ namespace Game.Tests
         [Fact]
         public void ScreenHistoryKeepsTheLastTen()
         {
-            Menu();
+            StartAtMenu();
             string[] screens = { "settings", "select_hero", "add_coin_screen", "laboratory" };
             for (int i = 0; i < 12; i++) Run("call GameUi.show_group " + screens[i % 4]);
             Assert.Equal(10, Ui.history.Count);

@@ -21,6 +21,17 @@ namespace Game.Tests
             return Out = Host.Start();
         }
 
+        /// <summary>A data folder started once: the game opens on the main menu.</summary>
+        protected void StartAtMenu()
+        {
+            Start();
+            Run("quit");
+            Start();
+        }
+
+        /// <summary>The saved PlayerPrefs file as text.</summary>
+        protected string Prefs { get { return File.ReadAllText(Path.Combine(Data, "PlayerPrefs.txt")); } }
+
         protected string Run(params string[] commands)
         {
             foreach (string c in commands) Out = Host.Run(c);

@@ -153,7 +153,7 @@ namespace Game.Tests
             Run("call GameUi._confirm 1", "press fin_menu");
             Assert.Equal("main_menu", Screen);
             Run("quit");
-            string prefs = File.ReadAllText(Path.Combine(Data, "PlayerPrefs.txt"));
+            string prefs = Prefs;
             foreach (string key in new[] { "cur_level\t2", "coins\t1", "PL_opened_coins_level_0\tlvl_1", "PL_opened_coins_pos_0\t3_0_5",
                 "PL_saved_npc_level_0\tlvl_1", "PL_saved_npc_count_0\t1", "victim_opened_LG=0_L=0\t1", "coin_max_LG=0_L=0\t1",
                 "total\t" + (GameController.EncodeId(1) * 5 + 133) })
@@ -233,7 +233,7 @@ namespace Game.Tests
             Assert.Equal(1, Player.saved_lvl_coins);
             var got = Player.opened_coins.Single();
             Assert.Equal(("lvl_2", Cell(1, 8)), (got.level, got.pos));
-            Assert.Contains("PL_opened_coins_pos_0\t1_0_8", File.ReadAllText(Path.Combine(Data, "PlayerPrefs.txt")));
+            Assert.Contains("PL_opened_coins_pos_0\t1_0_8", Prefs);
         }
 
         [Fact]

@@ -13,13 +13,6 @@ namespace Game.Tests
         // lvl_4: the battery lights the fire at (3,5) and the hero walks into it.
         static readonly string[] Burn = { "w", "w", "w", "d", "d", "w" };
 
-        void StartAtMenu()
-        {
-            Start();
-            Run("quit");
-            Start();
-        }
-
         // The test's own completed sale: the store's product handed to the listener as a finished purchase.
         static void Sell(string name)
         {
@@ -29,7 +22,6 @@ namespace Game.Tests
 
         static bool Waiting { get { return GameController.Interface.post.wait.activeSelf; } }
 
-        string Prefs { get { return File.ReadAllText(Path.Combine(Data, "PlayerPrefs.txt")); } }
 
         [Fact]
         public void ShopPurchaseFailsUnpaidUntilATestCompletesIt()
