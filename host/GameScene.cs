@@ -1,8 +1,6 @@
 // Scenes "GAME" and "loading" built in code, holding the objects and Inspector values the Unity scenes hold.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;

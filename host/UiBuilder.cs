@@ -8,7 +8,6 @@ using UnityEngine.UI;
 public static class UiBuilder
 {
     static GameUi ui;
-    static UiWiring wiring;
     static Transform groupsRoot;
 
     static readonly Color Dark = new Color(0f, 0f, 0f, 0.6f), Plate = new Color(0.2f, 0.45f, 0.8f, 1f), Gold = new Color(0.85f, 0.6f, 0.15f, 1f);
@@ -17,8 +16,7 @@ public static class UiBuilder
     public static GameUi Build(GameObject go)
     {
         ui = go.AddComponent<GameUi>();
-        wiring = go.AddComponent<UiWiring>();
-        wiring.ui = ui;
+        go.AddComponent<UiWiring>().ui = ui;
         Transform canvas = Obj("canvas", go.transform).transform;
         ui.screen_holder = Img("screen_holder", canvas, Dark).gameObject;
         groupsRoot = ui.nui_groups_root = Obj("nui_groups", canvas).transform;
@@ -103,10 +101,10 @@ public static class UiBuilder
         return icons;
     }
 
-    /// <summary>A persistent call: target is a scene Object, or a type whose object UiWiring finds once the scene exists.</summary>
+    /// <summary>A persistent call: target is a scene Object, or the type of one that GameScene built before the UI.</summary>
     static void On(UnityEvent e, object target, string method, object arg = null)
     {
-        if (target is Type t) { wiring.later.Add((e, t, method, arg)); return; }
+        if (target is Type t) target = UnityEngine.Object.FindObjectOfType(t);
         if (arg == null) e.AddPersistentListener((UnityEngine.Object)target, method);
         else e.AddPersistentListener((UnityEngine.Object)target, method, arg);
     }
@@ -444,7 +442,7 @@ public static class UiBuilder
         Transform p = Popup("purchase_noADS", q => { }, "start_unlock_CP_screen");
         var u = ui.unlock_CP_screen = new GameUi._unlock_CP_screen();
         Button buy = Btn("buy_unlock_cp", p, 0, 20);
-        On(buy.onClick, typeof(Purchaser), "Purchase", UiWiring.UnlockProduct);
+        On(buy.onClick, typeof(Purchaser), "Purchase", "unlock_checkpoints");
         u.cost_text = Txt("unlock_cp_cost", buy.transform);
         Button restore = Btn("restore", p, 0, -60);
         On(restore.onClick, typeof(Purchaser), "RestorePurchases");
@@ -574,35 +572,10 @@ public static class UiBuilder
     }
 }
 
-/// <summary>
-/// The Inspector links from the UI to the scene's other objects (GameController, player, events, DPadInput, joystick,
-/// links, Purchaser, my_UnityAds, debug, make_screenshot), made once every object of the scene exists, whatever the
-/// order the scene created them in; and names the calendar cells after the day they show.
-/// </summary>
+/// <summary>Names the calendar's day cells after the day they show (day_13), so that `press day_13` finds one.</summary>
 public class UiWiring : MonoBehaviour
 {
-    public const string UnlockProduct = "\u0001products[0]";
-
     internal GameUi ui;
-    internal readonly List<(UnityEvent evt, Type type, string method, object arg)> later = new List<(UnityEvent, Type, string, object)>();
-
-    void Awake()
-    {
-        foreach (var (evt, type, method, arg) in later)
-        {
-            UnityEngine.Object target = FindObjectOfType(type);
-            if (!target) { Engine.Report("ui", "no " + type.Name + " in the scene for " + method); continue; }
-            object a = arg;
-            if (UnlockProduct.Equals(a))
-            {
-                Purchaser iap = (Purchaser)target;
-                a = iap.products != null && iap.products.Length > 0 ? iap.products[0].name : "unlock_checkpoints";
-            }
-            if (a == null) evt.AddPersistentListener(target, method);
-            else evt.AddPersistentListener(target, method, a);
-        }
-        later.Clear();
-    }
 
     void LateUpdate()
     {

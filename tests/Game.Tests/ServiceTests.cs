@@ -22,7 +22,6 @@ namespace Game.Tests
 
         static bool Waiting { get { return GameController.Interface.post.wait.activeSelf; } }
 
-
         [Fact]
         public void ShopPurchaseFailsUnpaidUntilATestCompletesIt()
         {
