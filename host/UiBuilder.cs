@@ -499,10 +499,8 @@ public static class UiBuilder
         On(Btn("reset_game", p, -150, -220).onClick, typeof(player), "reset_game");
         On(Btn("settings_back", p, -300, 220).onClick, ui, "previous_group");
 
-        // debug panel
+        // debug panel; the checkpoint unlock is the store's alone, so debug.switch_unlock_CP has no button here
         Transform dbg = Obj("debug_panel", p, 300, 0).transform;
-        Button cp = Btn("debug_unlock_cp", dbg, 0, 60);
-        On(cp.onClick, typeof(debug), "switch_unlock_CP", cp.GetComponent<Image>());
         On(Btn("debug_screen", dbg, 0, 0).onClick, typeof(debug), "set_debug_screen");
         On(Btn("screenshot", dbg, 0, -60).onClick, typeof(make_screenshot), "TakeHiResShot");
     }

@@ -217,7 +217,7 @@ namespace Game.Tests
             Run("wait 5");   // the closed ad opens the dead screen 3 frames later
             Assert.Equal("dead_screen", Screen);
             Assert.Equal(ads.max_culldown, ads.show_culldown);
-            GameController.Player.unlock_checkpoints = true;
+            Sell("unlock_checkpoints");
             Run("press restart", "call GameController.hero_dead", "press restart", "call GameController.hero_dead");
             Assert.DoesNotContain("ad:", Out);
             Assert.Equal("dead_screen", Screen);

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using Host;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -36,6 +37,13 @@ namespace Game.Tests
         {
             foreach (string c in commands) Out = Host.Run(c);
             return Out;
+        }
+
+        // The test's own completed sale: the store's product handed to the listener as a finished purchase.
+        protected static void Sell(string name)
+        {
+            Product p = UnityPurchasing.controller.products.WithID("com.example.rescue." + name);
+            GameController.Purchaser.ProcessPurchase(new PurchaseEventArgs(p));
         }
 
         protected static Vector3 HeroCell { get { return GameController.GAME.level.heroT.position; } }

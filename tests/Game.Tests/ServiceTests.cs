@@ -13,13 +13,6 @@ namespace Game.Tests
         // lvl_4: the battery lights the fire at (3,5) and the hero walks into it.
         static readonly string[] Burn = { "w", "w", "w", "d", "d", "w" };
 
-        // The test's own completed sale: the store's product handed to the listener as a finished purchase.
-        static void Sell(string name)
-        {
-            Product p = UnityPurchasing.controller.products.WithID("com.example.rescue." + name);
-            GameController.Purchaser.ProcessPurchase(new PurchaseEventArgs(p));
-        }
-
         static bool Waiting { get { return GameController.Interface.post.wait.activeSelf; } }
 
         [Fact]
@@ -172,7 +165,7 @@ namespace Game.Tests
             Assert.Equal("fin_level_screen", Screen);
             Assert.Equal(2, GameController.AdMob.show_culldown);
 
-            GameController.Player.unlock_checkpoints = true; // the test's own unlock, as a completed purchase does
+            Sell("unlock_checkpoints");
             Run("call GameUi.show_group game_level", "call player.check_rate_before_fin_screen",
                 "call GameUi.show_group game_level", "call player.check_rate_before_fin_screen");
             Assert.DoesNotContain("ad: interstitial", Out);

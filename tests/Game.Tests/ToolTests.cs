@@ -88,21 +88,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PrintDbgStacksNewestFirstAndTheDebugButtonFlipsUnlockedCheckpoints()
+        public void PrintDbgStacksNewestFirstAndTheUnlockSwitchHasNoButton()
         {
             Start();
             Run("call debug.print_dbg one", "call debug.print_dbg two");
             Assert.Equal("two\n one\n ", One<debug>().TXT.text);
 
-            Run("call GameController.goto_main_menu", "press settings");
+            Run("call GameController.goto_main_menu", "press settings", "press debug_unlock_cp");
+            Assert.Contains("no button 'debug_unlock_cp' on screen", Out);
             Assert.Contains(" unlock_checkpoints ", Out);
-            Run("press debug_unlock_cp");
+            Assert.False(GameController.Player.unlock_checkpoints);
+            // The switch itself stays in debug; only a test's own call reaches it.
+            Image image = new GameObject("flag").AddComponent<Image>();
+            One<debug>().switch_unlock_CP(image);
             Assert.True(GameController.Player.unlock_checkpoints);
-            Image image = UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == "debug_unlock_cp").GetComponent<Image>();
             Assert.Equal(Color.green, image.color);
             Run("press settings_back", "press settings");
             Assert.DoesNotContain(" unlock_checkpoints ", Out);
-            Run("press debug_unlock_cp");
+            One<debug>().switch_unlock_CP(image);
             Assert.False(GameController.Player.unlock_checkpoints);
             Assert.Equal(Color.red, image.color);
         }
