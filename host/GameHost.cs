@@ -272,6 +272,9 @@ namespace Host
             if (Pending("prepare_level_request") || Pending("first_end_phase")) return false;
             // A screen asked for with GameUi.delay_show_group opens a few frames later (after an interstitial ad).
             if (GameController.Interface && (int)typeof(GameUi).GetField("delay_show_group_int", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameController.Interface) > 0) return false;
+            // A cutscene plays its scenes on until one waits for the player's tap (its hand shown).
+            cutscene intro = UnityEngine.Object.FindObjectOfType<cutscene>();
+            if (intro && !GameController.Interface.cutscene_hend.activeSelf) return false;
             // In a cinematic the game starts its own turns until it ends (or the hero is gone).
             if (GameController.GAME.level.cinematic_mod && GameController.GAME.level.heroT) return false;
             Transform hero = GameController.GAME.level.heroT;
@@ -313,6 +316,11 @@ namespace Host
                 + "   coins: " + GameController.decod(GameController.Player.coins));
             var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name);
             sb.AppendLine("buttons: " + string.Join(" ", buttons));
+            cutscene intro = UnityEngine.Object.FindObjectOfType<cutscene>();
+            if (intro) sb.AppendLine("cutscene: scene " + (intro.cur_scene + 1) + " of " + intro.scenes.Count
+                + (GameController.Interface.cutscene_hend.activeSelf ? ", waiting for a tap" : ""));
+            var hints = UnityEngine.Object.FindObjectsOfType<tutor>().Select(t => t.name).ToArray();
+            if (hints.Length > 0) sb.AppendLine("hints: " + string.Join(" ", hints));
             var queue = GameController.Events.EventQueue;
             if (queue != null && queue.Count > 0)
                 sb.AppendLine("queue: " + queue[0].name + " (" + queue.Count + " queued)");

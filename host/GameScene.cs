@@ -433,7 +433,7 @@ public static class GameScene
 
     // Level names in groups of six (of the code's 25 slots): lvl_1..lvl_6 in SECTOR 1, lvl_7 in SECTOR 2 (numbering
     // across groups), then an in_developing group so the group arrows can be tried. The last level of the first
-    // group needs 1 rescued victim (laboratory), level 2 asks for a rating.
+    // group needs every victim of the levels before it (laboratory), level 2 asks for a rating.
     static GameController._levels_group[] LevelGroups(string[] names)
     {
         const int perGroup = 6;
@@ -446,7 +446,7 @@ public static class GameScene
         }
         var first = groups[0];
         int count = Math.Min(names.Length, perGroup);
-        if (count >= 3) first.victim_block[count - 1] = 1;
+        if (count >= 3) first.victim_block[count - 1] = Levels.VictimsBeforeBoss;
         if (count >= 3) first.rate_ask[1] = true;
         var dev = Group("SOON", colors[2]);
         dev.in_developing = true;

@@ -6,6 +6,9 @@ public static class Levels
 {
     public static string[] Names = { "lvl_1", "lvl_2", "lvl_3", "lvl_4", "lvl_5", "lvl_6", "lvl_7" };
 
+    /// <summary>The victims that lvl_1 to lvl_5 hold together (1 + 2 + 1 + 1 + 1): lvl_6 is locked until all are saved.</summary>
+    public const int VictimsBeforeBoss = 6;
+
     // Object layer: one char a cell; the top row is the highest z, the column is x. 'w' is boss1's body (its children).
     static readonly Dictionary<char, string> Objects = new Dictionary<char, string>
     {
@@ -118,7 +121,8 @@ public static class Levels
         }
     }
 
-    // lvl_1: the first steps. Tutor hand on the first cell, off after one step; find the victim, then either
+    // lvl_1: the first steps. The intro cutscene on the first cell (it ends in EV_level_01_start and the move hint),
+    // the hint off after one step; find the victim, then either
     // walk to the evacuation point or to the trigger beside the copter (level-one outro). The copter stands on
     // 2x2 cells: itself at the lower left, dummies on the other three.
     static void Lvl1()
@@ -137,19 +141,20 @@ public static class Levels
             ".....t...",   // z4  (5,4) level-one outro
             ".........",
             ".t.......",   // z2  (1,2) child of (2,1)
-            ".tt....E.",   // z1  (1,1) tutor on, (2,1) tutor off, evacuation (7,1)
+            ".tt....E.",   // z1  (1,1) intro cutscene, (2,1) tutor off, evacuation (7,1)
             ".........",
         });
         l.Items(false, false, false);
         l.At<Fobj>(7, 1).Targets.Add(l.Go<victim>(2, 3));
-        l.On(1, 1, "enable_tutor_move", true);
+        l.On(1, 1, "show_group", "cutscene_01");
         l.Child(l.On(2, 1, "enable_tutor_move", false), 1, 2);
         l.On(5, 4, "add_EV_level_01_end");
     }
 
     // lvl_2: the items. Shotgun, grenade and jetpack start disabled and are picked up (with tutor hints);
     // power-up, health (blocks at full life), barrel and box to shoot, a door, a hole pocket reached by jetpack
-    // (a second jetpack inside to jump back), two victims for the evacuation point.
+    // (a second jetpack inside to jump back), two victims: the evacuation point waits for the first (7,3); the one
+    // beyond the door (6,8) may be left behind.
     static void Lvl2()
     {
         var l = new Layout(1, new[] {
@@ -177,7 +182,6 @@ public static class Levels
         });
         l.Items(false, false, false);
         Fobj evac = l.At<Fobj>(8, 8);
-        evac.Targets.Add(l.Go<victim>(6, 8));
         evac.Targets.Add(l.Go<victim>(7, 3));
         l.On(2, 1, "enable_tutor_attack", true);
         l.On(2, 2, "enable_tutor_grenade");

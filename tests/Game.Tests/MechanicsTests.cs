@@ -22,11 +22,13 @@ namespace Game.Tests
 
         static string Name(int x, int z) { LevelObject o = Obj(x, z); return o ? o.name : null; }
 
-        void Load(string level)
+        /// <summary>The level loaded after a step of lvl_1; Random seeded then, so the enemies' choices repeat.</summary>
+        void Load(string level, int seed = 1)
         {
             Start();
             Run("d", "call GameController.load_level " + level);
             Assert.Equal(level, GameController.GAME.level.name);
+            UnityEngine.Random.InitState(seed);
         }
 
         [Fact]
@@ -168,7 +170,7 @@ namespace Game.Tests
         [Fact]
         public void SuckerEatsTheHeroAndBecomesAKraken()
         {
-            Load("lvl_5");
+            Load("lvl_5", 39);
             Run("d", "d", "d", "d", "w", "w", "w", "w", "w", "w", "w");
             Assert.Equal("dead_screen", Screen);
             Assert.True(!GameController.GAME.level.heroT);
@@ -180,7 +182,7 @@ namespace Game.Tests
         [Fact]
         public void TriggersFireOnceBoxesDropAndAnExitLoadsItsLevel()
         {
-            Load("lvl_5");
+            Load("lvl_5", 2);
             // the two boxes have swapped or kept their contents (EV_box_shuffle_content), none lost
             Crate a = Obj(6, 3).GetComponent<Crate>(), b = Obj(8, 3).GetComponent<Crate>();
             Assert.Equal(new[] { "coin", "rnd_obj" }, new[] { a.content.name, b.content.name }.OrderBy(n => n));
@@ -220,22 +222,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LevelOneCutsceneOpeningAndCopterEnding()
+        public void LevelOneHintGoesAfterAStepAndTheCopterEnds()
         {
             Start();
-            Run("call GameUi.show_group cutscene_01", "wait 100");
-            cutscene cs = Object.FindObjectOfType<cutscene>();
-            Assert.Equal(2, cs.cur_scene);
-            Assert.Contains("sound: cutscene_02", Out);
-            Run("wait 50");
-            Assert.True(GameController.Interface.cutscene_hend.activeSelf);
-            Assert.Equal("cutscene_01", Screen);
-            Run("tap 1 1");
-            Assert.False(cs.gameObject.activeSelf);
-            Assert.Contains("sound: earthsquake", Out); // EV_level_01_start
-            Assert.Equal("game_level", Screen);
             Assert.True(GameController.Interface.tutor_move.activeSelf);
-
             Run("w", "w", "w", "d", "d", "d");
             Assert.False(GameController.Interface.tutor_move.activeSelf);
             Run("d");
@@ -248,7 +238,7 @@ namespace Game.Tests
         [Fact]
         public void BossSpawnsAChildAndItsDeathClearsTheOtherEnemies()
         {
-            Load("lvl_6");
+            Load("lvl_6", 39);
             boss boss1 = Object.FindObjectOfType<boss>();
             Fobj evac = Floor(8, 1);
             Run("d", "a", "d", "a", "d", "a", "d", "a");

@@ -66,12 +66,12 @@ namespace Game.Tests
         {
             StartAtMenu();
             SetLevel(6);
-            // lvl_6 needs a rescued victim: its button shows the lock and opens the laboratory
+            // lvl_6 needs every victim of lvl_1 to lvl_5: its button shows the lock and opens the laboratory
             GameUi._level_UI sixth = Ui.level_UI[5];
             Assert.Equal("6", sixth.BTN.name);
             Assert.True(sixth.block.activeSelf);
             Assert.False(sixth.lableTXT.gameObject.activeSelf);
-            Assert.Equal("0/1", sixth.block.transform.GetChild(1).GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("0/6", sixth.block.transform.GetChild(1).GetComponent<UnityEngine.UI.Text>().text);
             Run("press 6");
             Assert.Equal("laboratory", Screen);
             // back on the menu, past daily_open_after_level, the daily opens first
@@ -89,6 +89,27 @@ namespace Game.Tests
             // a replay does not advance
             Run("press 7", "w", "s", "d", "d", "d", "d");
             Assert.Equal(8, Pl.cur_level);
+        }
+
+        [Fact]
+        public void LevelSixOpensOnlyWhenEveryVictimBeforeItIsSaved()
+        {
+            StartAtMenu();
+            foreach (string level in new[] { "lvl_1", "lvl_3", "lvl_4", "lvl_5" })   // finished with their one victim
+                Pl.saved_npc.Add(new player._global_progress { level = level, count = 1 });
+            SetLevel(6);
+            // lvl_2 evacuated with the victim (7,3) only; the one beyond the door (6,8) is left behind
+            Run("press 2");
+            Run("d w d d d d w w a a w w d d d d w w".Split(' '));
+            Run("press evacuate", "press rate_later", "press fin_menu", "press daily_ok", "press 6");
+            Assert.Equal("laboratory", Screen);
+            Assert.Equal("5/6", Ui.LABscreen.lvl_block_count.text);
+            // again with both victims: the lock is met
+            Run("press lab_back", "press 2");
+            Run("d w d d d d w w a a w w w d d d d w".Split(' '));
+            Run("press evacuate", "press fin_menu", "press 6");
+            Assert.Equal("game_level", Screen);
+            Assert.Equal("lvl_6", GameController.GAME.level.name);
         }
 
         [Fact]
@@ -203,7 +224,7 @@ namespace Game.Tests
             Assert.Equal(2, Pl.hold_orientation);
             Run("press heroes");
             Assert.DoesNotContain("sound:", Out);
-            Run("press hero_back", "press 1", "wait 30");
+            Run("press hero_back", "press 1", "tap 1 1", "wait 30");
             Assert.Equal(0f, GameController.GAME.audio.ambient.volume);
             Assert.True(Ui.game_level.D_pad.activeSelf);
             Assert.False(Ui.game_level.swiper.activeSelf);
@@ -226,7 +247,7 @@ namespace Game.Tests
                 iap.ProcessPurchase(new PurchaseEventArgs(UnityPurchasing.controller.products.WithID(iap.products[i].ID)));
             Assert.True(Pl.unlock_checkpoints && GameController.GAME.CHARS[2].opened);
             Run("press settings", "press reset_game");
-            Assert.Equal("game_level", Screen);
+            Assert.Equal("cutscene_01", Screen);
             Assert.Equal("lvl_1", GameController.GAME.level.name);
             Assert.Equal(1, Pl.cur_level);
             Assert.Empty(Pl.saved_npc);
@@ -240,7 +261,7 @@ namespace Game.Tests
         public void PauseShowsTheLevelAndEscapeAsksBeforeQuitting()
         {
             StartAtMenu();
-            Run("press 1", "press pause");
+            Run("press 1", "tap 1 1", "press pause");
             Assert.Equal("pause", Screen);
             Assert.Equal("LVL 1", Ui.pause_lvl_txt.text);
             Run("press pause_settings", "press settings_back");

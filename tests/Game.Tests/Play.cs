@@ -16,10 +16,12 @@ namespace Game.Tests
         protected GameHost Host;
         protected string Out;
 
+        /// <summary>Started as Program starts it; on a fresh folder lvl_1's intro is tapped through to the level.</summary>
         protected string Start()
         {
             Host = new GameHost(Data, 1);
-            return Out = Host.Start();
+            Out = Host.Start();
+            return Screen == "cutscene_01" ? Run("tap 1 1") : Out;
         }
 
         /// <summary>A data folder started once: the game opens on the main menu.</summary>

@@ -241,13 +241,12 @@ namespace Game.Tests
         {
             Start();
             Run("call GameController.load_level lvl_2");
-            Keys("dwdddd"); // the victim (7,3) finds the hero at (6,2)
+            Assert.False(Evacuation.gameObject.activeSelf);
+            Keys("dwdddd"); // the victim (7,3) finds the hero at (6,2): the evacuation point's one target
             Assert.Single(Hero.victims);
-            Assert.False(Evacuation.gameObject.activeSelf); // one of its two victims
-            Assert.Single(Evacuation.Targets);
+            Assert.True(Evacuation.gameObject.activeSelf);
             Keys("wwaawwwd"); // through the door; the victim (6,8) finds the hero at (5,7)
             Assert.Equal(2, Hero.victims.Count);
-            Assert.True(Evacuation.gameObject.activeSelf);
             LevelObject first = Hero.victims[0], second = Hero.victims[1];
             Assert.True(Game.check_Vto(second, first.transform.position)); // may not step onto the victim ahead
             Keys("dddw");

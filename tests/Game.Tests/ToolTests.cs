@@ -213,7 +213,7 @@ namespace Game.Tests
             Assert.Equal(0f, alpha);
             Assert.InRange(frames, 29, 31);
             Host.RunFrames();
-            Assert.Equal("game_level", Screen);
+            Assert.Equal("cutscene_01", Screen);
         }
     }
 }
