@@ -33,9 +33,11 @@ namespace Host
             ["daily_pump"] = 'P', ["evacuation_point"] = 'E', ["check_point"] = 'C',
         };
 
-        /// <summary>A fresh engine and game on the data folder; a seed makes Random's sequence repeat (tests).</summary>
-        public GameHost(string dataDir, int? seed = null)
+        /// <summary>A fresh engine and game on the data folder; a seed makes Random's sequence repeat (tests); printFps
+        /// turns set_fps's frame counter on.</summary>
+        public GameHost(string dataDir, int? seed = null, bool printFps = false)
         {
+            GameScene.PrintFps = printFps;
             CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
             Engine.Reset(dataDir);
             Time.deltaTime = FrameTime;
@@ -86,6 +88,10 @@ namespace Host
                     return "";
                 case "swipe":
                     return Swipe(arg);
+                case "rotate":
+                    string held = Engine.TurnDevice() ? "" : "the screen holds its orientation";
+                    RunFrames();
+                    return held;
                 case "tap":
                     return Tap(int.Parse(arg, CultureInfo.InvariantCulture), int.Parse(words[2], CultureInfo.InvariantCulture));
                 case "press":
@@ -125,11 +131,10 @@ namespace Host
             }
         }
 
-        /// <summary>The mouse held while the swiper drags the joystick's stick past its threshold, as a finger does.</summary>
+        /// <summary>A finger dragged on the control on screen: in swipe mode the swiper drags the joystick's stick past its
+        /// threshold; in D-pad mode the finger is held on the pad's circle toward the direction from its centre.</summary>
         string Swipe(string direction)
         {
-            joystick stick = GameController.Joystick;
-            if (!stick) return "no joystick";
             Vector3 dir;
             switch (direction)
             {
@@ -139,6 +144,10 @@ namespace Host
                 case "right": dir = new Vector3(1, 0, 0); break;
                 default: return "swipe up|down|left|right";
             }
+            GameUi._game_level controls = GameController.Interface ? GameController.Interface.game_level : null;
+            if (controls != null && controls.D_pad.activeInHierarchy) return HoldDpad(dir);
+            joystick stick = GameController.Joystick;
+            if (controls == null || !controls.swiper.activeInHierarchy || !stick) return "no swiper or D-pad on screen";
             Vector3 centre = new Vector3(Screen.width * 0.5f, Screen.height * 0.3f, 0);
             float step = stick.arrow_trashold * 0.75f;
             for (int i = 0; i <= 4; i++)
@@ -150,6 +159,27 @@ namespace Host
             Input.SetMouse(false, centre + dir * (step * 4));
             RunFrames();
             return "";
+        }
+
+        /// <summary>The finger down on the D-pad's circle (its "dpad" trigger calls start_circle), held for a few frames
+        /// and lifted (its "dpad_release" trigger calls end_circle).</summary>
+        string HoldDpad(Vector3 dir)
+        {
+            DPadInput pad = GameController.Joystick.Dpad;
+            Vector3 centre = RectTransformUtility.WorldToScreenPoint(GameController.Cam, pad.transform.position);
+            Vector3 finger = centre + dir * 100f;
+            Input.SetMouse(true, finger);
+            PressWired("dpad");
+            for (int i = 0; i < 5; i++) Engine.Frame();
+            Input.SetMouse(false, finger);
+            PressWired("dpad_release");
+            RunFrames();
+            return "";
+        }
+
+        static void PressWired(string name)
+        {
+            UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == name).onClick.Invoke();
         }
 
         /// <summary>The mouse pressed at the screen point of cell x,z, as the game's tap area does.</summary>
@@ -244,14 +274,22 @@ namespace Host
             string last = null;
             while (frames < MaxFrames && !Engine.QuitRequested)
             {
+                float music = Music();
                 Engine.Frame();
                 frames++;
+                // The ambient music fades in or out to its end first.
+                if (Music() != music) { still = 0; continue; }
                 string now = Waiting();
                 still = now != null && now == last ? still + 1 : 0;
                 last = now;
                 if (frames >= MinFrames && (Settled() || still >= 30)) break;
             }
             return frames;
+        }
+
+        static float Music()
+        {
+            return GameController.GAME ? GameController.GAME.audio.ambient.volume : 0f;
         }
 
         /// <summary>The queue's head when it waits for an answer: parked at one phase, or behind a screen that
@@ -312,8 +350,12 @@ namespace Host
                 sb.AppendLine("loading...");
                 return sb.ToString();
             }
+            AudioSource music = game.audio.ambient;
             sb.AppendLine("screen: " + GameController.Interface.cur_group + "   level: " + game.level.name
-                + "   coins: " + GameController.decod(GameController.Player.coins));
+                + "   coins: " + GameController.decod(GameController.Player.coins) + "   size: " + Screen.width + "x" + Screen.height
+                + "   music: " + (music.volume > 0 ? "on" : "off"));
+            Text counter = GameController.FpsSettings ? GameController.FpsSettings.FpsText : null;
+            if (counter && counter.gameObject.activeInHierarchy && !string.IsNullOrEmpty(counter.text)) sb.AppendLine("counter: " + counter.text);
             var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name);
             sb.AppendLine("buttons: " + string.Join(" ", buttons));
             cutscene intro = UnityEngine.Object.FindObjectOfType<cutscene>();

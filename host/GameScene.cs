@@ -7,6 +7,9 @@ using UnityEngine.UI;
 
 public static class GameScene
 {
+    /// <summary>set_fps.print_fps as the Inspector sets it before play (the host's --fps option).</summary>
+    internal static bool PrintFps;
+
     // Names the code passes to add_effect; names set on prefabs are added while building.
     static readonly string[] EffectNames = {
         "add_checkpoint", "add_coin", "add_grenade", "add_health", "add_jetpack", "add_plus", "add_shotgun",
@@ -230,7 +233,7 @@ public static class GameScene
         // set_fps: its counter text and the main menu layout it arranges for the screen's aspect.
         var overlay = new GameObject("overlay", typeof(RectTransform));
         fps.fps = 60;
-        fps.print_fps = false;
+        fps.print_fps = PrintFps;
         fps.FpsText = Child(overlay.transform, "FpsText", true).AddComponent<Text>();
         // The menu's own panel, its levels and other blocks and its title, as the menu screen holds them.
         Transform menu = MainMenuGroup(ui);

@@ -10,7 +10,7 @@ namespace Host
             string data = "data";
             for (int i = 0; i + 1 < args.Length; i++)
                 if (args[i] == "--data") data = args[i + 1];
-            var host = new GameHost(data);
+            var host = new GameHost(data, null, Array.IndexOf(args, "--fps") >= 0);
             Console.Write(host.Start());
             string line;
             while (!host.Quit && (line = Console.ReadLine()) != null)

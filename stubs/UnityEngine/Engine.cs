@@ -68,6 +68,9 @@ namespace UnityEngine
 
         public static bool HasScene(string name) { return builders.ContainsKey(name); }
 
+        /// <summary>The device turned a quarter; whether the screen turned with it.</summary>
+        public static bool TurnDevice() { return Screen.DeviceTurned(); }
+
         public static void Report(string kind, string text)
         {
             Happenings.Add(kind + ": " + text);

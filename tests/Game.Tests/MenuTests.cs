@@ -226,6 +226,7 @@ namespace Game.Tests
             Assert.DoesNotContain("sound:", Out);
             Run("press hero_back", "press 1", "tap 1 1", "wait 30");
             Assert.Equal(0f, GameController.GAME.audio.ambient.volume);
+            Assert.Contains("music: off", Out);
             Assert.True(Ui.game_level.D_pad.activeSelf);
             Assert.False(Ui.game_level.swiper.activeSelf);
             // flipped: the pad sits on the left anchor, the items on the right

@@ -48,6 +48,19 @@ namespace Game.Tests
             Assert.Equal(Cell(1, 1), HeroCell);
             Run("press dpad_right");
             Assert.Equal(Cell(2, 1), HeroCell);
+            // In D-pad mode the swiper is off and a swipe is the finger held on the pad's circle.
+            Assert.False(GameController.Interface.game_level.swiper.activeSelf);
+            DPadInput pad = GameController.Joystick.Dpad;
+            Run("swipe up");
+            Assert.Equal(Cell(2, 2), HeroCell);
+            Assert.Equal(Vector3.zero, GameController.Joystick.stick.localPosition);
+            Assert.Equal(0f, pad.dpad_light.localEulerAngles.z);
+            Run("swipe right");
+            Assert.Equal(Cell(3, 2), HeroCell);
+            Assert.Equal(270f, pad.dpad_light.localEulerAngles.z, 3);
+            Assert.False(pad.circle);
+            Run("call GameController.goto_main_menu", "swipe up");
+            Assert.Contains("no swiper or D-pad on screen", Out);
         }
 
         [Fact]

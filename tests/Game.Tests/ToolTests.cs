@@ -111,13 +111,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FpsCounterAndLayoutFollowTheScreen()
+        public void FpsOptionShowsTheCounter()
         {
-            Start();
-            set_fps fps = GameController.FpsSettings;
-            Run("set set_fps.print_fps true", "wait 60");
-            Assert.Matches(@"^fps (28|32) size\(720\.0, 1280\.0\) / \(720\.0, 1280\.0\)$", fps.FpsText.text);
+            Host = new GameHost(Data, 1, printFps: true);
+            Host.Start();
+            Out = Run("wait 60", "show");
+            Assert.Matches(@"counter: fps (28|32) size\(720\.0, 1280\.0\) / \(720\.0, 1280\.0\)\r?\n", Out);
+        }
 
+        [Fact]
+        public void RotatingTheDeviceLaysOutTheMenuUnlessTheOrientationIsHeld()
+        {
+            StartAtMenu();
+            set_fps fps = GameController.FpsSettings;
+            Assert.DoesNotContain("counter:", Out);
             // Portrait (720x1280): the menu's level and other blocks stacked, no title, the larger view.
             Assert.Same(GameController.Interface.level_UI_root.parent, fps.MAIN.levels);
             Assert.Equal(new Vector3(0, 135, 0), fps.MAIN.levels.localPosition);
@@ -127,15 +134,21 @@ namespace Game.Tests
             Run("call analytic.report_screen_orintation");
             Assert.Contains("analytics: screen_vertical", Out);
 
-            UnityEngine.Screen.width = 1280;
-            UnityEngine.Screen.height = 720;
-            Run("wait 1", "call analytic.report_screen_orintation");
+            Run("rotate", "call analytic.report_screen_orintation");
+            Assert.Contains("size: 1280x720", Out);
             Assert.Contains("analytics: screen_horizontal", Out);
             Assert.Equal(new Vector3(190, -35, 0), fps.MAIN.levels.localPosition);
             Assert.Equal(new Vector3(-190, -35, 0), fps.MAIN.other.localPosition);
             Assert.True(fps.MAIN.GAMELABLE.activeSelf);
             Assert.Equal(8.94f * (0.645f + (1.56f - 1280f / 720f) * 0.355f), Camera.main.orthographicSize, 3);
             Assert.Equal(fps.MAIN.scale.Evaluate(1280f / 720f), fps.MAIN.main.localScale.x, 3);
+
+            // Held in landscape from the settings, the device's turn leaves the screen; let go, it turns back.
+            Run("press settings", "press lock_orientation", "rotate");
+            Assert.Contains("the screen holds its orientation", Out);
+            Assert.Contains("size: 1280x720", Out);
+            Run("press lock_orientation", "rotate");
+            Assert.Contains("size: 720x1280", Out);
         }
 
         [Fact]
