@@ -16,11 +16,17 @@ namespace Game.Tests
         protected GameHost Host;
         protected string Out;
 
-        /// <summary>Started as Program starts it; on a fresh folder lvl_1's intro is tapped through to the level.</summary>
+        /// <summary>Started as Program starts it, up to the first settled state.</summary>
+        protected string Boot(bool printFps = false)
+        {
+            Host = new GameHost(Data, 1, printFps);
+            return Out = Host.Start();
+        }
+
+        /// <summary>Booted; on a fresh folder lvl_1's intro is tapped through to the level.</summary>
         protected string Start()
         {
-            Host = new GameHost(Data, 1);
-            Out = Host.Start();
+            Boot();
             return Screen == "cutscene_01" ? Run("tap 1 1") : Out;
         }
 

@@ -1,6 +1,5 @@
 // The start: splash, GAME, lvl_1's intro and the level on a fresh data folder, the main menu afterwards.
 using System.IO;
-using Host;
 using Xunit;
 
 namespace Game.Tests
@@ -10,8 +9,7 @@ namespace Game.Tests
         [Fact]
         public void FirstStartPlaysTheIntroThenLevelOneAndTheNextShowsTheMenu()
         {
-            Host = new GameHost(Data, 1);
-            Out = Host.Start();
+            Boot();
             // The intro's scenes play on by themselves until the last one waits for a tap.
             Assert.Equal("cutscene_01", Screen);
             Assert.Contains("level: lvl_1", Out);

@@ -113,9 +113,8 @@ namespace Game.Tests
         [Fact]
         public void FpsOptionShowsTheCounter()
         {
-            Host = new GameHost(Data, 1, printFps: true);
-            Host.Start();
-            Out = Run("wait 60", "show");
+            Boot(printFps: true);
+            Run("wait 60");
             Assert.Matches(@"counter: fps (28|32) size\(720\.0, 1280\.0\) / \(720\.0, 1280\.0\)\r?\n", Out);
         }
 
