@@ -38,7 +38,6 @@ namespace Host
         public GameHost(string dataDir, int? seed = null, bool printFps = false)
         {
             GameScene.PrintFps = printFps;
-            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
             Engine.Reset(dataDir);
             Time.deltaTime = FrameTime;
             if (seed.HasValue) UnityEngine.Random.InitState(seed.Value);

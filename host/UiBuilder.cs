@@ -215,7 +215,6 @@ public static class UiBuilder
     static void GameLevel()
     {
         Transform p = Group("game_level", "start_game_level", "update_hero_lives");
-        nui_group g = GroupOf(p);
         ui.hero_life = new Image[3];
         for (int i = 0; i < 3; i++) ui.hero_life[i] = Img("heart_" + i, p, White, -300 + i * 40, 220);
         On(Btn("pause", p, 300, 220).onClick, ui, "start_pause");
@@ -245,9 +244,6 @@ public static class UiBuilder
         gl.D_pad = dpad;
         gl.swiper = Obj("swiper", p);
         gl.swiper_scrool_rect = gl.swiper.AddComponent<ScrollRect>();
-        // Show re-activates both control modes, then start_game_level hides the unused one
-        g.nui_elements.Add(dpad);
-        g.nui_elements.Add(gl.swiper);
     }
 
     /// <summary>Item button: child 0 the count Text, whose child 0 is the selection sprite and child 1 the modifier bubble.</summary>

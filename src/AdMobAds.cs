@@ -30,7 +30,7 @@ public class AdMobAds : MonoBehaviour
 		if (interstitial == null || (interstitial != null && interstitial.IsLoaded() == false))
 		{
 
-			string adUnitId = interstitial_android;
+			string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? interstitial_ios : interstitial_android;
 
 			// Initialize an InterstitialAd.
 			interstitial = new InterstitialAd(adUnitId);

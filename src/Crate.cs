@@ -63,7 +63,7 @@ public class Crate : MonoBehaviour {
 				RND_content=null;
 				if(RND_Source.RND.Count>0){
 					int Min_rnd=0;
-					if(GameController.GAME.level.heroO.life<2)Min_rnd=1;
+					if(GameController.GAME.level.heroO.life<2&&RND_Source.RND.Count>1)Min_rnd=1;
 					int Min_rnd2=UnityEngine.Random.Range(Min_rnd,RND_Source.RND.Count);
 					if(RND_Source.RND[Min_rnd2])RND_content=RND_Source.RND[Min_rnd2];
 					

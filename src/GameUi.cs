@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 
 public class GameUi : MonoBehaviour
@@ -382,7 +383,6 @@ public class GameUi : MonoBehaviour
             // panel handled below.
             if (closed_char.Count > 0)
             {
-                update_top_stat();
                 closed_char = GameController.GAME.ShuffleCharList(closed_char);
 
                 FS_npc.material.mainTexture = closed_char[0].skin.mainTexture;
@@ -391,6 +391,7 @@ public class GameUi : MonoBehaviour
                 fin_screen_unlockCP.active = false;
                 FS_statistic_top.active = true;
                 FS_statistic_middle.active = false;
+                update_top_stat();
 
                 // Range with int bounds excludes the maximum, so id is 0 to 8. Each value selects
                 // one of nine fixed texture offsets for the preview.
@@ -432,11 +433,11 @@ public class GameUi : MonoBehaviour
             }
             else
             {
-                update_top_stat();
                 fin_screen_unlockCP.active = true;
                 FS_statistic_top.active = true;
                 FS_statistic_middle.active = false;
                 FS_get_char.active = false;
+                update_top_stat();
             }
         }
 
@@ -981,7 +982,7 @@ public class GameUi : MonoBehaviour
     public void start_daily_cal()
     {
         // Shows the month of the selected daily, starting from its first day.
-        daily_cal.cur_date = Convert.ToDateTime(GameController.Player.CurDate.Month + "/" + "01" + "/" + GameController.Player.CurDate.Year);//месяц день год
+        daily_cal.cur_date = Convert.ToDateTime(GameController.Player.CurDate.Month + "/" + "01" + "/" + GameController.Player.CurDate.Year, CultureInfo.InvariantCulture);//месяц день год
         build_daily_cal();//сколько дней в месяце и календарный день первого дня
     }
 
@@ -1070,7 +1071,7 @@ public class GameUi : MonoBehaviour
                 NN_D++;
                 daily_cal.DAYS[Na].transform.GetChild(0).GetComponent<Text>().text = (NN_D).ToString();
                 DateTime NewDate;
-                NewDate = Convert.ToDateTime(daily_cal.cur_date.Month + "/" + NN_D.ToString() + "/" + daily_cal.cur_date.Year);
+                NewDate = Convert.ToDateTime(daily_cal.cur_date.Month + "/" + NN_D.ToString() + "/" + daily_cal.cur_date.Year, CultureInfo.InvariantCulture);
 
                 Button BTN_temp;
                 BTN_temp = daily_cal.DAYS[Na].GetComponent<Button>();
@@ -1124,7 +1125,7 @@ public class GameUi : MonoBehaviour
             add0 = daily_cal.cur_date.Month + "/0" + I.ToString() + "/" + daily_cal.cur_date.Year;
         }
         print(add0);
-        GameController.Player.CurDate = System.Convert.ToDateTime(add0);
+        GameController.Player.CurDate = System.Convert.ToDateTime(add0, CultureInfo.InvariantCulture);
     }
 
     public void clear_daily_cal()
@@ -1140,11 +1141,13 @@ public class GameUi : MonoBehaviour
         game_level.swiper_scrool_rect.enabled = true;
         if (GameController.Player.enable_dpad)
         {
+            game_level.D_pad.active = true;
             game_level.swiper.active = false;
             game_level.swiper_scrool_rect.enabled = false;
         }
         else
         {
+            game_level.swiper.active = true;
             game_level.D_pad.active = false;
 
         }

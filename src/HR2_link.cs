@@ -15,7 +15,7 @@ public class HR2_link : MonoBehaviour {
 		
 	}
 	public void open_HR2_link(){
-		Application.OpenURL(HR2_android_link);
+		Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? HR2_ios_link : HR2_android_link);
 	}
 	void Update () {
 		if(skull.localPosition.x<-105){

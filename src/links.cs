@@ -25,7 +25,7 @@ public class links : MonoBehaviour
 
 	public void open_more_games()
 	{
-		Application.OpenURL(more_games_android);
+		Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? more_games_ios : more_games_android);
 	}
 
 	public void open_rate_game()

@@ -48,6 +48,7 @@ public class make_screenshot : MonoBehaviour
 			RenderTexture.active = null; // added to avoid errors
 			Destroy(rt);
 			byte[] bytes = screenShot.EncodeToPNG();
+			Destroy(screenShot);
 			string filename = ScreenShotName(resWidth * pow, resHeight * pow);
 			// Writes into a screenshots folder under the data path; WriteAllBytes throws if that
 			// folder does not exist.

@@ -253,9 +253,8 @@ public class player : MonoBehaviour {
 		// Coins are kept encoded in memory; every change decodes, adjusts and re-encodes through
 		// GameController.
 		coins =GameController.EncodeId(coins);
-        // The date string parses with the current culture, so its month/day/year order depends on
-        // device settings.
-        FirstDailyDate = Convert.ToDateTime(_FirstDailyDate);
+        // The date string is month/day/year whatever the device's culture.
+        FirstDailyDate = Convert.ToDateTime(_FirstDailyDate, System.Globalization.CultureInfo.InvariantCulture);
 	}
 	void Start () {
 		

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Persists skins, settings, coins and level progress in PlayerPrefs; Awake loads everything before
@@ -135,7 +136,7 @@ public class save_load : MonoBehaviour {
 				PlayerPrefs.SetInt("PL_opened_coins_level_group_"+I.ToString(), GameController.Player.opened_coins[I].level_group);
 				// Positions are stored as "x_y_z"; load splits on '_' and expects exactly these
 				// three parts.
-				PlayerPrefs.SetString("PL_opened_coins_pos_"+I.ToString(), GameController.Player.opened_coins[I].pos.x.ToString()+"_"+GameController.Player.opened_coins[I].pos.y.ToString()+"_"+GameController.Player.opened_coins[I].pos.z.ToString());
+				PlayerPrefs.SetString("PL_opened_coins_pos_"+I.ToString(), GameController.Player.opened_coins[I].pos.x.ToString(CultureInfo.InvariantCulture)+"_"+GameController.Player.opened_coins[I].pos.y.ToString(CultureInfo.InvariantCulture)+"_"+GameController.Player.opened_coins[I].pos.z.ToString(CultureInfo.InvariantCulture));
 			}
 		
 		PlayerPrefs.SetInt("opened_checkpoints_count_list", GameController.Player.opened_checkpoints.Count);
@@ -143,7 +144,7 @@ public class save_load : MonoBehaviour {
 			for(int I = 0; I < GameController.Player.opened_checkpoints.Count; I++) {
 				PlayerPrefs.SetString("PL_opened_checkpoints_level_"+I.ToString(), GameController.Player.opened_checkpoints[I].level);
 				PlayerPrefs.SetInt("PL_opened_checkpoints_level_group_"+I.ToString(), GameController.Player.opened_checkpoints[I].level_group);
-				PlayerPrefs.SetString("PL_opened_checkpoints_pos_"+I.ToString(), GameController.Player.opened_checkpoints[I].pos.x.ToString()+"_"+GameController.Player.opened_checkpoints[I].pos.y.ToString()+"_"+GameController.Player.opened_checkpoints[I].pos.z.ToString());
+				PlayerPrefs.SetString("PL_opened_checkpoints_pos_"+I.ToString(), GameController.Player.opened_checkpoints[I].pos.x.ToString(CultureInfo.InvariantCulture)+"_"+GameController.Player.opened_checkpoints[I].pos.y.ToString(CultureInfo.InvariantCulture)+"_"+GameController.Player.opened_checkpoints[I].pos.z.ToString(CultureInfo.InvariantCulture));
 			}
 			
 		for(int G = 0; G < GameController.GAME.levels_group.Length; G++)
@@ -185,10 +186,9 @@ public class save_load : MonoBehaviour {
 				player._global_progress svn = new player._global_progress();
 					svn.level = PlayerPrefs.GetString("PL_opened_coins_level_"+I.ToString());
 					svn.level_group = PlayerPrefs.GetInt("PL_opened_coins_level_group_"+I.ToString());
-					// float.Parse uses the current culture, matching the ToString used on save
-					// only while the culture is unchanged.
+					// Saved and parsed in the invariant culture, so a change of device culture reads the same.
 					string[] vs = PlayerPrefs.GetString("PL_opened_coins_pos_"+I.ToString()).Split(char.Parse("_"));
-					svn.pos = new Vector3(float.Parse(vs[0]), float.Parse(vs[1]), float.Parse(vs[2]));
+					svn.pos = new Vector3(float.Parse(vs[0], CultureInfo.InvariantCulture), float.Parse(vs[1], CultureInfo.InvariantCulture), float.Parse(vs[2], CultureInfo.InvariantCulture));
 				GameController.Player.opened_coins.Add(svn);
 			}
 			
@@ -200,7 +200,7 @@ public class save_load : MonoBehaviour {
 					svn.level = PlayerPrefs.GetString("PL_opened_checkpoints_level_"+I.ToString());
 					svn.level_group = PlayerPrefs.GetInt("PL_opened_checkpoints_level_group_"+I.ToString());
 					string[] vs = PlayerPrefs.GetString("PL_opened_checkpoints_pos_"+I.ToString()).Split(char.Parse("_"));
-					svn.pos = new Vector3(float.Parse(vs[0]), float.Parse(vs[1]), float.Parse(vs[2]));
+					svn.pos = new Vector3(float.Parse(vs[0], CultureInfo.InvariantCulture), float.Parse(vs[1], CultureInfo.InvariantCulture), float.Parse(vs[2], CultureInfo.InvariantCulture));
 				GameController.Player.opened_checkpoints.Add(svn);
 			}
 		

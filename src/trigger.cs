@@ -137,9 +137,9 @@ public class trigger : MonoBehaviour {
 
 	//destroy childs
 	void OnDestroy() {
-		// Destroying a parent trigger also destroys all its children.
+		// Destroying a parent trigger also destroys its children; one that fired has destroyed itself.
 		foreach(Transform T in childs) {
-			Destroy(T.gameObject);
+			if (T != null) Destroy(T.gameObject);
 		}
 		GameController.GAME.level.TRIGGERS.Remove(this);
 	}

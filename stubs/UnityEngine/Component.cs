@@ -7,9 +7,17 @@ namespace UnityEngine
     {
         internal GameObject owner;
 
-        public GameObject gameObject { get { return owner; } }
+        /// <summary>As in Unity, a destroyed component's object can't be reached.</summary>
+        public GameObject gameObject
+        {
+            get
+            {
+                if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+                return owner;
+            }
+        }
 
-        public Transform transform { get { return owner.transform; } }
+        public Transform transform { get { return gameObject.transform; } }
 
         public override string name { get { return owner != null ? owner.name : base.name; } set { if (owner != null) owner.name = value; else base.name = value; } }
 
@@ -26,6 +34,11 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 
     public class Behaviour : Component

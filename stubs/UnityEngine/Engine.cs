@@ -257,7 +257,7 @@ namespace UnityEngine
                     Call(b, "OnDestroy");
                 }
                 c.destroyed = true;
-                c.gameObject.components.Remove(c);
+                c.owner.components.Remove(c);
             }
             else o.destroyed = true;
         }

@@ -1,6 +1,7 @@
 // The daily level: unlock on the main menu, calendar, the level built from the date, the jelly wave, the win
 // with its reward, and the continue offer. Dates come from the machine's clock, as the game's own.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -85,6 +86,29 @@ namespace Game.Tests
             Assert.Equal(first, GameController.Player.CurDate);
             Assert.Equal("game_level", Screen);
             Assert.Equal("daily", Game.level.name);
+        }
+
+        [Fact]
+        public void CalendarDatesReadTheSameUnderADayFirstCulture()
+        {
+            CultureInfo device = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Menu();
+                Assert.Equal(new DateTime(2017, 1, 23), GameController.Player.FirstDailyDate);
+                Run("press daily");
+                Assert.Equal(new DateTime(Today.Year, Today.Month, 1), GameController.Interface.daily_cal.cur_date);
+                Assert.Equal(Today.Day, Buttons(Out).Count(b => b.StartsWith("day_")));
+                DateTime last = new DateTime(Today.Year, Today.Month, 1).AddMonths(-1);
+                Run("press prevM", "press day_23");
+                Assert.Equal(new DateTime(last.Year, last.Month, 23), GameController.Player.CurDate);
+                Assert.Equal("daily", Game.level.name);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = device;
+            }
         }
 
         [Fact]

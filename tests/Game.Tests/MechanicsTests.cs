@@ -205,6 +205,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LeavingALevelDropsItsTriggersWhicheverOfParentAndChildGoesFirst()
+        {
+            Start();   // lvl_1: the move-hint trigger (2,1) and its child (1,2), neither fired yet
+            Run("call GameController.load_level lvl_2", "d");
+            Assert.DoesNotContain("error:", Out);
+            Assert.DoesNotContain(GameController.GAME.level.TRIGGERS, t => t == null);
+        }
+
+        [Fact]
         public void FoundVictimDropsTheSpiderAndUnlocksTheEvacuation()
         {
             Load("lvl_5");
