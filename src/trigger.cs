@@ -137,7 +137,7 @@ public class trigger : MonoBehaviour {
 
 	//destroy childs
 	void OnDestroy() {
-		// Destroying a parent trigger also destroys its children; one that fired has destroyed itself.
+		// Destroying a parent trigger also destroys its children, skipping any already destroyed.
 		foreach(Transform T in childs) {
 			if (T != null) Destroy(T.gameObject);
 		}

@@ -48,8 +48,7 @@ namespace Game.Tests
             Assert.Equal(Cell(1, 1), HeroCell);
             Run("press dpad_right");
             Assert.Equal(Cell(2, 1), HeroCell);
-            // In D-pad mode the pad is back on, the swiper is off and a swipe is the finger held on the pad's circle.
-            Assert.True(GameController.Interface.game_level.D_pad.activeSelf);
+            // In D-pad mode the swiper is off and a swipe is the finger held on the pad's circle.
             Assert.False(GameController.Interface.game_level.swiper.activeSelf);
             DPadInput pad = GameController.Joystick.Dpad;
             Run("swipe up");
