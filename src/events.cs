@@ -134,9 +134,9 @@ public class events : MonoBehaviour {
      float phase = EV.phase;
      EV.phase+=Time.deltaTime;
      
-     // Runs once as phase crosses zero. It must run before line 120, which dereferences
-     // EV.Subject. If no object named "copter" exists, Subject stays null and the next block
-     // throws.
+     // Runs once as phase crosses zero. It must run before the camera block below, which
+     // dereferences EV.Subject. If no object named "copter" exists, Subject stays null and the
+     // next block throws.
      if (phase<=0f && EV.phase>0f) { 
        GameController.Interface.show_group(string.Empty); 
        foreach(LevelObject obj in GameController.GAME.level.ALL_OBJS){
@@ -164,12 +164,11 @@ public class events : MonoBehaviour {
         GameController.GAME.play_sound("throwing",true,true);
        }
      // Throw arc: phase runs 2.5× real speed here (1 + 1.5), so the flight takes 0.4 s. Y =
-     // sin(phase2·π) lifts the pair by up to 1 at the midpoint. 0.0174532925 is degrees to
-     // radians.
+     // sin(phase2·π) lifts the pair by up to 1 at the midpoint.
      if (EV.phase>1f && EV.phase<2f) {
        EV.phase+=Time.deltaTime * 1.5f;
        float phase2  = EV.phase-1f;
-       float Y = Mathf.Sin(phase2 * 180f * 0.0174532925f);
+       float Y = Mathf.Sin(phase2 * 180f * Mathf.Deg2Rad);
        GameController.GAME.level.heroT.position =  Vector3.Lerp(GameController.GAME.level.heroO.ToPosition,EV.Subject.transform.position + new Vector3(0.5f,0.5f, 0.5f + Y),phase2);
        GameController.GAME.level.VICTIMS[0].transform.position =  Vector3.Lerp(GameController.GAME.level.VICTIMS[0].OBJ.ToPosition,EV.Subject.transform.position + new Vector3(0.5f,0.5f, 0.5f + Y),phase2);
    }
@@ -486,7 +485,7 @@ public class events : MonoBehaviour {
      // About 1 frame in 30 spawns a blob inside a ±45° cone at 0.25..1 units. Its z is squashed by
      // 0.8.
      if (Random.Range(0,30)==0){
-       float RA = Random.Range(-45,45)* 0.0174532925f;
+       float RA = Random.Range(-45,45)* Mathf.Deg2Rad;
        float DIST = Random.Range(0.25f,1f);
        GameController.GAME.add_effect("jelly_bloob",EV.Position + new Vector3(Mathf.Sin(RA)*DIST,1f,Mathf.Cos(RA)*DIST*0.8f),1);
      }
@@ -553,8 +552,8 @@ public class events : MonoBehaviour {
      }
      EV.phase+=Time.deltaTime;
      if (EV.phase>0.1f) {
-       string obj = "sucker"; int RND = Random.Range(0,3); if (RND==1) obj = "mops"; if(RND==2) obj = "spider";
-       Enemy ene = GameController.GAME.add_obj(obj,EV.Position).GetComponent<Enemy>();
+       string child_name = "sucker"; int RND = Random.Range(0,3); if (RND==1) child_name = "mops"; if(RND==2) child_name = "spider";
+       Enemy ene = GameController.GAME.add_obj(child_name,EV.Position).GetComponent<Enemy>();
        // Listing the enemy's own GameObject in show_after is how EV_check_hiden_ene knows it may
        // reveal the enemy without waiting on gates or victims.
        ene.show_after.Add(ene.gameObject);
@@ -637,7 +636,8 @@ public class events : MonoBehaviour {
    void EV_checkpoints(){
      if (GameController.GAME.level.heroT) {
        // Confirmed latches to true and is never cleared. If the hero steps off while the screen is
-       // up, F is null and line 500 is already past, so only the hold at 502 goes on.
+       // up, F is null and the one-shot at phase 0.1 is already past, so only the hold at 0.3 goes
+       // on.
        Fobj F = GameController.GAME.get_Fobj(GameController.GAME.level.heroT.position,null);if (F && F.is_checkpoint) EV.Confirmed = true;
        if (EV.Confirmed){
        float phase = EV.phase;
@@ -680,7 +680,7 @@ public class events : MonoBehaviour {
      foreach(Enemy ene in GameController.GAME.level.ENES){
        if (ene.show_after.Count>0){
          // Entries destroyed since the last check count as satisfied and are dropped first.
-         ene.show_after.RemoveAll(delegate(GameObject GameObject){ return GameObject==null;});
+         ene.show_after.RemoveAll(delegate(GameObject go){ return go==null;});
          List<GameObject> GOS = new List<GameObject>();
          foreach(GameObject GO in ene.show_after){
            if (GO==ene.gameObject) GOS.Add(GO);
@@ -817,9 +817,9 @@ public class events : MonoBehaviour {
   /// </summary>
   void EV_check_hiders(){
     foreach(hider h in GameController.GAME.level.HIDERS){
-      bool b = h.hide;
+      bool was_hidden = h.hide;
       h.check_targets();
-      if (b!=h.hide) {EV.phase = 0.01f;}
+      if (was_hidden!=h.hide) {EV.phase = 0.01f;}
     }
     if (EV.phase>0f){
       EV.phase+=Time.deltaTime;
@@ -864,24 +864,24 @@ public class events : MonoBehaviour {
       int offset = -1; int node = 6;
       for (int k=0;k<objs.Count;k++){
         // Each later rider starts 0.025 s earlier: rider 0 at 0.9 + 0.3 = 1.2, rider 1 at 1.175.
-        float rnd = 0.3f - k *0.025f;
-        if (EV.phase >=0.9f + rnd && phase<=0.9f+rnd) {
+        float rider_delay = 0.3f - k *0.025f;
+        if (EV.phase >=0.9f + rider_delay && phase<=0.9f+rider_delay) {
           objs[k].rope_node_offset = new Vector3(Random.Range(-0.075f,0.075f),0f,Random.Range(-0.2f,0.2f));
              GameController.GAME.play_sound("throwing",false,true);
         }
-        if (EV.phase>0.9f + rnd && EV.phase <1.6f+rnd){
+        if (EV.phase>0.9f + rider_delay && EV.phase <1.6f+rider_delay){
           objs[k].transform.localScale = new Vector3(offset,1f,1f);
           
-          float newX = Mathf.Lerp(objs[k].ToPosition.x, copter.rope[node].FlatPosition.x + offset*0.3f +  objs[k].rope_node_offset.x,Mathf.Clamp01((EV.phase - (0.9f+rnd)) * 1.75f));
+          float newX = Mathf.Lerp(objs[k].ToPosition.x, copter.rope[node].FlatPosition.x + offset*0.3f +  objs[k].rope_node_offset.x,Mathf.Clamp01((EV.phase - (0.9f+rider_delay)) * 1.75f));
           // Rider height drops by 0.1 per index, so overlapping sprites keep a fixed draw order.
           // Rider 0 is at 3.45.
           float newY = 2.25f + (12 - k)*0.1f; 
           
-          float newZ = Mathf.Lerp(objs[k].ToPosition.z, copter.rope[node].FlatPosition.y + objs[k].rope_node_offset.z, Mathf.Clamp01((EV.phase - (0.9f+rnd)) * 2.6f));
-          float Z2 = Mathf.Lerp(newZ, copter.rope[node].FlatPosition.y + objs[k].rope_node_offset.z + GameController.GAME.curves.copter_rope.Evaluate((EV.phase - (0.9f+rnd)) * 1.45f) * node * 0.5f, (EV.phase - (0.9f+rnd)) * 1.45f);
+          float newZ = Mathf.Lerp(objs[k].ToPosition.z, copter.rope[node].FlatPosition.y + objs[k].rope_node_offset.z, Mathf.Clamp01((EV.phase - (0.9f+rider_delay)) * 2.6f));
+          float Z2 = Mathf.Lerp(newZ, copter.rope[node].FlatPosition.y + objs[k].rope_node_offset.z + GameController.GAME.curves.copter_rope.Evaluate((EV.phase - (0.9f+rider_delay)) * 1.45f) * node * 0.5f, (EV.phase - (0.9f+rider_delay)) * 1.45f);
           objs[k].transform.position = new Vector3(newX,newY,Z2);
           
-     if (EV.phase>1.3f+rnd) {
+     if (EV.phase>1.3f+rider_delay) {
        if (objs[k].Animation.frame != 9f) objs[k].switch_stretch = 1f;
        objs[k].Animation.setframe(9f);
        objs[k].transform.eulerAngles = new Vector3(0f, copter.rope[node].node.eulerAngles.y - 180f,0f);
@@ -890,7 +890,7 @@ public class events : MonoBehaviour {
       }
         }
         // Attaching to the rope node after the 0.7 s lift hands the rider over to the copter rope.
-        if (EV.phase >=1.6f + rnd  && phase<=1.6f+rnd) {objs[k].rope_node = copter.rope[node].node;}
+        if (EV.phase >=1.6f + rider_delay  && phase<=1.6f+rider_delay) {objs[k].rope_node = copter.rope[node].node;}
         offset+=2;
         if (offset>1) {offset = -1;node--;}
       }
@@ -928,10 +928,10 @@ public class events : MonoBehaviour {
     } else {
       GameController.GAME.share_objs.copter_big.GetChild(0).transform.localEulerAngles = new Vector3(90f,GameController.GAME.curves.copter_evacuation_x.Evaluate(phase2+0.5f) * 1.5f - add.x * 5f,0f);
     }
-    Vector3 copterT = GameController.GAME.level.heroO.ToPosition + new Vector3(0f,0f, Mathf.Clamp(EV.phase*3f,0f,2f));
+    Vector3 cam = GameController.GAME.level.heroO.ToPosition + new Vector3(0f,0f, Mathf.Clamp(EV.phase*3f,0f,2f));
     if (EV.phase>2f){
      if (EV.Confirmed)  {
-       copterT = (GameController.GAME.level.heroO.ToPosition + GameController.GAME.share_objs.copter_big.position)*0.5f + new Vector3(0f,0f,2f);
+       cam = (GameController.GAME.level.heroO.ToPosition + GameController.GAME.share_objs.copter_big.position)*0.5f + new Vector3(0f,0f,2f);
        }else {
          GameController.GAME.level.heroO.rope_node = null;
          GameController.GAME.level.heroT.eulerAngles = new Vector3();
@@ -944,12 +944,12 @@ public class events : MonoBehaviour {
            if (GameController.GAME.level.heroO.Animation.frame==8) GameController.GAME.level.heroO.switch_stretch = 1f;
            GameController.GAME.level.heroS.stay_anim(); 
          }
-         copterT = GameController.GAME.level.heroO.ToPosition + new Vector3(0f,0f, Mathf.Clamp(6f - (EV.phase-1f)*4f,0f,2f));
+         cam = GameController.GAME.level.heroO.ToPosition + new Vector3(0f,0f, Mathf.Clamp(6f - (EV.phase-1f)*4f,0f,2f));
        }
     }
     // Camera follow strength fades from phase 2 to 3 and is 0 from then on, so the camera stops
     // moving.
-    GameController.CamRoot.position = Vector3.Lerp(GameController.CamRoot.position, copterT, Time.deltaTime *  5f * (1f - Mathf.Clamp01(EV.phase-2f)));
+    GameController.CamRoot.position = Vector3.Lerp(GameController.CamRoot.position, cam, Time.deltaTime *  5f * (1f - Mathf.Clamp01(EV.phase-2f)));
     
     if (EV.phase<=2f) {
      if (GameController.Player.enable_sound){
@@ -1033,7 +1033,7 @@ public class events : MonoBehaviour {
   foreach(Fobj f in GameController.GAME.level.FOBJS){
     if (f.name=="evacuation_point"){
       f.Targets.RemoveAll(
-    delegate(UnityEngine.GameObject GameObject){return GameObject==null;}
+    delegate(UnityEngine.GameObject go){return go==null;}
    );
    if (!f.gameObject.active && f.Targets.Count>0){
    List<GameObject> GOS = new List<GameObject>();
@@ -1072,25 +1072,24 @@ public class events : MonoBehaviour {
   /// newly lit place.
   /// </summary>
   void EV_start_burning_place(){
-    bool check = false;
-    float max_burn = 0f;
+    float max_vol = 0f;
     foreach(Fobj f in GameController.GAME.level.FOBJS){
     if (f.name=="burning_place"){
     if (f.Targets.Count>0){
-      bool check2 = true;
+      bool all_batteries_in = true;
       foreach(GameObject GO in f.Targets){
         Fobj f2 = GO.GetComponent<Fobj>();
         if (f2 && f2.name=="battery_place"){
-          LevelObject obj2 = GameController.GAME.get_obj(GO.transform.position,null);
-          if (!obj2 || (obj2 && obj2.name!="battery")) {check2 = false;break;}
+          LevelObject occupant = GameController.GAME.get_obj(GO.transform.position,null);
+          if (!occupant || (occupant && occupant.name!="battery")) {all_batteries_in = false;break;}
         }
       }
-      if (check2){
+      if (all_batteries_in){
         if (GameController.GAME.level.heroT && f.UvAnimator.frame!=2f){
           // Volume drops linearly by 0.125 per unit and is ignored below 0.1. A place 4 units away
           // gives 0.5.
           float Vol = Mathf.Clamp01(1f-(f.transform.position - GameController.GAME.level.heroT.position).magnitude * 0.125f);
-          if (Vol>max_burn && Vol>0.1f) max_burn = Vol;
+          if (Vol>max_vol && Vol>0.1f) max_vol = Vol;
         }
         f.UvAnimator.setframe(2f);
       } else {
@@ -1101,12 +1100,12 @@ public class events : MonoBehaviour {
       f.UvAnimator.setframe();
       if (f.UvAnimator.frame == 2f && GameController.GAME.level.heroT) {
         float Vol = Mathf.Clamp01(1f-(f.transform.position - GameController.GAME.level.heroT.position).magnitude * 0.125f);
-        if (Vol>max_burn && Vol>0.1f) max_burn = Vol;
+        if (Vol>max_vol && Vol>0.1f) max_vol = Vol;
       }
     }
     }
     }
-    if (max_burn>0f) GameController.GAME.play_sound_volume("burning_place_start",max_burn*0.5f);
+    if (max_vol>0f) GameController.GAME.play_sound_volume("burning_place_start",max_vol*0.5f);
     next_EV();
   }
   /// <summary>
@@ -1114,7 +1113,7 @@ public class events : MonoBehaviour {
   /// their life. skip_dmg keeps an object from being hit twice in one turn.
   /// </summary>
   void EV_check_burning_place(){
-    bool dh = false; bool chup = false;
+    bool burn_more = false; bool damaged = false;
     foreach(Fobj f in GameController.GAME.level.FOBJS){
     if (f.name=="burning_place" && f.UvAnimator.frame==2f){
       LevelObject obj = GameController.GAME.get_obj(f.transform.position,null);
@@ -1123,9 +1122,9 @@ public class events : MonoBehaviour {
          if (obj.life_enable){
          // For Npc != 0, subtracting the current life sends it to 0 in one step.
          if (obj.Npc==0) {obj.substract_life(1);} else {obj.substract_life(obj.life);}
-         chup = true;
+         damaged = true;
          
-         if (obj.bang_on_death && obj.life <1) dh = true;
+         if (obj.bang_on_death && obj.life <1) burn_more = true;
          }
        // skip_burning_dmg stops EV_check_burning from adding a second tick in the turn the fire
        // starts.
@@ -1133,9 +1132,9 @@ public class events : MonoBehaviour {
       }
     }
     }
-    if (chup){add_EV_check_npc_lifes(true);}
+    if (damaged){add_EV_check_npc_lifes(true);}
     
-    if(dh){add_EV("EV_bangs_on_death",true);}
+    if(burn_more){add_EV("EV_bangs_on_death",true);}
     next_EV();
   }
 
@@ -1204,7 +1203,7 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
    /// explosive at zero life queues life removal and chain blasts.
    /// </summary>
    void EV_check_burning(){
-                  bool dh = false;
+                  bool burn_more = false;
      foreach(LevelObject obj in GameController.GAME.level.OBJS){
        if (obj.life_enable && obj.bang_on_death){
          if (obj.burning) {
@@ -1218,11 +1217,11 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
      }
      // This test sits outside the burning check, so an explosive already at zero for another
      // reason also triggers the blasts.
-     if (obj.life<1) dh = true;
+     if (obj.life<1) burn_more = true;
      }
      }
      
-     if (dh){add_EV_check_npc_lifes(true);add_EV("EV_bangs_on_death",true);}
+     if (burn_more){add_EV_check_npc_lifes(true);add_EV("EV_bangs_on_death",true);}
      next_EV();
      }
      
@@ -1254,30 +1253,29 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
                Fobj f = GameController.GAME.get_Fobj(o.transform.position + new Vector3(x,0f,z),null);
                if (f && f.name=="broken_place"){f.check=true;}
              }
-             LevelObject objj = GameController.GAME.get_obj(o.transform.position + new Vector3(x,0f,z),null);
-             if (objj) {
-               if (!objj.skip_dmg){ 
-                 objj.skip_dmg = true;
-                 int LIFE = objj.life;
+             LevelObject hit_obj = GameController.GAME.get_obj(o.transform.position + new Vector3(x,0f,z),null);
+             if (hit_obj) {
+               if (!hit_obj.skip_dmg){ 
+                 hit_obj.skip_dmg = true;
                
-                 if (objj.life_enable){
-                 objj.substract_life(2); 
-                 if (objj.bang_on_death && objj.life<1) burn_more = true;
+                 if (hit_obj.life_enable){
+                 hit_obj.substract_life(2); 
+                 if (hit_obj.bang_on_death && hit_obj.life<1) burn_more = true;
                  }
-                 if (objj.burnable) {objj.burning = true;}
+                 if (hit_obj.burnable) {hit_obj.burning = true;}
                  }
                 // Only orthogonal neighbours are pushed, one tile directly away from the blast,
                 // and only into free in-world cells.
                 if ((x==-1 && z==0)|| (x==1 && z==0)|| (x==0 && z==-1)|| (x==0 && z==1)) {
-                   if (!objj.veloced && objj.velocable){
+                   if (!hit_obj.veloced && hit_obj.velocable){
                    Vector3 V = new Vector3(x,0f,z);
                    Vector3 Vec =GameController.get_arrow(V);
-                   if (!GameController.GAME.get_obj(objj.ToPosition + Vec,null) && !GameController.GAME.out_of_world(objj.ToPosition + Vec)) {
-                   objj.FromPosition = objj.ToPosition;
-                   objj.ToPosition = objj.ToPosition + Vec;
-                   objj.veloced = true;
+                   if (!GameController.GAME.get_obj(hit_obj.ToPosition + Vec,null) && !GameController.GAME.out_of_world(hit_obj.ToPosition + Vec)) {
+                   hit_obj.FromPosition = hit_obj.ToPosition;
+                   hit_obj.ToPosition = hit_obj.ToPosition + Vec;
+                   hit_obj.veloced = true;
                    Velocable = true;
-                   GameController.GAME.grid_move_obj(objj.FromPosition,objj.ToPosition,objj);
+                   GameController.GAME.grid_move_obj(hit_obj.FromPosition,hit_obj.ToPosition,hit_obj);
                    }
                  }
                }
@@ -1347,30 +1345,29 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
             Fobj f = GameController.GAME.get_Fobj(EV.Position + new Vector3(x,0f,z),null);
             if (f && f.name=="broken_place"){f.check=true;}
           }
-          LevelObject obj2 = GameController.GAME.get_obj(EV.Position + new Vector3(x,0f,z),null);
-          if (obj2) {
-            if (!obj2.skip_dmg){ 
-            obj2.skip_dmg = true;
-            int LIFE = obj2.life;
+          LevelObject hit_obj = GameController.GAME.get_obj(EV.Position + new Vector3(x,0f,z),null);
+          if (hit_obj) {
+            if (!hit_obj.skip_dmg){ 
+            hit_obj.skip_dmg = true;
             
-            if (obj2.life_enable){
-            obj2.substract_life(2);
-            if (obj2.bang_on_death && obj2.life<1) {burn_more = true;}
+            if (hit_obj.life_enable){
+            hit_obj.substract_life(2);
+            if (hit_obj.bang_on_death && hit_obj.life<1) {burn_more = true;}
             }
-            if (obj2.burnable) {obj2.burning = true;}
+            if (hit_obj.burnable) {hit_obj.burning = true;}
             }
             if ((x==-1 && z==0)|| (x==1 && z==0)|| (x==0 && z==-1)|| (x==0 && z==1)) {
-              if (!obj2.veloced && obj2.velocable && Mathf.Abs(x)+Mathf.Abs(z)<1.5f){
+              if (!hit_obj.veloced && hit_obj.velocable && Mathf.Abs(x)+Mathf.Abs(z)<1.5f){
                 // The push direction comes from the neighbour's offset to the blast centre,
                 // snapped by get_arrow.
-                Vector3 V = (obj2.ToPosition - EV.Position).normalized;
+                Vector3 V = (hit_obj.ToPosition - EV.Position).normalized;
                 Vector3 Vec = GameController.get_arrow(V);
-                if (!GameController.GAME.get_obj(obj2.ToPosition + Vec,null) && !GameController.GAME.out_of_world(obj2.ToPosition + Vec)) {
-                  obj2.FromPosition = obj2.ToPosition;
-                  obj2.ToPosition = obj2.ToPosition + Vec;
-                  obj2.veloced = true;
+                if (!GameController.GAME.get_obj(hit_obj.ToPosition + Vec,null) && !GameController.GAME.out_of_world(hit_obj.ToPosition + Vec)) {
+                  hit_obj.FromPosition = hit_obj.ToPosition;
+                  hit_obj.ToPosition = hit_obj.ToPosition + Vec;
+                  hit_obj.veloced = true;
                   Velocable = true;
-                  GameController.GAME.grid_move_obj(obj2.FromPosition,obj2.ToPosition,obj2);
+                  GameController.GAME.grid_move_obj(hit_obj.FromPosition,hit_obj.ToPosition,hit_obj);
                 }
               }
             }
@@ -1392,12 +1389,12 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
      /// first frame, it pops at once.
      /// </summary>
      void EV_check_npc_lifes(){
-       bool dd = false;
-       if (EV.phase==0f){dd=true;foreach(LevelObject obj in GameController.GAME.level.OBJS){if (obj.life_enable && obj.life<1) {dd=false;break;}}}
-       if (!dd){float phase = EV.phase;
+       bool none_dead = false;
+       if (EV.phase==0f){none_dead=true;foreach(LevelObject obj in GameController.GAME.level.OBJS){if (obj.life_enable && obj.life<1) {none_dead=false;break;}}}
+       if (!none_dead){float phase = EV.phase;
        EV.phase+=Time.deltaTime;
        if ((phase<=0.05f && EV.phase>=0.05f) || EV.phase>0.4f) {
-         bool cw = false;
+         bool wall_broken = false;
          foreach(LevelObject obj in GameController.GAME.level.OBJS){
            // The operators group as (A) || ((phase > 0.4 && barrel) || (phase > 0.4 &&
            // bang_tank)). In the second wave, non-explosives that died since the first wave are
@@ -1411,17 +1408,17 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
              // match the dying object.
              obj.ToPosition = new Vector3(10000f,0f,10000f);
              Destroy(obj.gameObject);
-             if (obj.name=="wall") {cw = true;}
+             if (obj.name=="wall") {wall_broken = true;}
            }
            }
          }
-       if (cw){
+       if (wall_broken){
          GameController.GAME.play_sound("wall_break",true,true);
        }
        
        }
        }
-       if (EV.phase>0.4f || dd){next_EV();}
+       if (EV.phase>0.4f || none_dead){next_EV();}
        }
        
        /// <summary>
@@ -1452,21 +1449,21 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
            {
              Vector3 V = EV.TargetEnemy.transform.position + new Vector3(0.5f,0.5f,0.5f);
              Vector3 VD = new Vector3();
-             bool fheavy = false;
+             bool Velocable = false;
              foreach(Aim._chain ch in EV.TargetEnemy.AimIndicator.chain){
                foreach(Aim._chain_part cp in ch.Parts){
-                 LevelObject objee = GameController.GAME.get_obj(cp.PointTransform.position,null);
-                 if (objee){
+                 LevelObject hit_obj = GameController.GAME.get_obj(cp.PointTransform.position,null);
+                 if (hit_obj){
                    // The single & is a non-short-circuit bool AND; both sides are already bools.
-                   if (objee.life_enable & objee.Npc>-1)
+                   if (hit_obj.life_enable & hit_obj.Npc>-1)
                      {
                        GameController.GAME.add_effect("dead_effect", cp.PointTransform.position + new Vector3(0f,1f,0f),1);
                        GameController.GAME.play_sound("hit_body",false,true);
-                       objee.substract_life(EV.TargetEnemy.damage);
+                       hit_obj.substract_life(EV.TargetEnemy.damage);
                        GameController.GAME.add_effect(EV.TargetEnemy.OBJ.dead_effect, EV.TargetEnemy.transform.position + new Vector3(0f,1f,0f),1);
                      }
-                   if (objee.burnable){objee.burning = true;objee.skip_burning_dmg = true;}
-                   print ("O "+objee.name);
+                   if (hit_obj.burnable){hit_obj.burning = true;hit_obj.skip_burning_dmg = true;}
+                   print ("O "+hit_obj.name);
                    // The push direction is the last matching axis test, so z wins over x when both
                    // differ by more than 1. Cells within 1 of the centre on both axes keep a zero
                    // push.
@@ -1475,23 +1472,23 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
                    if (cp.PointTransform.position.z +1f <V.z) VD = new Vector3(0f,0f,-1f);
                    if (cp.PointTransform.position.z -1f >V.z) VD = new Vector3(0f,0f,1f);
                    
-                   if(objee.velocable || objee.moveable){
+                   if(hit_obj.velocable || hit_obj.moveable){
                      print ("velocable ");
                      print(VD);
-                   if (!GameController.GAME.out_of_world(objee.ToPosition + VD) && !GameController.GAME.get_obj(objee.ToPosition + VD,null)) {
-                     objee.FromPosition = objee.ToPosition;
-                     objee.ToPosition = objee.ToPosition + VD;
-                     objee.veloced = true;
-                     GameController.GAME.grid_move_obj(objee.FromPosition,objee.ToPosition,objee);
-                     fheavy = true;
-                     print ("veloced "+objee.name);
+                   if (!GameController.GAME.out_of_world(hit_obj.ToPosition + VD) && !GameController.GAME.get_obj(hit_obj.ToPosition + VD,null)) {
+                     hit_obj.FromPosition = hit_obj.ToPosition;
+                     hit_obj.ToPosition = hit_obj.ToPosition + VD;
+                     hit_obj.veloced = true;
+                     GameController.GAME.grid_move_obj(hit_obj.FromPosition,hit_obj.ToPosition,hit_obj);
+                     Velocable = true;
+                     print ("veloced "+hit_obj.name);
                    }
                    }
                  }
                }
              }
              add_EV_check_npc_lifes(true);
-             if (fheavy)
+             if (Velocable)
              {
                add_EV("EV_velocity",true);
              }
@@ -1523,7 +1520,7 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
      EV.TargetEnemy.OBJ.Animation.setframe(EV.TargetEnemy.anim.stay);
              if (EV.Subject.life_enable){EV.Subject.substract_life(EV.TargetEnemy.damage);
                GameController.GAME.add_effect(EV.Subject.dead_effect, EV.Subject.transform.position + new Vector3(0f,1f,0f),1);
-               bool f2 = false;
+               bool Velocable = false;
                if (EV.TargetEnemy.damage==2 || EV.TargetEnemy.isboss){
                   Vector3 VD = (EV.Subject.ToPosition - EV.TargetEnemy.OBJ.ToPosition).normalized;
                   if (EV.TargetEnemy.isboss){
@@ -1537,11 +1534,11 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
                   EV.Subject.ToPosition = EV.Subject.ToPosition + Vec;
                   EV.Subject.veloced = true;
                   GameController.GAME.grid_move_obj(EV.Subject.FromPosition,EV.Subject.ToPosition,EV.Subject);
-                  f2 = true;
+                  Velocable = true;
                   }
                }
                 add_EV_check_npc_lifes(true);
-                if (f2) {add_EV("EV_velocity",true);}
+                if (Velocable) {add_EV("EV_velocity",true);}
                }
              }
            if (EV.phase>0.4f){
@@ -1916,9 +1913,9 @@ void EV_phase_obj_from_box(){if (EV.Subject.phase_obj_from_box==0f)next_EV();}
      }
      return false;
    }
-    public void Insert_after(events._events EV, string after){
+    public void Insert_after(events._events ev, string after){
       for(int i = 0;i<EventQueue.Count;i++){
-        if (EventQueue[i].name==after){EventQueue.Insert(i+1,EV);break;}
+        if (EventQueue[i].name==after){EventQueue.Insert(i+1,ev);break;}
       }
     }
   /// <summary>
