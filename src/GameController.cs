@@ -132,7 +132,7 @@ public class GameController : MonoBehaviour {
 	/// holds any object that is not moveable and not hidden from get_obj.
 	/// </summary>
 	void clear_astar () {
-		GridCell this_grid;
+		GridCell this_cell;
 		
 		GridCell [,] grid = level.grid;
 		
@@ -141,12 +141,12 @@ public class GameController : MonoBehaviour {
 		
 		for (int I = 0; I < count_X; I++){
 			for (int K = 0; K < count_Z; K++){		
-				this_grid = grid[I,K];
-				this_grid.Score = -1;
+				this_cell = grid[I,K];
+				this_cell.Score = -1;
 				
-				foreach (LevelObject OBJ in this_grid.objs){
+				foreach (LevelObject OBJ in this_cell.objs){
 					if (OBJ.moveable == false && OBJ.hide_from_get_obj == false ){
-						this_grid.Score = -2;
+						this_cell.Score = -2;
 						break;
 					}
 				}				
@@ -206,7 +206,7 @@ public class GameController : MonoBehaviour {
 	public bool astar_alarm (Vector3 Vfrom, LevelObject Oto, int search_depth, bool ignor_water){
 		if ( !GAME.out_of_world(Vfrom) ){
 			
-			GridCell this_grid;
+			GridCell this_cell;
 			
 			GridCell [,] grid = level.grid;
 			
@@ -215,14 +215,14 @@ public class GameController : MonoBehaviour {
 			
 			for (int I = 0; I < count_X; I++){
 				for (int K = 0; K < count_Z; K++){		
-					this_grid = grid[I,K];
-					this_grid.Score = -1;
+					this_cell = grid[I,K];
+					this_cell.Score = -1;
 					
-					foreach (LevelObject OBJ in this_grid.objs){
+					foreach (LevelObject OBJ in this_cell.objs){
 						// Unlike clear_astar, a fixed object blocks here only when it also has
 						// aim_block set. Cells named "hole" block unless ignor_water is true.
 						if ( (OBJ.moveable == false && OBJ.hide_from_get_obj == false && OBJ.aim_block) ||  (OBJ.name == "hole" && ignor_water == false) ){
-							this_grid.Score = -2;
+							this_cell.Score = -2;
 							break;
 						}
 					}				
@@ -559,7 +559,7 @@ public class GameController : MonoBehaviour {
 			level.heroS = FindObjectOfType(typeof(PlayerController)) as PlayerController;
 			if (level.heroS){
 				level.heroT = level.heroS.transform;
-				level.heroO = level.heroT.GetComponent <LevelObject>() as LevelObject;
+				level.heroO = level.heroT.GetComponent <LevelObject>();
 			}
 			
 			LevelObject [] all_objs = FindObjectsOfType(typeof(LevelObject)) as LevelObject [];
@@ -579,14 +579,14 @@ public class GameController : MonoBehaviour {
 			build_grid ();
 			Player.set_global();
 			
-			int iii = level .heroS.item_I ("shotgun");
-			level .heroS.items[iii].enable = level .lvl.enable_shotgun;
+			int item_index = level .heroS.item_I ("shotgun");
+			level .heroS.items[item_index].enable = level .lvl.enable_shotgun;
 			
-			iii = level .heroS.item_I ("grenade");
-			level .heroS.items[iii].enable = level .lvl.enable_grenade;
+			item_index = level .heroS.item_I ("grenade");
+			level .heroS.items[item_index].enable = level .lvl.enable_grenade;
 			
-			iii = level .heroS.item_I ("jetpack");
-			level .heroS.items[iii].enable = level .lvl.enable_jetpack;
+			item_index = level .heroS.item_I ("jetpack");
+			level .heroS.items[item_index].enable = level .lvl.enable_jetpack;
 			
 			if (Player.use_checkpoint){
 				Player.load_checkpoint();
@@ -1148,7 +1148,6 @@ public class GameController : MonoBehaviour {
 				Joystick.press_real = 0;
 				
 				RaycastHit hit;
-				hit = new RaycastHit ();
 				
 				Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 				Physics.Raycast (ray, out hit, 100);
@@ -1367,11 +1366,11 @@ public class GameController : MonoBehaviour {
 				// cap they fall through to the push and block logic below and act like a blocking
 				// object.
 				if (this_obj.name == "grenade" ) {
-					int iii = level.heroS.item_I ("grenade");
-					if (level.heroS.items[iii].count < level.heroS.items[iii].maxcount){
+					int item_index = level.heroS.item_I ("grenade");
+					if (level.heroS.items[item_index].count < level.heroS.items[item_index].maxcount){
 						add_effect("add_grenade",this_obj.transform.position + new Vector3 (0, 1, 0), 1);
 						add_effect("add_plus", this_obj.transform.position + new Vector3 (-0.45f, 1.1f, 0), 1);
-						level.heroS.items[iii].enable = true;
+						level.heroS.items[item_index].enable = true;
 						GAME.level.heroS.add_item_count ("grenade", 1);
 						
 						grid_remove_obj(this_obj.transform.position, this_obj) ;
@@ -1383,11 +1382,11 @@ public class GameController : MonoBehaviour {
 				}
 				
 				if (this_obj.name == "jetpack" ) {
-					int iii = level.heroS.item_I ("jetpack");
-					if (level.heroS.items[iii].enable == false || (level.heroS.items[iii].count < level.heroS.items[iii].maxcount)){
+					int item_index = level.heroS.item_I ("jetpack");
+					if (level.heroS.items[item_index].enable == false || (level.heroS.items[item_index].count < level.heroS.items[item_index].maxcount)){
 						add_effect("add_jetpack",this_obj.transform.position + new Vector3 (0, 1, 0), 1);
 						add_effect("add_plus", this_obj.transform.position + new Vector3 (-0.45f, 1.1f, 0), 1);
-						level.heroS.items[iii].enable = true;
+						level.heroS.items[item_index].enable = true;
 						GAME.level.heroS.add_item_count ("jetpack", 1);
 						
 						grid_remove_obj(this_obj.transform.position, this_obj) ;
@@ -1399,11 +1398,11 @@ public class GameController : MonoBehaviour {
 				}
 				
 				if (this_obj.name == "shotgun" ) {					
-					int iii = level.heroS.item_I ("shotgun");
-					if (level.heroS.items[iii].enable == false ){
+					int item_index = level.heroS.item_I ("shotgun");
+					if (level.heroS.items[item_index].enable == false ){
 						add_effect("add_shotgun",this_obj.transform.position + new Vector3 (0, 1, 0), 1);
 						add_effect("add_plus", this_obj.transform.position + new Vector3 (-0.45f, 1.1f, 0), 1);
-						level.heroS.items[iii].enable = true;
+						level.heroS.items[item_index].enable = true;
 						GAME.level.heroS.add_item_count ("shotgun", 10);
 						grid_remove_obj(this_obj.transform.position, this_obj) ;
 						level.OBJS.Remove(this_obj);
@@ -1445,13 +1444,13 @@ public class GameController : MonoBehaviour {
 				
 				
 				
-				// can_move is set when something occupies the cell behind the pushed object. In
+				// behind_obj is set when something occupies the cell behind the pushed object. In
 				// that case the object cannot be pushed on, so it swaps places with the mover.
-				LevelObject can_move = get_obj(this_obj .ToPosition + Vto_delta, this_obj);			
+				LevelObject behind_obj = get_obj(this_obj .ToPosition + Vto_delta, this_obj);			
 				
 				
 				
-				if ( can_move || (OBJ == level.heroO && level.heroS.victims.Contains(this_obj) ) || GAME.out_of_world(this_obj.ToPosition + Vto_delta) ) {
+				if ( behind_obj || (OBJ == level.heroO && level.heroS.victims.Contains(this_obj) ) || GAME.out_of_world(this_obj.ToPosition + Vto_delta) ) {
 					
 					// With use_move_hold enabled, the hero swaps with a non-victim object only on
 					// a fresh press, not while the stick is held. This stops accidental swaps
@@ -1649,7 +1648,7 @@ public class GameController : MonoBehaviour {
 	public GameObject add_obj (string name, Vector3 pos) {
 		foreach (GameObject OBJ in Editor.objects) {
 			if (OBJ && OBJ.name == name) {
-				GameObject INSTANCE = Instantiate(OBJ, pos, Quaternion.identity) as GameObject;
+				GameObject INSTANCE = Instantiate(OBJ, pos, Quaternion.identity);
 				INSTANCE.transform.parent = GAME.level.lvl.transform;
 				INSTANCE.GetComponent <LevelObject>().SetPosition(pos);
 				grid_add_obj(pos, INSTANCE.GetComponent <LevelObject>() );
