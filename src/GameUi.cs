@@ -505,7 +505,7 @@ public class GameUi : MonoBehaviour
         for (int N = 0; N < 40; N++)
         {
 
-            GameObject GO_temp = Instantiate(LABscreen.victim_source, new Vector3(), Quaternion.identity) as GameObject;
+            GameObject GO_temp = Instantiate(LABscreen.victim_source, new Vector3(), Quaternion.identity);
             GO_temp.transform.parent = LABscreen.victims_root;
             // Range(0, 2) returns 0 or 1, so the x scale is -1 or 1 and the figure faces left or
             // right at random.
@@ -536,12 +536,12 @@ public class GameUi : MonoBehaviour
         }
         // Shows one figure per rescued character, capped at the pool size. For example, 55 rescued
         // still shows 40.
-        int N2 = GameController.Player.saved_npc_count;
-        if (N2 > LABscreen.victims.Count)
+        int shown_count = GameController.Player.saved_npc_count;
+        if (shown_count > LABscreen.victims.Count)
         {
-            N2 = LABscreen.victims.Count;//итоговое количество жертв.
+            shown_count = LABscreen.victims.Count;//итоговое количество жертв.
         }
-        for (int N = 0; N < N2; N++)
+        for (int N = 0; N < shown_count; N++)
         {
             LABscreen.victims[N].active = true;
             LABscreen.victims[N].transform.localPosition = new Vector3(UnityEngine.Random.Range(-105f, 105f), UnityEngine.Random.Range(-50f, 65f), 0);
@@ -564,8 +564,8 @@ public class GameUi : MonoBehaviour
                 LABscreen.lvl_block_lable.text = GameController.GAME.levels_group[GameController.Player.cur_levels_group].levels[N].Replace("_", " ") + " BLOCKED";
                 // The bar shrinks as progress grows. For example, 6 rescued of 10 needed gives x
                 // scale 1 - 0.6 = 0.4.
-                float szhim = (float)GameController.Player.saved_npc_count / (float)GameController.GAME.levels_group[GameController.Player.cur_levels_group].victim_block[N];
-                LABscreen.lvl_block_bar.transform.localScale = new Vector3(1 - szhim, 1, 1);
+                float progress = (float)GameController.Player.saved_npc_count / (float)GameController.GAME.levels_group[GameController.Player.cur_levels_group].victim_block[N];
+                LABscreen.lvl_block_bar.localScale = new Vector3(1 - progress, 1, 1);
 
                 break;//показываем блок первому найденному)))
             }
@@ -626,26 +626,26 @@ public class GameUi : MonoBehaviour
 
 
         // Same cap as in start_laboratory, so only visible figures take part.
-        int N2 = GameController.Player.saved_npc_count;
-        if (N2 > LABscreen.victims.Count)
+        int shown_count = GameController.Player.saved_npc_count;
+        if (shown_count > LABscreen.victims.Count)
         {
-            N2 = LABscreen.victims.Count;//итоговое количество жертв.
+            shown_count = LABscreen.victims.Count;//итоговое количество жертв.
         }
 
         //.....расталкивание
-        for (int N = 0; N < N2; N++)
+        for (int N = 0; N < shown_count; N++)
         {
-            for (int N2_2 = 0; N2_2 < N2; N2_2++)
+            for (int N_other = 0; N_other < shown_count; N_other++)
             {
-                if (N2_2 != N)
+                if (N_other != N)
                 {
-                    Vector3 dist = LABscreen.victims[N].transform.localPosition - LABscreen.victims[N2_2].transform.localPosition;
+                    Vector3 dist = LABscreen.victims[N].transform.localPosition - LABscreen.victims[N_other].transform.localPosition;
                     float dist_mag = dist.magnitude;
                     dist = dist.normalized;
                     if (dist_mag < 40)
                     {
                         LABscreen.victims[N].transform.localPosition = LABscreen.victims[N].transform.localPosition + dist * (40 - dist_mag) * Time.deltaTime;
-                        LABscreen.victims[N2_2].transform.localPosition = LABscreen.victims[N2_2].transform.localPosition - dist * (40 - dist_mag) * Time.deltaTime;
+                        LABscreen.victims[N_other].transform.localPosition = LABscreen.victims[N_other].transform.localPosition - dist * (40 - dist_mag) * Time.deltaTime;
                     }
                 }
             }
@@ -704,7 +704,7 @@ public class GameUi : MonoBehaviour
         }
 
 
-        float offset_vector = 0;
+        float item_x = 0;
         // Only active items take a slot, so hidden items leave no gap. For example, with 2 of 3
         // active, they sit at 0 and 75, or at 0 and -75 when flipped.
         foreach (Transform T in screen_control.it)
@@ -712,8 +712,8 @@ public class GameUi : MonoBehaviour
             if (T.gameObject.activeSelf)
             {
                 T.parent = _left;
-                T.localPosition = new Vector3(offset_vector, 0, 0);
-                offset_vector = offset_vector + distance;
+                T.localPosition = new Vector3(item_x, 0, 0);
+                item_x = item_x + distance;
             }
         }
         screen_control.Dpad.parent = _right;
@@ -932,18 +932,18 @@ public class GameUi : MonoBehaviour
         // Builds a 5x5 grid, top row first and left to right inside a row. For example, index 0 is
         // top-left, 4 is top-right and 24 is bottom-right. Rows are 0.95 of the column spacing
         // apart.
-        int Nx = 0;
+        int index = 0;
         for (int Ny = 2; Ny > -3; Ny--)
         {
-            for (int Nx2 = -2; Nx2 < 3; Nx2++)
+            for (int Nx = -2; Nx < 3; Nx++)
             {
                 _level_UI LVL_temp = new _level_UI();
 
                 LVL_temp.BTN = Instantiate(LVL_ref, level_UI_root.position, Quaternion.Euler(-90, 0, 0)).GetComponent<Button>();
-                LVL_temp.BTN.name = "LVL_" + Nx.ToString();
+                LVL_temp.BTN.name = "LVL_" + index.ToString();
                 LVL_temp.BTN.transform.parent = level_UI_root;
                 LVL_temp.BTN.transform.localEulerAngles = new Vector3();
-                LVL_temp.BTN.transform.localPosition += new Vector3(Nx2, Ny * .95f, 0) * level_UI_offset;
+                LVL_temp.BTN.transform.localPosition += new Vector3(Nx, Ny * .95f, 0) * level_UI_offset;
                 LVL_temp.BTN.transform.localScale = LVL_ref.transform.localScale;
                 // Expects the template's children in this order: 0 label, 1 lock, 2 unfinished
                 // mark, 3 finished mark.
@@ -958,7 +958,7 @@ public class GameUi : MonoBehaviour
                 LVL_temp.not_fin.transform.GetChild(1).GetComponent<Image>().color = LVL_temp.BTN.GetComponent<Image>().color * LVL_temp.BTN.colors.normalColor;
 
                 level_UI.Add(LVL_temp);
-                Nx++;
+                index++;
             }
         }
     }
@@ -1003,7 +1003,7 @@ public class GameUi : MonoBehaviour
         //расставляем по порядку относительно первого дня вседни
         for (int Na = 0; Na < 42; Na++)
         {
-            GameObject BTN = Instantiate(daily_cal.day, daily_cal.root.position, Quaternion.identity) as GameObject;
+            GameObject BTN = Instantiate(daily_cal.day, daily_cal.root.position, Quaternion.identity);
             BTN.transform.parent = daily_cal.root;
             BTN.transform.localScale = daily_cal.day.transform.localScale;
             BTN.transform.localEulerAngles = new Vector3();
@@ -1047,16 +1047,16 @@ public class GameUi : MonoBehaviour
         }
 
         daily_cal.Month_year.text = int_to_months_str(daily_cal.cur_date.Month) + " '" + daily_cal.cur_date.Year.ToString().Substring(2, 2);//обновляем текст на экране
-        int CM_CD;
-        CM_CD = System.DateTime.DaysInMonth(daily_cal.cur_date.Year, daily_cal.cur_date.Month);//сколько суток в месяце
-        int SM_day;
+        int days_in_month;
+        days_in_month = System.DateTime.DaysInMonth(daily_cal.cur_date.Year, daily_cal.cur_date.Month);//сколько суток в месяце
+        int first_weekday;
         // Weeks start on Monday. DayOfWeek counts Sunday as 0, so it becomes -1 and then wraps to
         // 6.
-        SM_day = (int)daily_cal.cur_date.DayOfWeek - 1;//с какого дня недели начинается месяц
-        if (SM_day < 0) { SM_day += 7; }
+        first_weekday = (int)daily_cal.cur_date.DayOfWeek - 1;//с какого дня недели начинается месяц
+        if (first_weekday < 0) { first_weekday += 7; }
 
-        int NN_D;
-        NN_D = 0;
+        int day;
+        day = 0;
         //.....раздаём актуальные значения, скрываем ненужные кнопки для текущего месяца.
         for (int Na = 0; Na < 42; Na++)
         {
@@ -1065,18 +1065,18 @@ public class GameUi : MonoBehaviour
 
             // Cells before the first weekday and after the month's last day are hidden. For
             // example, a 31-day month starting on Wednesday uses cells 2 to 32.
-            if (Na >= SM_day & Na < SM_day + CM_CD)
+            if (Na >= first_weekday & Na < first_weekday + days_in_month)
             {
                 daily_cal.DAYS[Na].active = true;
-                NN_D++;
-                daily_cal.DAYS[Na].transform.GetChild(0).GetComponent<Text>().text = (NN_D).ToString();
-                DateTime NewDate;
-                NewDate = Convert.ToDateTime(daily_cal.cur_date.Month + "/" + NN_D.ToString() + "/" + daily_cal.cur_date.Year, CultureInfo.InvariantCulture);
+                day++;
+                daily_cal.DAYS[Na].transform.GetChild(0).GetComponent<Text>().text = (day).ToString();
+                DateTime cell_date;
+                cell_date = Convert.ToDateTime(daily_cal.cur_date.Month + "/" + day.ToString() + "/" + daily_cal.cur_date.Year, CultureInfo.InvariantCulture);
 
                 Button BTN_temp;
                 BTN_temp = daily_cal.DAYS[Na].GetComponent<Button>();
                 // Days after the selected daily or before the first daily cannot be clicked.
-                if (NewDate > GameController.Player.CurDate | NewDate < GameController.Player.FirstDailyDate)
+                if (cell_date > GameController.Player.CurDate | cell_date < GameController.Player.FirstDailyDate)
                 {
                     BTN_temp.interactable = false;
                 }
@@ -1089,19 +1089,19 @@ public class GameUi : MonoBehaviour
 
                     // A separate local for each cell makes each click capture its own day number
                     // rather than the loop's final value.
-                    int LOCAL_DA = int.Parse(NN_D.ToString());
-                    BTN_temp.onClick.AddListener(() => set_cur_date_cal(LOCAL_DA));
+                    int clicked_day = day;
+                    BTN_temp.onClick.AddListener(() => set_cur_date_cal(clicked_day));
                     BTN_temp.onClick.AddListener(() => GameController.GAME.load_level("daily"));
 
-                    if (NewDate.Date == GameController.Player.CurDate.Date)
+                    if (cell_date.Date == GameController.Player.CurDate.Date)
                     {
                         daily_cal.cur_daily_im.active = true;
                         daily_cal.cur_daily_im.transform.position = daily_cal.DAYS[Na].transform.position;
                     }
                     // A PlayerPrefs key equal to the date string marks a completed daily. An
                     // unfinished selected day gets the other marker instead.
-                    if (PlayerPrefs.HasKey(NewDate.Date.ToString())) { daily_cal.DAYS[Na].transform.GetChild(1).gameObject.active = true; }
-                    else if (NewDate.Date == GameController.Player.CurDate.Date) { daily_cal.DAYS[Na].transform.GetChild(2).gameObject.active = true; }
+                    if (PlayerPrefs.HasKey(cell_date.Date.ToString())) { daily_cal.DAYS[Na].transform.GetChild(1).gameObject.active = true; }
+                    else if (cell_date.Date == GameController.Player.CurDate.Date) { daily_cal.DAYS[Na].transform.GetChild(2).gameObject.active = true; }
 
                 }
             }
@@ -1117,15 +1117,15 @@ public class GameUi : MonoBehaviour
     public void set_cur_date_cal(int I)
     {
 
-        string add0 = daily_cal.cur_date.Month + "/" + I.ToString() + "/" + daily_cal.cur_date.Year;
+        string date_str = daily_cal.cur_date.Month + "/" + I.ToString() + "/" + daily_cal.cur_date.Year;
 
         // Pads the day to two digits before parsing into CurDate.
         if (I < 10)//добавляем нули в дату. нужно для формата даты, не важно.
         {
-            add0 = daily_cal.cur_date.Month + "/0" + I.ToString() + "/" + daily_cal.cur_date.Year;
+            date_str = daily_cal.cur_date.Month + "/0" + I.ToString() + "/" + daily_cal.cur_date.Year;
         }
-        print(add0);
-        GameController.Player.CurDate = System.Convert.ToDateTime(add0, CultureInfo.InvariantCulture);
+        print(date_str);
+        GameController.Player.CurDate = System.Convert.ToDateTime(date_str, CultureInfo.InvariantCulture);
     }
 
     public void clear_daily_cal()
@@ -1332,8 +1332,8 @@ public class GameUi : MonoBehaviour
         // RE swings between 0.02 and 0.08. The reflection's y therefore ranges from -15 to -6, and
         // the lid's z equals RE.
         float RE = Mathf.Sin(Time.time * 1.5f) * .03f + .05f;
-        MM_daily_close_reflect.transform.localPosition = new Vector3(2, -18 + (RE * 150), 5);
-        MM_daily_close_top.transform.localPosition = new Vector3(0, 0, RE);
+        MM_daily_close_reflect.localPosition = new Vector3(2, -18 + (RE * 150), 5);
+        MM_daily_close_top.localPosition = new Vector3(0, 0, RE);
 
 
         // Time left until local midnight. The first 8 characters of the TimeSpan text give
@@ -1580,7 +1580,7 @@ public class GameUi : MonoBehaviour
     {
         this.post.black.transform.parent.gameObject.active = true;
         this.post.black.gameObject.active = true;
-        this.post.parachutist.gameObject.active = false;
+        this.post.parachutist.active = false;
         this.post.wind.active = false;
         this.post.wait.active = false;
         this.post.glow.gameObject.active = false;
