@@ -96,7 +96,7 @@ public class Enemy : MonoBehaviour {
 
 		// The prefab reference is replaced by a private clone, so each enemy owns its own
 		// indicator and destroys it on OnDestroy.
-		AimIndicator = ((GameObject)Instantiate(AimIndicator.gameObject, transform.position, Quaternion.identity)).GetComponent<Aim>();
+		AimIndicator = Instantiate(AimIndicator.gameObject, transform.position, Quaternion.identity).GetComponent<Aim>();
 		AimIndicator.gameObject.active = false;
 
 		AimIndicator.transform.parent = transform.parent;
@@ -238,8 +238,7 @@ public class Enemy : MonoBehaviour {
 							// step with equal odds.
 							if (shooting_aiming || UnityEngine.Random.Range(0,2)==0) {
 
-								Vector3 v = new Vector3();
-								v = (target.GetComponent<LevelObject>().FromPosition - transform.position).normalized;
+								Vector3 v = (target.GetComponent<LevelObject>().FromPosition - transform.position).normalized;
 								
 								if (shooting_aiming) {
 
@@ -373,9 +372,9 @@ public class Enemy : MonoBehaviour {
 				if (patrol_range>0) {
 					// Distance from 1 to patrol_range inclusive, because the upper bound of the
 					// integer Random.Range is exclusive.
-					int iii = UnityEngine.Random.Range(1,patrol_range+1);
+					int dist = UnityEngine.Random.Range(1,patrol_range+1);
 						
-					apoint = OBJ.Vstart + GameController.rnd_arrow()*iii;
+					apoint = OBJ.Vstart + GameController.rnd_arrow()*dist;
 				}
 
 
@@ -413,36 +412,36 @@ public class Enemy : MonoBehaviour {
 		if (alarmed>0) alarmed--;
 		if (alarmed<1) target = null;
 
-		foreach (LevelObject mm in GameController.GAME.level.OBJS) {
-			if (mm.Npc>0) {
+		foreach (LevelObject npc_obj in GameController.GAME.level.OBJS) {
+			if (npc_obj.Npc>0) {
 
-				bool alarmx = false;
+				bool new_target = false;
 				if (target) {
 					// A closer player character replaces the current target without restarting the
 					// countdown.
-					if ( (mm.ToPosition - transform.position).magnitude < (target.GetComponent<LevelObject>().ToPosition - transform.position).magnitude) {
+					if ( (npc_obj.ToPosition - transform.position).magnitude < (target.GetComponent<LevelObject>().ToPosition - transform.position).magnitude) {
 
-						target = mm.transform;
-						alarmx = true;
+						target = npc_obj.transform;
+						new_target = true;
 					}
 				}
 				
 				if (target==null) {
 					
-					if (Mathf.Abs(mm.transform.position.x - transform.position.x)<alarm_range+0.1f) {
-						if (Mathf.Abs(mm.transform.position.z - transform.position.z)<alarm_range+0.1f) {
+					if (Mathf.Abs(npc_obj.transform.position.x - transform.position.x)<alarm_range+0.1f) {
+						if (Mathf.Abs(npc_obj.transform.position.z - transform.position.z)<alarm_range+0.1f) {
 
 							// Line-of-range box first, then a path check of alarm_range + 2 steps.
-							if (GameController.GAME.astar_alarm(transform.position, mm, alarm_range + 2, true)) {
-								target = mm.transform;
-								alarmx = true;
+							if (GameController.GAME.astar_alarm(transform.position, npc_obj, alarm_range + 2, true)) {
+								target = npc_obj.transform;
+								new_target = true;
 							}
 						}
 					}
 					
 				}
 				
-				if (alarmx && alarmed<1) {
+				if (new_target && alarmed<1) {
 					// A fresh alarm lasts 5 calls and queues the alarm effect.
 					alarmed = 5;
 					wait_alarm = true;

@@ -90,7 +90,7 @@ public class PlayerController : MonoBehaviour {
 	/// <summary>
 	/// The jet effect is hidden on every Start, while the setup below runs only once.
 	/// </summary>
-	public void Start () {		((Component)AUV_jet).gameObject.active = false;
+	public void Start () {		AUV_jet.gameObject.active = false;
 		
 		if(!start_finished) {
 		
@@ -106,12 +106,12 @@ public class PlayerController : MonoBehaviour {
 				
 				// Each aim prefab is cloned into the hero's parent, and the copy replaces the
 				// reference, so a second run would clone the clone.
-				if(I.AIM) {I.AIM = ((GameObject)Instantiate(I.AIM.gameObject, transform.position, Quaternion.identity)).GetComponent<Aim>();
+				if(I.AIM) {I.AIM = Instantiate(I.AIM.gameObject, transform.position, Quaternion.identity).GetComponent<Aim>();
 						   I.AIM.gameObject.active = false; I.AIM.transform.parent = transform.parent;
 						   I.AIM.npc = 1; I.AIM.root = transform;
-						   if(I.name == "shotgun") {I.indicator = ((Component)GameController.Interface.it_shotgun.transform.GetChild(0)).GetComponent<Text>(); I.modiferT = ((Component)GameController.Interface.it_shotgun.transform.GetChild(0).GetChild(1).GetChild(0)).GetComponent<Text>();}
-						   if(I.name == "grenade") {I.indicator = ((Component)GameController.Interface.it_grenade.transform.GetChild(0)).GetComponent<Text>();}
-						   if(I.name == "jetpack") {I.indicator = ((Component)GameController.Interface.it_jetpack.transform.GetChild(0)).GetComponent<Text>();}
+						   if(I.name == "shotgun") {I.indicator = GameController.Interface.it_shotgun.transform.GetChild(0).GetComponent<Text>(); I.modiferT = GameController.Interface.it_shotgun.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<Text>();}
+						   if(I.name == "grenade") {I.indicator = GameController.Interface.it_grenade.transform.GetChild(0).GetComponent<Text>();}
+						   if(I.name == "jetpack") {I.indicator = GameController.Interface.it_jetpack.transform.GetChild(0).GetComponent<Text>();}
 						   if(!GameController.GAME.level.AIMS.Contains(I.AIM)) {GameController.GAME.level.AIMS.Add(I.AIM);};
 				}
 			}
@@ -187,17 +187,17 @@ public class PlayerController : MonoBehaviour {
 					I.modifer_count = 99;
 				}
 				
-				((Component)I.indicator.transform.parent).gameObject.active = true;
+				I.indicator.transform.parent.gameObject.active = true;
 				
-				Button		_button = ((Component)I.indicator.transform.parent).GetComponent<Button>();
-				SpriteRenderer _rend   = ((Component)I.indicator.transform.GetChild(0)).GetComponent<SpriteRenderer>();
+				Button		_button = I.indicator.transform.parent.GetComponent<Button>();
+				SpriteRenderer _rend   = I.indicator.transform.GetChild(0).GetComponent<SpriteRenderer>();
 				
 				
 				if(I.modiferT)
 				{
 					if(I.modifer_count > 0 && I.modifer != "")
 					{
-						((Component)I.modiferT.transform.parent).gameObject.active = true;
+						I.modiferT.transform.parent.gameObject.active = true;
 						// Counts of 90 and above are shown as infinity; this covers the 99 from
 						// the power-up.
 						if(I.modifer_count < 90) { I.modiferT.text = I.modifer_count.ToString(); }
@@ -205,7 +205,7 @@ public class PlayerController : MonoBehaviour {
 					}
 					else
 					{
-						((Component)I.modiferT.transform.parent).gameObject.active = false;
+						I.modiferT.transform.parent.gameObject.active = false;
 					}
 				}
 				
@@ -236,7 +236,7 @@ public class PlayerController : MonoBehaviour {
 			}
 			else
 			{
-				((Component)I.indicator.transform.parent).gameObject.active = false;
+				I.indicator.transform.parent.gameObject.active = false;
 			}
 			
 		}

@@ -37,7 +37,7 @@ public class boss : MonoBehaviour {
 		
 	}
 	public bool try_to_add_ene(){
-		childs.RemoveAll(GameObject => GameObject == null);
+		childs.RemoveAll(child => child == null);
 		if(childs.Count<5&&child_culldown<0){
 			foreach (var BODYOBJ in BODYOBJS) { 
 				BODYOBJ.hide_from_get_obj=false;
@@ -62,12 +62,12 @@ public class boss : MonoBehaviour {
 		return false;
 	}
 	public void check_life(){
-		bool view_bad_hit=false;
+		bool hit_counted=false;
 		foreach (var BODYOBJ in BODYOBJS) { 
 			if(BODYOBJ.life<10){
-				if(!view_bad_hit){
+				if(!hit_counted){
 					life-=10-BODYOBJ.life;
-					view_bad_hit=true;
+					hit_counted=true;
 				}
 				BODYOBJ.life=10;
 			}
@@ -92,18 +92,17 @@ public class boss : MonoBehaviour {
 					if(ENE.AimIndicator.check_aimed(GameController.GAME.level.heroT)){
 						ENE.wait_attak=true;
 					}else{
-						bool passx=true;
-						Vector3 pos_arrow=new Vector3();
-						Vector3 toEnemy=(GameController.GAME.level.heroT.position-transform.position-new Vector3(0.5f,0,0.5f)).normalized;
-						pos_arrow=GameController.get_arrow(toEnemy);
+						bool can_move=true;
+						Vector3 to_hero=(GameController.GAME.level.heroT.position-transform.position-new Vector3(0.5f,0,0.5f)).normalized;
+						Vector3 pos_arrow=GameController.get_arrow(to_hero);
 						foreach (var BODYOBJ in BODYOBJS) { 
 							if(GameController.GAME.get_obj(BODYOBJ.FromPosition+pos_arrow, null)||GameController.GAME.out_of_world(BODYOBJ.FromPosition+pos_arrow)){
-								passx=false;
+								can_move=false;
 								break;
 							}
 						
 						}
-						if(passx){
+						if(can_move){
 							foreach (var BODYOBJ in BODYOBJS) { 
 								BODYOBJ.ToPosition=BODYOBJ.FromPosition+pos_arrow;
 								GameController.GAME.grid_move_obj(BODYOBJ.FromPosition,BODYOBJ.ToPosition,BODYOBJ);
@@ -116,14 +115,14 @@ public class boss : MonoBehaviour {
 								ENE.wait_attak=true;
 							}else{
 								pos_arrow=GameController.rnd_arrow();
-								passx=true;
+								can_move=true;
 								foreach (var BODYOBJ in BODYOBJS) { 
 									if(GameController.GAME.get_obj(BODYOBJ.FromPosition+pos_arrow, null)||GameController.GAME.out_of_world(BODYOBJ.FromPosition+pos_arrow)){
-										passx=false;
+										can_move=false;
 										break;
 									}
 								}
-								if(passx){
+								if(can_move){
 									foreach (var BODYOBJ in BODYOBJS) { 
 										BODYOBJ.ToPosition=BODYOBJ.FromPosition+pos_arrow;
 										GameController.GAME.grid_move_obj(BODYOBJ.FromPosition,BODYOBJ.ToPosition,BODYOBJ);

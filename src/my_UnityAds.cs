@@ -52,9 +52,7 @@ public class my_UnityAds : MonoBehaviour
 	void Start()
 	{
 
-		string gameId = null;
-
-		gameId = this.androidGameId;
+		string gameId = androidGameId;
 
 
 

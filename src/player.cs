@@ -78,8 +78,7 @@ public class player : MonoBehaviour {
         bool unlock_cp = this.unlock_checkpoints;
         List<bool> unlock_heroes = new List<bool>();
         for (int N = 0; N < GameController.GAME.CHARS.Length; N++) {
-            bool unlock_cur = GameController.GAME.CHARS[N].opened;
-            unlock_heroes.Add(unlock_cur);
+            unlock_heroes.Add(GameController.GAME.CHARS[N].opened);
         }
         // Order matters: saves are cleared and defaults restored first, then the kept purchases
         // are reapplied, saved, and reloaded before level one starts.
@@ -418,7 +417,7 @@ public class player : MonoBehaviour {
 				if(GO!=null) {
 					print (GO);
 					LevelObject V1 =GO.GetComponent<LevelObject>();
-					Fobj Fobj1 =GO.GetComponent<Fobj>();
+					Fobj F =GO.GetComponent<Fobj>();
 
 					if(V1 && V1.name == "victim") {
 						// A victim rescued before the checkpoint counts again toward this run's
@@ -447,7 +446,7 @@ public class player : MonoBehaviour {
 						GameController.GAME.grid_remove_obj(V1.transform.position, V1);
 						V1.SetPosition(V1.checkpoint_place);
 					} else {
-						if(Fobj1 && Fobj1.name == "broken_place")
+						if(F && F.name == "broken_place")
 							GameController.GAME.add_obj("hole",GO.transform.position).GetComponent<HoleTile>().add_this_hole();
 						// Any other target is removed from the level for good, with broken places
 						// turned into holes.
@@ -500,9 +499,9 @@ public class player : MonoBehaviour {
 		GameController.GAME.add_effect ("add_plus", GameController.GAME.level.heroT.position+new Vector3(-0.45f,1f+0.1f,0), 1); 
 		
 	}
-	public void change_cur_levels_group (int TO) {
-        // TO is a step added to the group index, with no range limit applied here.
-        cur_levels_group += TO;
+	public void change_cur_levels_group (int step) {
+        // step is added to the group index, with no range limit applied here.
+        cur_levels_group += step;
         GameController.Interface.print_opened_victims();
         GameController.Interface.set_levels_group();
     }

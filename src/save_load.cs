@@ -183,25 +183,25 @@ public class save_load : MonoBehaviour {
 		if (PlayerPrefs.HasKey("opened_coins_count_list")) OPEN = PlayerPrefs.GetInt("opened_coins_count_list");
 		if (OPEN > 0)
 			for(int I = 0; I < OPEN; I++) {
-				player._global_progress svn = new player._global_progress();
-					svn.level = PlayerPrefs.GetString("PL_opened_coins_level_"+I.ToString());
-					svn.level_group = PlayerPrefs.GetInt("PL_opened_coins_level_group_"+I.ToString());
+				player._global_progress coin = new player._global_progress();
+					coin.level = PlayerPrefs.GetString("PL_opened_coins_level_"+I.ToString());
+					coin.level_group = PlayerPrefs.GetInt("PL_opened_coins_level_group_"+I.ToString());
 					// Saved and parsed in the invariant culture, so a change of device culture reads the same.
 					string[] vs = PlayerPrefs.GetString("PL_opened_coins_pos_"+I.ToString()).Split(char.Parse("_"));
-					svn.pos = new Vector3(float.Parse(vs[0], CultureInfo.InvariantCulture), float.Parse(vs[1], CultureInfo.InvariantCulture), float.Parse(vs[2], CultureInfo.InvariantCulture));
-				GameController.Player.opened_coins.Add(svn);
+					coin.pos = new Vector3(float.Parse(vs[0], CultureInfo.InvariantCulture), float.Parse(vs[1], CultureInfo.InvariantCulture), float.Parse(vs[2], CultureInfo.InvariantCulture));
+				GameController.Player.opened_coins.Add(coin);
 			}
 			
 		int OPCH = 0;
 		if (PlayerPrefs.HasKey("opened_checkpoints_count_list")) OPCH = PlayerPrefs.GetInt("opened_checkpoints_count_list");
 		if (OPCH > 0)
 			for(int I = 0; I < OPCH; I++) {
-				player._global_progress svn = new player._global_progress();
-					svn.level = PlayerPrefs.GetString("PL_opened_checkpoints_level_"+I.ToString());
-					svn.level_group = PlayerPrefs.GetInt("PL_opened_checkpoints_level_group_"+I.ToString());
+				player._global_progress checkpoint = new player._global_progress();
+					checkpoint.level = PlayerPrefs.GetString("PL_opened_checkpoints_level_"+I.ToString());
+					checkpoint.level_group = PlayerPrefs.GetInt("PL_opened_checkpoints_level_group_"+I.ToString());
 					string[] vs = PlayerPrefs.GetString("PL_opened_checkpoints_pos_"+I.ToString()).Split(char.Parse("_"));
-					svn.pos = new Vector3(float.Parse(vs[0], CultureInfo.InvariantCulture), float.Parse(vs[1], CultureInfo.InvariantCulture), float.Parse(vs[2], CultureInfo.InvariantCulture));
-				GameController.Player.opened_checkpoints.Add(svn);
+					checkpoint.pos = new Vector3(float.Parse(vs[0], CultureInfo.InvariantCulture), float.Parse(vs[1], CultureInfo.InvariantCulture), float.Parse(vs[2], CultureInfo.InvariantCulture));
+				GameController.Player.opened_checkpoints.Add(checkpoint);
 			}
 		
 		for(int G = 0; G < GameController.GAME.levels_group.Length; G++)
