@@ -33,10 +33,10 @@ public class AnimatedUV : MonoBehaviour
 
         frame = frame % (uvAnimationTileX * uvAnimationTileY);
         Vector2 size = new Vector2(1.0f / uvAnimationTileX, 1.0f / uvAnimationTileY);
-        int index = frame % uvAnimationTileX;
-        int index2 = frame / uvAnimationTileX;
+        int uIndex = frame % uvAnimationTileX;
+        int vIndex = frame / uvAnimationTileX;
         // Rows count from the top: frame 5 on 4x4 tiles gives offset (0.25, 0.5).
-        Vector2 offset = new Vector2(index * size.x,1.0f - index2 * size.y - size.y);
+        Vector2 offset = new Vector2(uIndex * size.x,1.0f - vIndex * size.y - size.y);
         TargetRenderer.material.SetTextureOffset("_MainTex", offset);
         TargetRenderer.material.SetTextureScale("_MainTex", size);
     }

@@ -64,13 +64,13 @@ public class Crate : MonoBehaviour {
 				if(RND_Source.RND.Count>0){
 					int Min_rnd=0;
 					if(GameController.GAME.level.heroO.life<2&&RND_Source.RND.Count>1)Min_rnd=1;
-					int Min_rnd2=UnityEngine.Random.Range(Min_rnd,RND_Source.RND.Count);
-					if(RND_Source.RND[Min_rnd2])RND_content=RND_Source.RND[Min_rnd2];
+					int rnd_index=UnityEngine.Random.Range(Min_rnd,RND_Source.RND.Count);
+					if(RND_Source.RND[rnd_index])RND_content=RND_Source.RND[rnd_index];
 					
 				}
 			}
 			if(RND_content){
-				GameObject GO = Instantiate(RND_content, transform.position, Quaternion.identity) as GameObject;
+				GameObject GO = Instantiate(RND_content, transform.position, Quaternion.identity);
 				LevelObject o=GO.GetComponent<LevelObject>();
 				Fobj f=GO.GetComponent<Fobj>();
 				if(o){

@@ -62,7 +62,7 @@ public class DPadInput : MonoBehaviour {
 	// Direction is taken from the pad centre on screen to the pointer, snapped by get_arrow to an
 	// arrow direction.
 	Vector3 d_pos = RectTransformUtility.WorldToScreenPoint(GameController.Cam,transform.position);
-	Vector3 A = (Vector3)(Input.mousePosition - d_pos).normalized;
+	Vector3 A = (Input.mousePosition - d_pos).normalized;
 
 	Vector3 dir = GameController.get_arrow(new Vector3(A.x,0,A.y));
 	YAxis = Mathf.RoundToInt(dir.z);

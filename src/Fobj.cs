@@ -42,7 +42,7 @@ public class Fobj : MonoBehaviour
 
         if (name == "evacuation_point")
         {
-            Targets.RemoveAll(GameObject => GameObject == null);
+            Targets.RemoveAll(obj => obj == null);
             // With targets left the whole point is hidden; otherwise its child stays hidden for
             // five Updates.
             if (Targets.Count > 0)

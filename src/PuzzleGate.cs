@@ -34,7 +34,7 @@ public class PuzzleGate : MonoBehaviour {
 		
 		// Empty list slots are dropped here, so a blocker that is already gone never keeps the
 		// gate closed.
-		gobjs.RemoveAll(GameObject => GameObject == null);
+		gobjs.RemoveAll(obj => obj == null);
 		
 		foreach(PuzzleGate CG in child_gates) {CG.parent_gate = this;}
 		
@@ -71,7 +71,7 @@ public class PuzzleGate : MonoBehaviour {
 			// keeps the gate closed.
 			if(!skip) {foreach(Transform BP in battery_places) {LevelObject b = GameController.GAME.get_obj(BP.position, null); if(!b || (b && b.name != "battery")) {opened=false;break;}}}
 				
-			if(!skip) {gobjs.RemoveAll(GameObject => GameObject == null); if(gobjs.Count > 0) {opened = false;}}
+			if(!skip) {gobjs.RemoveAll(obj => obj == null); if(gobjs.Count > 0) {opened = false;}}
 
 		}
 		

@@ -51,8 +51,7 @@ public class copter_big : MonoBehaviour {
 			rope[i].FlatPosition = rope[i - 1].FlatPosition - dir * M;
 			rope[i].node.position = new Vector3(rope[i].FlatPosition.x,2.5f,rope[i].FlatPosition.y);
 			
-			// 57.29578 converts radians to degrees.
-			float a = Mathf.Atan2(rope[i - 1].FlatPosition.x - rope[i].FlatPosition.x, rope[i].FlatPosition.y - rope[i - 1].FlatPosition.y) * 57.29578f;
+			float a = Mathf.Atan2(rope[i - 1].FlatPosition.x - rope[i].FlatPosition.x, rope[i].FlatPosition.y - rope[i - 1].FlatPosition.y) * Mathf.Rad2Deg;
 			rope[i].node.eulerAngles = new Vector3(90,0,a);
 			
 			// The segment child sits at the midpoint between this node and the previous one at

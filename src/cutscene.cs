@@ -64,7 +64,7 @@ public class cutscene : MonoBehaviour {
 					}
 					// Without autoplay a tap prompt is shown, faded in from zero alpha at 10 per
 					// second, and a click advances.
-					GameController.Interface.cutscene_hend.gameObject.active = true;
+					GameController.Interface.cutscene_hend.active = true;
 					}//if else autoplay
 			}
 		  }//if count == 0;
@@ -84,7 +84,7 @@ public class cutscene : MonoBehaviour {
 	/////
 	void next_scene(){
 		cur_scene ++;
-		GameController.Interface.cutscene_hend.gameObject.active = false;
+		GameController.Interface.cutscene_hend.active = false;
 		
 			if(scenes.Count > cur_scene){
 				scenes[cur_scene - 1].gameObject.active = false;

@@ -18,7 +18,7 @@ public class hider : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		targets.RemoveAll(GameObject => GameObject == null);
+		targets.RemoveAll(obj => obj == null);
 		root.active = false;
 		// A hider with no targets is never registered, so nothing calls check_targets on it.
 		if(targets.Count > 0 && !GameController.GAME.level.HIDERS.Contains(this))  {GameController.GAME.level.HIDERS.Add(this);}

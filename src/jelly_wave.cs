@@ -12,9 +12,9 @@ public class jelly_wave : MonoBehaviour {
 		foreach(Transform CH in waveChildren) {
 			// The offset depends on world Z and local X, so neighbouring strips wave out of phase;
 			// the amplitude is 0.01.
-			CH.transform.localPosition = new Vector3 (CH.transform.localPosition.x,
+			CH.localPosition = new Vector3 (CH.localPosition.x,
 				                                      0,
-				                                     -1f+Mathf.Sin(((transform.position.z)*(0.5f)+CH.transform.localPosition.x)*13.0f)*0.01f);
+				                                     -1f+Mathf.Sin(((transform.position.z)*(0.5f)+CH.localPosition.x)*13.0f)*0.01f);
 		}
 	}
 }

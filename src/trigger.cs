@@ -18,8 +18,8 @@ public class trigger : MonoBehaviour {
 		
 		// Empty slots are removed first so the loop below and OnDestroy never touch a missing
 		// child.
-		childs.RemoveAll(delegate (Transform Transform) {
-			return Transform == null;
+		childs.RemoveAll(delegate (Transform child) {
+			return child == null;
 		});
 		
 		// Child triggers lose their own children and are not registered in the level list, so only

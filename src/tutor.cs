@@ -49,7 +49,7 @@ public class tutor : MonoBehaviour {
 			} else {
 				hendIM.color = new Color(1,1,1, Mathf.Clamp01(hendIM.color.a + Time.deltaTime*10));
 				focusIM.color = new Color(1,1,1, hendIM.color.a * 0.4f);
-				transform.position = target.transform.position;
+				transform.position = target.position;
 			}
 			
 			// The item hint closes itself once the target's sprite becomes visible.
