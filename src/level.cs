@@ -119,13 +119,13 @@ public class level : MonoBehaviour {
         // The seed depends only on the date, so every player gets the same layout on the same day.
         // For day 10 of year 2024 it is 10 + 2024*365 = 738770. Adjacent years overlap slightly
         // because a year is counted as 365 days.
-        int n = GameController.Player.CurDate.DayOfYear + GameController.Player.CurDate.Year * 365;
+        int seed = GameController.Player.CurDate.DayOfYear + GameController.Player.CurDate.Year * 365;
         // Mathf.Repeat wraps the seed into 0..Length-1, so the theme cycles day by day. The theme
         // is picked before InitState, so it does not consume a random draw.
-        ColorTheme = GameController.GAME.color_themes[(int)Mathf.Repeat(n, GameController.GAME.color_themes.Length)];
+        ColorTheme = GameController.GAME.color_themes[(int)Mathf.Repeat(seed, GameController.GAME.color_themes.Length)];
         // Every Random call from here until reset_random is part of the daily sequence. Adding,
         // removing or reordering any draw changes the layout for every date.
-        Random.InitState(n);
+        Random.InitState(seed);
 
         // This draw is overwritten on the next line, but it still advances the generator. Removing
         // it would shift every later roll and change all daily levels.
@@ -134,19 +134,19 @@ public class level : MonoBehaviour {
         // A row of nine holes (x -4..4) behind the start at z -3.
         for (int i = 0; i < 9; i++)
         {
-            GameObject o = add_obj("hole", new Vector3(-4 + i, 0, -3));
+            add_obj("hole", new Vector3(-4 + i, 0, -3));
         }
 
         // Three starting pickups at x -1..1 on row 1, each a 1-in-3 choice.
         for (int i = -1; i < 2; i++)
         {
             int n1 = Random.Range(0, 3);
-            string ss = "grenade";
+            string pickup = "grenade";
             if (n1 == 1)
-                ss = "jetpack";
+                pickup = "jetpack";
             if (n1 == 2)
-                ss = "shotgun_powerUP";
-            add_obj(ss, new Vector3(i, 0, 1));
+                pickup = "shotgun_powerUP";
+            add_obj(pickup, new Vector3(i, 0, 1));
         }
 
         List<string> list = new List<string>();
@@ -520,7 +520,7 @@ public class level : MonoBehaviour {
         {
             // The hider sits one cell inside the front-left corner, where check_hiders can find
             // the walls around it.
-            GameObject hi = add_obj("hider", new Vector3((float)(minX + 1), 0, (float)(z_build + 1)));
+            GameObject hi = add_obj("hider", new Vector3(minX + 1, 0, z_build + 1));
             check_hiders(hi.GetComponent<hider>());
         }
 
@@ -540,7 +540,7 @@ public class level : MonoBehaviour {
                     l_ss.Add("spider");
                     for (i = 0; i < 3; i++)
                     {
-                        Vector3 v3 = new Vector3((float)Random.Range(minX + 1, maxX), 0, (float)Random.Range(z_build + 1, z_build+len_Z - 1));
+                        Vector3 v3 = new Vector3(Random.Range(minX + 1, maxX), 0, Random.Range(z_build + 1, z_build+len_Z - 1));
                         l_ss = ShuffleStringList(l_ss);
                         // A cell is filled only when get_obj finds nothing there, hidden objects
                         // included.
@@ -581,13 +581,12 @@ public class level : MonoBehaviour {
             for (i = 0; i < 5; i++)
             {
                 l_s = ShuffleStringList(l_s);
-                Vector3 v3 = new Vector3((float)Random.Range(minX + 1, maxX), 0, (float)Random.Range(z_build + 1, z_build + len_Z - 1));
+                Vector3 v3 = new Vector3(Random.Range(minX + 1, maxX), 0, Random.Range(z_build + 1, z_build + len_Z - 1));
                 if (get_obj(v3, null, true) == null && Random.Range(0, 2) == 0)
                 {
-                    GameObject ss = add_obj(l_s[0], v3);
-                    Crate bLr = ss.GetComponent<Crate>();
-                    if (bLr != null)
-                        bLr.content = GameController.Editor.find_object("rnd_obj");
+                    Crate crate = add_obj(l_s[0], v3).GetComponent<Crate>();
+                    if (crate != null)
+                        crate.content = GameController.Editor.find_object("rnd_obj");
                 }
             }
         }
@@ -630,7 +629,7 @@ public class level : MonoBehaviour {
          
         
         bool is_burn = false;
-        int burn_lenth = Random.Range(0, 3);
+        int burn_step = Random.Range(0, 3);
         int burn_frame = 0;
         if (Random.Range(0, 10) == 0 || (Random.Range(0, 3)==0 & is_boss))
         {
@@ -661,9 +660,9 @@ public class level : MonoBehaviour {
             }
             if (is_burn)
             {
-                // Burn frames step by burn_lenth and wrap to 0 above 2. For a step of 2 the frames
+                // Burn frames step by burn_step and wrap to 0 above 2. For a step of 2 the frames
                 // are 2, 0, 2, 0...; for a step of 0 they all share frame 0.
-                burn_frame = burn_frame + burn_lenth;
+                burn_frame = burn_frame + burn_step;
                 if (burn_frame > 2)
                     burn_frame = 0;
                 add_obj("burning_place", new Vector3(x, 0, z_build - 1)).GetComponent<Fobj>().UvAnimator.setframe(burn_frame);
@@ -721,7 +720,7 @@ public class level : MonoBehaviour {
             {
                 if (Random.Range(0, 2) == 0)
                 {
-                    Vector3 v3 = new Vector3((float)Random.Range(minL, maxL + 1), 0, (float)Random.Range(z_build + 1 + lengthOBST, z_build + len_Z));
+                    Vector3 v3 = new Vector3(Random.Range(minL, maxL + 1), 0, Random.Range(z_build + 1 + lengthOBST, z_build + len_Z));
                     if (get_obj(v3, null, true) == null)
                     {
                         l_ss = ShuffleStringList(l_ss);
@@ -755,13 +754,12 @@ public class level : MonoBehaviour {
         for (i = 0; i < 5; i++)
         {
             l_s = ShuffleStringList(l_s);
-            Vector3 v3 = new Vector3((float)Random.Range(minL, maxL + 1), 0, (float)Random.Range(z_build + 1 + lengthOBST, z_build + len_Z));
+            Vector3 v3 = new Vector3(Random.Range(minL, maxL + 1), 0, Random.Range(z_build + 1 + lengthOBST, z_build + len_Z));
             if (get_obj(v3, null, true) == null && Random.Range(0, 2) == 0)
             {
-                GameObject ss = add_obj(l_s[0], v3);
-                Crate bLr = ss.GetComponent<Crate>();
-                if (bLr != null)
-                    bLr.content = GameController.Editor.find_object("rnd_obj");
+                Crate crate = add_obj(l_s[0], v3).GetComponent<Crate>();
+                if (crate != null)
+                    crate.content = GameController.Editor.find_object("rnd_obj");
             }
         }
         // Advances past the room plus two rows of space.
@@ -945,11 +943,11 @@ public class level : MonoBehaviour {
                 l_ss.Add("mops");
                 l_ss.Add("sucker");
                 l_ss = ShuffleStringList(l_ss);
-                Enemy ss = add_obj(l_ss[0], new Vector3(4, 0, (float)(z_build + 3))).GetComponent<Enemy>();
+                Enemy ss = add_obj(l_ss[0], new Vector3(4, 0, z_build + 3)).GetComponent<Enemy>();
                 // The side enemy is linked to a trigger_autodestroy in its column, which is
                 // chained to a trigger next to it.
-                GameObject l1 = add_obj("trigger_autodestroy", new Vector3(4, 0, (float)z_build + Random.Range(0, 3)));
-                GameObject l2 = add_obj("trigger", new Vector3(3, 0, (float)z_build + Random.Range(0, 3)));
+                GameObject l1 = add_obj("trigger_autodestroy", new Vector3(4, 0, z_build + Random.Range(0, 3)));
+                GameObject l2 = add_obj("trigger", new Vector3(3, 0, z_build + Random.Range(0, 3)));
                 l1.GetComponent<trigger>().childs.Add(l2.transform);
                 ss.show_after.Add(l1);
             }
@@ -960,9 +958,9 @@ public class level : MonoBehaviour {
                 l_ss.Add("mops");
                 l_ss.Add("sucker");
                 l_ss = ShuffleStringList(l_ss);
-                Enemy ss = add_obj(l_ss[0], new Vector3(-4, 0, (float)(z_build + 3))).GetComponent<Enemy>();
-                GameObject l1 = add_obj("trigger_autodestroy", new Vector3(-4, 0, (float)z_build + Random.Range(0, 3)));
-                GameObject l2 = add_obj("trigger", new Vector3(-3, 0, (float)z_build + Random.Range(0, 3)));
+                Enemy ss = add_obj(l_ss[0], new Vector3(-4, 0, z_build + 3)).GetComponent<Enemy>();
+                GameObject l1 = add_obj("trigger_autodestroy", new Vector3(-4, 0, z_build + Random.Range(0, 3)));
+                GameObject l2 = add_obj("trigger", new Vector3(-3, 0, z_build + Random.Range(0, 3)));
                 l1.GetComponent<trigger>().childs.Add(l2.transform);
                 ss.show_after.Add(l1);
             }
@@ -979,40 +977,40 @@ public class level : MonoBehaviour {
         add_obj("dailypoint_place", new Vector3(0, 0, z_build - 1));
         int cnt = 0;
         int lenth = Random.Range(4, 7);
-        int is_burn1 = Random.Range(3, 5);
-        // str_cnt counts down once per cell, and when it drops below 1 the cell burns and the
-        // countdown restarts at is_burn1. So fire appears every 3 or 4 cells.
-        int str_cnt = Random.Range(0, is_burn1);
-        int temu_brokenP = Random.Range(0, 4);
+        int burn_every = Random.Range(3, 5);
+        // burn_cnt counts down once per cell, and when it drops below 1 the cell burns and the
+        // countdown restarts at burn_every. So fire appears every 3 or 4 cells.
+        int burn_cnt = Random.Range(0, burn_every);
+        int broken_limit = Random.Range(0, 4);
         for (int z = 0; z < lenth; z++)
         {
             for (int x = -2; x < 3; x++)
             {
-                str_cnt--;
+                burn_cnt--;
                 // The centre column always gets an obstacle on row 1, and a 1-in-5 chance of one
                 // on other rows.
                 if (z == 1 && x == 0 || (x == 0 & Random.Range(0, 5) == 0))
                 {                  
-                    string tststrng = "hole";
+                    string obst = "hole";
                     cnt = Random.Range(0, 3);
                     if (cnt == 1)
-                        tststrng = "wall";
+                        obst = "wall";
                     if (cnt == 2)
-                        tststrng = "wall_crack";
-                    add_obj(tststrng, new Vector3(x, 0, z_build + z));
+                        obst = "wall_crack";
+                    add_obj(obst, new Vector3(x, 0, z_build + z));
                 }
                 else
                 {
-                    if (str_cnt < 1)
+                    if (burn_cnt < 1)
                     {
                         add_obj("burning_place", new Vector3(x, 0, z_build + z));
-                        str_cnt = is_burn1;
+                        burn_cnt = burn_every;
                     }
                     else
                     {
-                        // Broken floor goes only where the countdown is still below temu_brokenP.
+                        // Broken floor goes only where the countdown is still below broken_limit.
                         // Larger values give more broken floor.
-                        if (temu_brokenP > str_cnt)
+                        if (broken_limit > burn_cnt)
                             add_obj("broken_place", new Vector3(x, 0, z_build + z));
                     }
                 }
@@ -1021,51 +1019,51 @@ public class level : MonoBehaviour {
 
 
 
-        string tststrng1 = "hole";
+        string side_obst = "hole";
         cnt = Random.Range(0, 3);
         if (cnt == 1)
-            tststrng1 = "wall";
+            side_obst = "wall";
         if (cnt == 2)
-            tststrng1 = "wall_crack";
+            side_obst = "wall_crack";
 
-        add_obj(tststrng1, new Vector3(-4, 0, z_build + 0));
-        add_obj(tststrng1, new Vector3(-3, 0, z_build + 0));
-        tststrng1 = "hole";
+        add_obj(side_obst, new Vector3(-4, 0, z_build + 0));
+        add_obj(side_obst, new Vector3(-3, 0, z_build + 0));
+        side_obst = "hole";
         cnt = Random.Range(0, 3);
         if (cnt == 1)
-            tststrng1 = "wall";
+            side_obst = "wall";
         if (cnt == 2)
-            tststrng1 = "wall_crack";
-        add_obj(tststrng1, new Vector3(4, 0, z_build + 0));
-        add_obj(tststrng1, new Vector3(3, 0, z_build + 0));
+            side_obst = "wall_crack";
+        add_obj(side_obst, new Vector3(4, 0, z_build + 0));
+        add_obj(side_obst, new Vector3(3, 0, z_build + 0));
 
         for (int z = 1; z < lenth - 1; z++)
         {
             add_obj("hole", new Vector3(3, 0, z_build + z));
             add_obj("hole", new Vector3(-3, 0, z_build + z));
         }
-        tststrng1 = "hole";
+        side_obst = "hole";
         cnt = Random.Range(0, 4);
         if (cnt == 1)
-            tststrng1 = "wall";
+            side_obst = "wall";
         if (cnt == 2)
-            tststrng1 = "broken_place";
+            side_obst = "broken_place";
         if (cnt == 3)
-            tststrng1 = "wall_crack";
+            side_obst = "wall_crack";
 
-        add_obj(tststrng1, new Vector3(-4, 0, z_build + lenth - 1));
-        add_obj(tststrng1, new Vector3(-3, 0, z_build + lenth - 1));
+        add_obj(side_obst, new Vector3(-4, 0, z_build + lenth - 1));
+        add_obj(side_obst, new Vector3(-3, 0, z_build + lenth - 1));
 
-        tststrng1 = "hole";
+        side_obst = "hole";
         cnt = Random.Range(0, 4);
         if (cnt == 1)
-            tststrng1 = "wall";
+            side_obst = "wall";
         if (cnt == 2)
-            tststrng1 = "broken_place";
+            side_obst = "broken_place";
         if (cnt == 3)
-            tststrng1 = "wall_crack";
-        add_obj(tststrng1, new Vector3(4, 0, z_build + lenth - 1));
-        add_obj(tststrng1, new Vector3(3, 0, z_build + lenth - 1));
+            side_obst = "wall_crack";
+        add_obj(side_obst, new Vector3(4, 0, z_build + lenth - 1));
+        add_obj(side_obst, new Vector3(3, 0, z_build + lenth - 1));
         // The two flank spiders are placed in the fenced side lanes, avoiding the first and last
         // rows.
         add_obj("spider", new Vector3(4, 0, z_build + Random.Range(1, lenth-1)));
@@ -1131,7 +1129,7 @@ public class level : MonoBehaviour {
             o = add_obj(r_holewall, new Vector3(2, 0, z_build));
         }
         o = add_obj("wall", new Vector3(0, 0, z_build + 3));
-        GameObject oo2 = add_obj("battery_place", new Vector3(0, 0, z_build + 2));
+        GameObject battery_place = add_obj("battery_place", new Vector3(0, 0, z_build + 2));
         string r1_holewall = "wall";
         int r1 = Random.Range(0, 5);
         if (r1 == 0)
@@ -1152,13 +1150,13 @@ public class level : MonoBehaviour {
         int r2 = Random.Range(1, 4);
         if (r2 == 1 || r2 == 2)
         {
-            add_obj("gate", new Vector3(-2, 0, z_build + 3)).GetComponent<PuzzleGate>().battery_places.Add (oo2.transform);
-            add_obj("gate", new Vector3(2, 0, z_build + 3)).GetComponent<PuzzleGate>().battery_places.Add(oo2.transform);
+            add_obj("gate", new Vector3(-2, 0, z_build + 3)).GetComponent<PuzzleGate>().battery_places.Add (battery_place.transform);
+            add_obj("gate", new Vector3(2, 0, z_build + 3)).GetComponent<PuzzleGate>().battery_places.Add(battery_place.transform);
         }
         if (r2 == 1 || r2 == 3)
         {
-            add_obj("gate", new Vector3(-1, 0, z_build + 3)).GetComponent<PuzzleGate>().battery_places.Add(oo2.transform);
-            add_obj("gate", new Vector3(1, 0, z_build + 3)).GetComponent<PuzzleGate>().battery_places.Add(oo2.transform);
+            add_obj("gate", new Vector3(-1, 0, z_build + 3)).GetComponent<PuzzleGate>().battery_places.Add(battery_place.transform);
+            add_obj("gate", new Vector3(1, 0, z_build + 3)).GetComponent<PuzzleGate>().battery_places.Add(battery_place.transform);
         }
         if (r2 == 2)
         {
@@ -1173,13 +1171,13 @@ public class level : MonoBehaviour {
 
         if (Random.Range(0, 6) == 0)
         {
-            int cnt_3boxes1 = Random.Range(0, 3);
-            if (cnt_3boxes1 == 0 || cnt_3boxes1 == 2)
+            int burn_layout = Random.Range(0, 3);
+            if (burn_layout == 0 || burn_layout == 2)
             {
                 add_obj("burning_place", new Vector3(-1, 0, z_build + 2));
                 add_obj("burning_place", new Vector3(1, 0, z_build + 2));
             }
-            if (cnt_3boxes1 == 1 || cnt_3boxes1 == 2)
+            if (burn_layout == 1 || burn_layout == 2)
             {
                 add_obj("burning_place", new Vector3(-2, 0, z_build + 2));
                 add_obj("burning_place", new Vector3(2, 0, z_build + 2));
@@ -1278,8 +1276,8 @@ public class level : MonoBehaviour {
     void build_burning_line()
     {
         add_obj("dailypoint_place", new Vector3(0, 0, z_build - 1));
-        int is_roll = Random.Range(0, 10);
-        if (is_roll == 0)
+        int roll = Random.Range(0, 10);
+        if (roll == 0)
         {
             string str1 = "burning_place";
             for (int x = -4; x < 5; x++)
@@ -1287,7 +1285,7 @@ public class level : MonoBehaviour {
                 add_obj(str1, new Vector3(x, 0, z_build));
             }
         }
-        if (is_roll == 1)
+        if (roll == 1)
         {
             string str1 = "burning_place";
             int cnt1 = 0;
@@ -1301,7 +1299,7 @@ public class level : MonoBehaviour {
             }
             z_build++;
         }
-        if (is_roll == 2)
+        if (roll == 2)
         {
             string str1 = "burning_place";
             for (int x = -4; x < 5; x++)
@@ -1311,7 +1309,7 @@ public class level : MonoBehaviour {
             }
             z_build++;
         }
-        if (is_roll == 3)
+        if (roll == 3)
         {
             string str1 = "burning_place";
             for (int x = -4; x < 5; x++)
@@ -1321,7 +1319,7 @@ public class level : MonoBehaviour {
             }
             z_build++;
         }
-        if (is_roll == 4)
+        if (roll == 4)
         {
             string str1 = "burning_place";
             for (int x = -4; x < 5; x++)
@@ -1331,7 +1329,7 @@ public class level : MonoBehaviour {
             }
             z_build++;
         }
-        if (is_roll == 5)
+        if (roll == 5)
         {
             string str1 = "burning_place";
             int cnt1 = 0;
@@ -1347,7 +1345,7 @@ public class level : MonoBehaviour {
             }
             z_build++;
         }
-        if (is_roll == 6)
+        if (roll == 6)
         {
             string str1 = "burning_place";
             int cnt1 = 0;
@@ -1364,7 +1362,7 @@ public class level : MonoBehaviour {
             }
             z_build++;
         }
-        if (is_roll == 7)
+        if (roll == 7)
         {
             string str1 = "burning_place";
             int cnt1 = 0;
@@ -1382,7 +1380,7 @@ public class level : MonoBehaviour {
             }
             z_build++;
         }
-        if (is_roll == 8)
+        if (roll == 8)
         {
             string str1 = "burning_place";
             int cnt1 = 0;
@@ -1403,7 +1401,7 @@ public class level : MonoBehaviour {
             }
             z_build = z_build + 2;
         }
-        if (is_roll == 9)
+        if (roll == 9)
         {
             string str1 = "burning_place";
             int cnt1 = 0;
@@ -1446,7 +1444,7 @@ public class level : MonoBehaviour {
         // doorPos wraps back into -3..3 and never equals mainPos. For example, mainPos 2 plus 4
         // gives 6, and 6 - 7 = -1.
         int doorPos = mainPos + Random.Range(1, 7);
-        int doorts = mainPos;
+        int bang_pos = mainPos;
         if (doorPos > 3)
             doorPos = doorPos - 7;
 
@@ -1465,9 +1463,9 @@ public class level : MonoBehaviour {
                 str1 = "door_break";
             if (rr == 2)
                 str1 = "door";
-            // doorts marks where the explosive is placed for a cracked side entrance.
+            // bang_pos marks where the explosive is placed for a cracked side entrance.
             if (str1 == "wall_crack")
-                doorts = doorPos;
+                bang_pos = doorPos;
             o1 = add_obj(str1, new Vector3(doorPos, 0, z_build));
             l_obst.Add(o1);
             o1 = add_obj("trigger_autodestroy", new Vector3(doorPos, 0, z_build + 1));
@@ -1482,13 +1480,13 @@ public class level : MonoBehaviour {
             int r2 = Random.Range(0, 8);
             if (r2 == 0)
             {
-                o1 = add_obj("wall", new Vector3((float)(doorPos - 1), 0, z_build - 1));
-                o1 = add_obj("wall", new Vector3((float)(doorPos + 1), 0, z_build - 1));
+                o1 = add_obj("wall", new Vector3(doorPos - 1, 0, z_build - 1));
+                o1 = add_obj("wall", new Vector3(doorPos + 1, 0, z_build - 1));
             }
             if (r2 == 1)
             {
-                o1 = add_obj("cactus", new Vector3((float)(doorPos - 1), 0, z_build - 1));
-                o1 = add_obj("cactus", new Vector3((float)(doorPos + 1), 0, z_build - 1));
+                o1 = add_obj("cactus", new Vector3(doorPos - 1, 0, z_build - 1));
+                o1 = add_obj("cactus", new Vector3(doorPos + 1, 0, z_build - 1));
             }
         }
         // The side walls are pushed outward so both entrances lie inside them. For example,
@@ -1516,16 +1514,16 @@ public class level : MonoBehaviour {
             if (Random.Range(0, 2) == 0)
             {
                 str2 = "bang_tank";
-                doorts = doorts + Random.Range(-1, 2);
+                bang_pos = bang_pos + Random.Range(-1, 2);
             }
             else
             {
-                doorts = doorts + Random.Range(-3, 4);
+                bang_pos = bang_pos + Random.Range(-3, 4);
                 // The barrel is clamped within the house width; a bang_tank stays within one cell
                 // of the crack.
-                doorts = Mathf.Clamp(doorts, first_rand, second_rand);
+                bang_pos = Mathf.Clamp(bang_pos, first_rand, second_rand);
             }
-            o1 = add_obj(str2, new Vector3(doorts, 0, z_build - 1));
+            o1 = add_obj(str2, new Vector3(bang_pos, 0, z_build - 1));
         }
 
         bool build_again;
@@ -1592,23 +1590,23 @@ public class level : MonoBehaviour {
                 if (bonus_rand == 0)
                 {
                     if (db > 0)
-                        o1 = add_obj(str2, new Vector3((float)(first_rand + 1), 0, (float)(tempZstartforBoss + 1)));
+                        o1 = add_obj(str2, new Vector3(first_rand + 1, 0, tempZstartforBoss + 1));
                     else
-                        o1 = add_obj(str2, new Vector3((float)(second_rand - 1), 0, (float)(tempZstartforBoss + 1)));
+                        o1 = add_obj(str2, new Vector3(second_rand - 1, 0, tempZstartforBoss + 1));
                 }
                 if (bonus_rand == 1)
                 {
                     if (db > 0)
-                        o1 = add_obj(str2, new Vector3((float)(second_rand - 1), 0, (float)(tempZstartforBoss + 1)));
+                        o1 = add_obj(str2, new Vector3(second_rand - 1, 0, tempZstartforBoss + 1));
                     else
-                        o1 = add_obj(str2, new Vector3((float)(first_rand + 1), 0, (float)(tempZstartforBoss + 1)));
+                        o1 = add_obj(str2, new Vector3(first_rand + 1, 0, tempZstartforBoss + 1));
                 }
                 if (bonus_rand == 2)
                 {
                     if (db > 0)
-                        o1 = add_obj(str2, new Vector3((float)(first_rand + 1), 0, (float)(z_build - 1)));
+                        o1 = add_obj(str2, new Vector3(first_rand + 1, 0, z_build - 1));
                     else
-                        o1 = add_obj(str2, new Vector3((float)(second_rand - 1), 0, (float)(z_build - 1)));
+                        o1 = add_obj(str2, new Vector3(second_rand - 1, 0, z_build - 1));
                 }
             }
 
@@ -1659,7 +1657,7 @@ public class level : MonoBehaviour {
                 }
             }
 
-            Vector3 CameraPos = new Vector3(first_rand + 1, 0, tempZstartforBoss + 1);
+            Vector3 hider_pos = new Vector3(first_rand + 1, 0, tempZstartforBoss + 1);
 
             // With no side exit, the back wall gets a door, and the door's trigger is placed just
             // inside it.
@@ -1704,31 +1702,31 @@ public class level : MonoBehaviour {
                 int wall_pos = (second_rand + first_rand) / 2;
                 if (r_wall == -1)
                 {
-                    LevelObject cc = get_obj(new Vector3((float)wall_pos, 0, tempZstartforBoss), null, true);
+                    LevelObject cc = get_obj(new Vector3(wall_pos, 0, tempZstartforBoss), null, true);
                     if (cc == null || (cc != null && cc.name=="wall" && !cc.life_enable))
-                        o1 = add_obj("wall", new Vector3((float)wall_pos, 0, tempZstartforBoss + 1));
+                        o1 = add_obj("wall", new Vector3(wall_pos, 0, tempZstartforBoss + 1));
 
-                    CameraPos = new Vector3((float)(first_rand + 1), 0, (float)(z_build - 1));
+                    hider_pos = new Vector3(first_rand + 1, 0, z_build - 1);
                 }
                 if (r_wall == 1)
                 {
-                    LevelObject cc = get_obj(new Vector3((float)wall_pos, 0, z_build), null, true);
+                    LevelObject cc = get_obj(new Vector3(wall_pos, 0, z_build), null, true);
                     if (cc == null || (cc != null && cc.name == "wall" && !cc.life_enable))
-                        o1 = add_obj("wall", new Vector3((float)wall_pos, 0, z_build - 1));
+                        o1 = add_obj("wall", new Vector3(wall_pos, 0, z_build - 1));
 
-                    CameraPos = new Vector3((float)(first_rand + 1), 0, (float)(tempZstartforBoss + 1));
+                    hider_pos = new Vector3(first_rand + 1, 0, tempZstartforBoss + 1);
                 }
 
             }
 
 
             Vector3 nPoint = new Vector3(first_rand + 1, 0, tempZstartforBoss + 1);
-            int isBonusBox = Random.Range(0, 4);
-            if (isBonusBox == 1)
+            int bonus_corner = Random.Range(0, 4);
+            if (bonus_corner == 1)
                 nPoint = new Vector3(first_rand + 1, 0, z_build - 1);
-            if (isBonusBox == 2)
+            if (bonus_corner == 2)
                 nPoint = new Vector3(second_rand - 1, 0, tempZstartforBoss + 1);
-            if (isBonusBox == 3)
+            if (bonus_corner == 3)
                 nPoint = new Vector3(second_rand - 1, 0, z_build - 1);
 
             for (int i = 0; i < 5; i++)
@@ -1744,17 +1742,16 @@ public class level : MonoBehaviour {
                         bng = bng + new Vector3(1, 0, 0);
                     if (i == 4)
                         bng = bng + new Vector3(-1, 0, 0);
-                    LevelObject obbb = get_obj(bng, null, true);
-                    if (obbb == null)
+                    if (get_obj(bng, null, true) == null)
                     {
-                        int bbnn = Random.Range(0, 20);
-                        if (bbnn == 0)
+                        int bonus_roll = Random.Range(0, 20);
+                        if (bonus_roll == 0)
                             o1 = add_obj("grenade", bng);
-                        if (bbnn == 1)
+                        if (bonus_roll == 1)
                             o1 = add_obj("health", bng);
-                        if (bbnn == 2)
+                        if (bonus_roll == 2)
                             o1 = add_obj("shotgun_powerUP", bng);
-                        if (bbnn > 2)
+                        if (bonus_roll > 2)
                         {
                             o1 = add_obj("box", bng);
                             if (Random.Range(0, 2) == 0)
@@ -1772,8 +1769,7 @@ public class level : MonoBehaviour {
                 if (Random.Range(0, 4) == 0)
                 {
                     Vector3 bng = new Vector3(Random.Range(first_rand + 1, second_rand), 0, Random.Range(tempZstartforBoss + 1, z_build));
-                    LevelObject obbb = get_obj(bng, null, true);
-                    if (obbb == null)
+                    if (get_obj(bng, null, true) == null)
                     {
                         string sob = "mops";
                         int rbb = Random.Range(0, 4);
@@ -1795,7 +1791,7 @@ public class level : MonoBehaviour {
 
             if (use_hiders)
             {
-                o1 = add_obj("hider", CameraPos);
+                o1 = add_obj("hider", hider_pos);
                 check_hiders(o1.GetComponent<hider>());
             }
 
@@ -1865,7 +1861,7 @@ public class level : MonoBehaviour {
         {
             if (o != null && o.name == name)
             {
-                GameObject g = (GameObject)Instantiate(o, pos, Quaternion.identity);
+                GameObject g = Instantiate(o, pos, Quaternion.identity);
                 g.name = name;
                 g.transform.parent = GameController.GAME.level.lvl.transform;
                 return g;
@@ -1915,53 +1911,53 @@ public class level : MonoBehaviour {
             hids = FindObjectsOfType(typeof(hider)) as hider[];       
         foreach (hider H in hids)
         {
-            float test_raz1 = H.transform.position.x;
-            float test_raz2 = H.transform.position.z;
-            float test_raz3 = H.transform.position.x;
-            float test_raz4 = H.transform.position.z;
-            int mul_step = 0;
+            float min_x = H.transform.position.x;
+            float min_z = H.transform.position.z;
+            float max_x = H.transform.position.x;
+            float max_z = H.transform.position.z;
+            int found_sides = 0;
             for (int m = 0; m < 4; m++)
             {
                 // Step 0 is the hider's own cell, so a blocking object there ends that direction
                 // at once.
                 for (int i = 0; i < 10; i++)
                 {
-                    Vector3 mulpos = new Vector3();
+                    Vector3 dir = new Vector3();
                     if (m == 0)
-                        mulpos = new Vector3(1, 0, 0);
+                        dir = new Vector3(1, 0, 0);
                     if (m == 1)
-                        mulpos = new Vector3(0, 0, 1);
+                        dir = new Vector3(0, 0, 1);
                     if (m == 2)
-                        mulpos = new Vector3(-1, 0, 0);
+                        dir = new Vector3(-1, 0, 0);
                     if (m == 3)
-                        mulpos = new Vector3(0, 0, -1);
-                    LevelObject ss = get_obj(H.transform.position + mulpos * i, null, false);
-                    if (ss)
+                        dir = new Vector3(0, 0, -1);
+                    LevelObject blocker = get_obj(H.transform.position + dir * i, null, false);
+                    if (blocker)
                     {
-                        if (ss.name == "wall" || ss.name == "door_block" || ss.name == "door" || ss.name == "gate" || ss.name == "door_break")
+                        if (blocker.name == "wall" || blocker.name == "door_block" || blocker.name == "door" || blocker.name == "gate" || blocker.name == "door_break")
                         {
                             if (m == 0)
                             {
-                                test_raz3 = ss.transform.position.x;
-                                mul_step++;
+                                max_x = blocker.transform.position.x;
+                                found_sides++;
                                 break;
                             }
                             if (m == 1)
                             {
-                                test_raz4 = ss.transform.position.z;
-                                mul_step++;
+                                max_z = blocker.transform.position.z;
+                                found_sides++;
                                 break;
                             }
                             if (m == 2)
                             {
-                                test_raz1 = ss.transform.position.x;
-                                mul_step++;
+                                min_x = blocker.transform.position.x;
+                                found_sides++;
                                 break;
                             }
                             if (m == 3)
                             {
-                                test_raz2 = ss.transform.position.z;
-                                mul_step++;
+                                min_z = blocker.transform.position.z;
+                                found_sides++;
                                 break;
                             }
                         }
@@ -1969,7 +1965,7 @@ public class level : MonoBehaviour {
                 }
 
             }
-            if (mul_step != 4)
+            if (found_sides != 4)
             {
                 H.MESHS.transform.position = H.transform.position + new Vector3(0, zz, 0);
                 H.MESHS.transform.localScale = new Vector3(2, 2, 1);
@@ -1977,20 +1973,20 @@ public class level : MonoBehaviour {
             }
             else
             {
-                H.MESHS.transform.position = (new Vector3((float)test_raz1, zz, (float)test_raz2) + new Vector3((float)test_raz3, zz, (float)test_raz4)) * 0.5f + new Vector3(0, 0, 0.25f);
-                H.MESHS.transform.localScale = new Vector3((float)test_raz3 - test_raz1, (float)test_raz4 - test_raz2, 1);
+                H.MESHS.transform.position = (new Vector3(min_x, zz, min_z) + new Vector3(max_x, zz, max_z)) * 0.5f + new Vector3(0, 0, 0.25f);
+                H.MESHS.transform.localScale = new Vector3(max_x - min_x, max_z - min_z, 1);
                 H.targets = new List<GameObject>();
                 foreach (LevelObject o in GameController.GAME.level.ALL_OBJS)
                 {
                     if (o.name == "door_break" || o.name == "door" || (o.name == "wall"&& o.life_enable) || o.name == "gate")
                     {
-                        if (o.transform.position.x > (float)test_raz1 - 0.5f)
+                        if (o.transform.position.x > min_x - 0.5f)
                         {
-                            if (o.transform.position.z > (float)test_raz2 - 0.5f)
+                            if (o.transform.position.z > min_z - 0.5f)
                             {
-                                if (o.transform.position.x < (float)test_raz3 + 0.5f)
+                                if (o.transform.position.x < max_x + 0.5f)
                                 {
-                                    if (o.transform.position.z < (float)test_raz4 + 0.5f)
+                                    if (o.transform.position.z < max_z + 0.5f)
                                     {
                                         H.targets.Add(o.gameObject);
                                     }
