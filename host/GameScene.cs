@@ -105,7 +105,7 @@ public static class GameScene
         var sl = Add<save_load>(new GameObject("save_load"));
         var lnk = Add<links>(new GameObject("links"));
         var iap = Add<Purchaser>(new GameObject("Purchaser"));
-        var anal = Add<analytic>(new GameObject("analytic"));
+        var analytics = Add<analytic>(new GameObject("analytic"));
 
         GameUi ui = UiBuilder.Build(uiGo);
 
@@ -187,26 +187,26 @@ public static class GameScene
         gc.shares.SL = sl;
         gc.shares.LINKS = lnk;
         gc.shares.IAP = iap;
-        gc.shares.ANAL = anal;
+        gc.shares.ANAL = analytics;
         gc.shares.SFPS = fps;
 
         // Rewarded ads: one per reward the UI offers (show_rewarded("coins" | "checkpoint" | "continue_daily")).
         var coins = Rewarded("coins");
         foreach (var e in new[] { coins.if_pc, coins.if_finished }) {
             e.AddPersistentListener(pl, "add_rewarded_coins");
-            e.AddPersistentListener(anal, "ad_rewarded", "coins");
+            e.AddPersistentListener(analytics, "ad_rewarded", "coins");
         }
         var checkpoint = Rewarded("checkpoint");
         foreach (var e in new[] { checkpoint.if_pc, checkpoint.if_finished }) {
             e.AddPersistentListener(pl, "add_checkpoint");
             e.AddPersistentListener(pl, "set_checkpoint");
             e.AddPersistentListener(ui, "show_group", "game_level");
-            e.AddPersistentListener(anal, "ad_rewarded", "checkpoint");
+            e.AddPersistentListener(analytics, "ad_rewarded", "checkpoint");
         }
         var daily = Rewarded("continue_daily");
         foreach (var e in new[] { daily.if_pc, daily.if_finished }) {
             e.AddPersistentListener(gc, "hero_continue_daily");
-            e.AddPersistentListener(anal, "ad_rewarded", "continue_daily");
+            e.AddPersistentListener(analytics, "ad_rewarded", "continue_daily");
         }
         foreach (var e in new[] { daily.if_not_ready, daily.if_skipped, daily.if_failed })
             e.AddPersistentListener(ui, "show_group", "dead_screen");
@@ -462,7 +462,7 @@ public static class GameScene
         var g = Engine.Defaults(new GameController._levels_group());
         g.name = name;
         g.lable_color = color;
-        for (int i = 0; i < 25; i++) g.levels[i] = "";
+        for (int i = 0; i < g.levels.Length; i++) g.levels[i] = "";
         return g;
     }
 
@@ -524,7 +524,7 @@ public static class LoadingScene
         var splash = new GameObject("splash", typeof(RectTransform));
         splash.transform.SetParent(canvas.transform, false);
         var image = splash.AddComponent<Image>();
-        image.color = new Color(1f, 1f, 1f, 1f);
+        image.color = Color.white;
         var ld = Engine.Defaults(new GameObject("loading").AddComponent<loading>());
         ld.fps = 60;
         ld.ProgressImage = image;

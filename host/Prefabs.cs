@@ -174,7 +174,7 @@ public static class Prefabs
     static GameObject[] Shapes(GameObject g, string prefix)
     {
         var shapes = new GameObject[16];
-        for (int i = 0; i < 16; i++) shapes[i] = Go(prefix + "_" + (i + 1), g.transform);
+        for (int i = 0; i < shapes.Length; i++) shapes[i] = Go(prefix + "_" + (i + 1), g.transform);
         return shapes;
     }
 

@@ -16,7 +16,7 @@ public static class UiBuilder
     public static GameUi Build(GameObject go)
     {
         ui = go.AddComponent<GameUi>();
-        go.AddComponent<UiWiring>().ui = ui;
+        go.AddComponent<CalendarDayNames>().ui = ui;
         Transform canvas = Obj("canvas", go.transform).transform;
         ui.screen_holder = Img("screen_holder", canvas, Dark).gameObject;
         groupsRoot = ui.nui_groups_root = Obj("nui_groups", canvas).transform;
@@ -97,7 +97,7 @@ public static class UiBuilder
     static GameObject[] Icons(string name, Transform parent, float y)
     {
         var icons = new GameObject[3];
-        for (int i = 0; i < 3; i++) icons[i] = Img(name + "_" + i, parent, Gold, 60 + i * 30, y).gameObject;
+        for (int i = 0; i < icons.Length; i++) icons[i] = Img(name + "_" + i, parent, Gold, 60 + i * 30, y).gameObject;
         return icons;
     }
 
@@ -216,7 +216,7 @@ public static class UiBuilder
     {
         Transform p = Group("game_level", "start_game_level", "update_hero_lives");
         ui.hero_life = new Image[3];
-        for (int i = 0; i < 3; i++) ui.hero_life[i] = Img("heart_" + i, p, White, -300 + i * 40, 220);
+        for (int i = 0; i < ui.hero_life.Length; i++) ui.hero_life[i] = Img("heart_" + i, p, White, -300 + i * 40, 220);
         On(Btn("pause", p, 300, 220).onClick, ui, "start_pause");
         // taps on the level (aims) go to the joystick whatever the control mode
         On(Btn("tap_area", p, 0, 0).onClick, typeof(joystick), "_press_real");
@@ -567,7 +567,7 @@ public static class UiBuilder
 }
 
 /// <summary>Names the calendar's day cells after the day they show (day_13), so that `press day_13` finds one.</summary>
-public class UiWiring : MonoBehaviour
+public class CalendarDayNames : MonoBehaviour
 {
     internal GameUi ui;
 

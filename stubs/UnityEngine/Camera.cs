@@ -13,8 +13,8 @@ namespace UnityEngine
         {
             get
             {
-                foreach (Object o in FindObjectsOfType(typeof(Camera)))
-                    if (o is Camera c && c.enabled && c.tag == "MainCamera") return c;
+                foreach (Camera c in FindObjectsOfType<Camera>())
+                    if (c.enabled && c.tag == "MainCamera") return c;
                 return null;
             }
         }
@@ -84,9 +84,8 @@ namespace UnityEngine
         {
             hit = new RaycastHit();
             bool found = false;
-            foreach (Object o in Object.FindObjectsOfType(typeof(SphereCollider)))
+            foreach (SphereCollider s in Object.FindObjectsOfType<SphereCollider>())
             {
-                var s = (SphereCollider)o;
                 if (!s.enabled) continue;
                 Vector3 scale = s.transform.lossyScale;
                 float radius = s.radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z)));

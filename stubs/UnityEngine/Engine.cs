@@ -301,10 +301,10 @@ namespace UnityEngine
             var scene = new Scene(name, ++nextHandle);
             LoadedScenes.Add(scene);
             if (!additive || !activeScene.IsValid()) activeScene = scene;
-            var woken = new List<GameObject>();
+            var toWake = new List<GameObject>();
             List<GameObject> outer = pendingWake;
             Scene outerScene = building;
-            pendingWake = woken;
+            pendingWake = toWake;
             building = scene;
             try
             {
@@ -315,7 +315,7 @@ namespace UnityEngine
                 pendingWake = outer;
                 building = outerScene;
             }
-            foreach (GameObject go in woken)
+            foreach (GameObject go in toWake)
                 if (!go.destroyed && go.activeInHierarchy)
                     foreach (Component c in go.components.ToArray())
                         if (c is Behaviour b && !b.destroyed && !b.awoken) Wake(b);

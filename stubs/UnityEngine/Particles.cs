@@ -8,22 +8,18 @@ namespace UnityEngine
     {
         [SerializeField] internal bool m_EnableEmission = true;
 
-        /// <summary>Particles emitted by Emit since this system was made.</summary>
-        [NonSerialized] public int emitted;
-
         /// <summary>Particles emitted since the last Clear.</summary>
-        [NonSerialized] public int alive;
+        [NonSerialized] public int particleCount;
 
         [Obsolete("Obsolete in Unity; kept because the callers use it.")]
         public bool enableEmission { get { return m_EnableEmission; } set { m_EnableEmission = value; } }
 
         public void Emit(int count)
         {
-            emitted += count;
-            alive += count;
+            particleCount += count;
             Engine.Report("effect", name);
         }
 
-        public void Clear() { alive = 0; }
+        public void Clear() { particleCount = 0; }
     }
 }

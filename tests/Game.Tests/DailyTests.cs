@@ -15,14 +15,14 @@ namespace Game.Tests
 
         static GameController Game { get { return GameController.GAME; } }
 
-        static string[] Buttons(string o)
+        static string[] Buttons(string output)
         {
-            string line = o.Split('\n').First(l => l.StartsWith("buttons:"));
+            string line = output.Split('\n').First(l => l.StartsWith("buttons:"));
             return line.Substring(8).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         /// <summary>The grid part of the state print.</summary>
-        static string Grid(string o) { return o.Substring(o.IndexOf('\n', o.IndexOf("hero: "))); }
+        static string Grid(string output) { return output.Substring(output.IndexOf('\n', output.IndexOf("hero: "))); }
 
         /// <summary>Index of the calendar cell that shows day 1 of the shown month.</summary>
         static int FirstCell() { return GameController.Interface.daily_cal.DAYS.FindIndex(d => d.activeSelf); }

@@ -9,12 +9,12 @@ namespace Game.Tests
 {
     public class FightTests : Play
     {
-        static GameController G { get { return GameController.GAME; } }
-        static PlayerController Hero { get { return G.level.heroS; } }
-        static int Life { get { return G.level.heroO.life; } }
+        static GameController Game { get { return GameController.GAME; } }
+        static PlayerController Hero { get { return Game.level.heroS; } }
+        static int Life { get { return Game.level.heroO.life; } }
         static PlayerController.HeroItem Item(string name) { return Hero.items[Hero.item_I(name)]; }
-        static LevelObject ObjAt(int x, int z) { return G.get_obj(new Vector3(x, 0, z), null); }
-        static Enemy EnemyAt(int x, int z) { return G.level.ENES.First(e => e.OBJ.ToPosition == new Vector3(x, 0, z)); }
+        static LevelObject ObjAt(int x, int z) { return Game.get_obj(new Vector3(x, 0, z), null); }
+        static Enemy EnemyAt(int x, int z) { return Game.level.ENES.First(e => e.OBJ.ToPosition == new Vector3(x, 0, z)); }
         static string Text(Button item) { return item.transform.GetChild(0).GetComponent<Text>().text; }
 
         /// <summary>A point of the aim on cell x,z: 'C' shown and tappable, 'o' shown, '-' hidden, ' ' none.</summary>
@@ -80,7 +80,7 @@ namespace Game.Tests
             Assert.Equal("---C", new string(new[] { Point(jet, 4, 3), Point(jet, 0, 3), Point(jet, 2, 5), Point(jet, 2, 1) }));
             // An empty item shows its aim in the reload material, with nothing to tap.
             Hero.set_item_count("shotgun", 0);
-            G.set_hero_item(0);
+            Game.set_hero_item(0);
             Assert.Equal('o', Point(gun, 4, 3));
             Assert.Equal("aim_shotgun_reload", gun.chain[0].Parts[0].PointRenderer.sharedMaterial.name);
         }
@@ -158,11 +158,11 @@ namespace Game.Tests
             Load("lvl_3");
             Assert.Equal(0, EnemyAt(2, 6).alarmed);   // 5 rows away
             Assert.Equal(0, EnemyAt(1, 9).alarmed);
-            LevelObject hero = G.level.heroO;   // (1,1); from (1,5) the way round the wall row z4 takes 8 steps
-            Assert.False(G.astar_alarm(new Vector3(1, 0, 5), hero, 7, true));
-            Assert.True(G.astar_alarm(new Vector3(1, 0, 5), hero, 8, true));
-            Assert.Equal(new Vector3(2, 0, 5), G.astar(new Vector3(1, 0, 5), hero, 10));
-            Assert.Equal(-1f, G.astar(new Vector3(1, 0, 5), hero, 7).x);
+            LevelObject hero = Game.level.heroO;   // (1,1); from (1,5) the way round the wall row z4 takes 8 steps
+            Assert.False(Game.astar_alarm(new Vector3(1, 0, 5), hero, 7, true));
+            Assert.True(Game.astar_alarm(new Vector3(1, 0, 5), hero, 8, true));
+            Assert.Equal(new Vector3(2, 0, 5), Game.astar(new Vector3(1, 0, 5), hero, 10));
+            Assert.Equal(-1f, Game.astar(new Vector3(1, 0, 5), hero, 7).x);
             Enemy mops = EnemyAt(3, 2);
             Run("w");   // the alarmed mops follows: a step to a cell next to the hero (1,2)
             Assert.Equal(new Vector3(2, 0, 2), mops.OBJ.ToPosition);
@@ -174,11 +174,11 @@ namespace Game.Tests
         {
             Load("lvl_3");
             Run("d d d w w w w d d d w".Split(' '));   // the hero at (7,6) below the victim (7,9)
-            Enemy spider = G.level.ENES.First(e => e.name == "spider");
+            Enemy spider = Game.level.ENES.First(e => e.name == "spider");
             Assert.Equal("victim", spider.target.name);
             Run("w");   // the spider, three cells left of the victim, shoots it
             Assert.Contains("sound: jelly_attack", Out);
-            Assert.Empty(G.level.VICTIMS);
+            Assert.Empty(Game.level.VICTIMS);
             Assert.Contains(new Vector3(7, 0, 9), GameController.Player.dead_victims);
             Assert.Equal(2, Life);
         }
@@ -192,7 +192,7 @@ namespace Game.Tests
             Assert.Equal(1, Life);
             Run("tap 5 4");
             Assert.Equal("dead_screen", Screen);
-            Assert.False(G.level.heroT);
+            Assert.False(Game.level.heroT);
             Assert.Contains("analytics: fail_lvl_3", Out);
             Assert.DoesNotContain("ad:", Out);
             Run("press restart");
@@ -200,7 +200,7 @@ namespace Game.Tests
             Assert.Equal(new Vector3(1, 0, 1), HeroCell);
             Assert.Equal(2, Life);
             Assert.Equal(1, Item("jetpack").count);
-            Assert.Equal(3, G.level.ENES.Count);
+            Assert.Equal(3, Game.level.ENES.Count);
         }
 
         [Fact]
@@ -226,7 +226,7 @@ namespace Game.Tests
 
         static check_point CheckpointAt(int x, int z)
         {
-            Fobj f = G.get_Fobj(new Vector3(x, 0, z), null);
+            Fobj f = Game.get_Fobj(new Vector3(x, 0, z), null);
             return f ? f.is_checkpoint : null;
         }
 
@@ -244,7 +244,7 @@ namespace Game.Tests
             Run("d d d w w a w s".Split(' '));   // the spider shoots the victim (7,9)
             Run("tap 6 6", "tap 4 8", "a", "a", "a");   // a mops, the spider, then to (4,8)
             Assert.Equal("checkpoint_screen", Screen);
-            Assert.Empty(G.level.VICTIMS);
+            Assert.Empty(Game.level.VICTIMS);
             Assert.Contains("button 'checkpoint_coins' is not interactable", Run("press checkpoint_coins"));   // 0 coins
             Run("press checkpoint_ad");
             Assert.Equal("game_level", Screen);
@@ -259,8 +259,8 @@ namespace Game.Tests
             Assert.Null(CheckpointAt(4, 8));
             Assert.Null(CheckpointAt(4, 5));   // consumed with the one it was linked to
             Assert.Equal("ene", ObjAt(3, 2).name);
-            Assert.Empty(G.level.VICTIMS);   // dead when the checkpoint was taken: dead again
-            Assert.Equal(3, G.level.ENES.Count);
+            Assert.Empty(Game.level.VICTIMS);   // dead when the checkpoint was taken: dead again
+            Assert.Equal(3, Game.level.ENES.Count);
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Playing a level (issue 5): move, push, pick up, victims, evacuation, finish, saved progress, in lvl_1 and lvl_2.
+// Playing a level: move, push, pick up, victims, evacuation, finish, saved progress, in lvl_1 and lvl_2.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -33,7 +33,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job1_KeysArrowsSwipeAndDpadStepOneCellAndWallsStop()
+        public void KeysArrowsSwipeAndDpadStepOneCellAndWallsStop()
         {
             Start();
             Run("d");
@@ -64,7 +64,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job2_BoxIsPushedThenSwapsWithTheHeroAtTheWall()
+        public void BoxIsPushedThenSwapsWithTheHeroAtTheWall()
         {
             Start();
             Keys("ddddwd");
@@ -77,7 +77,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job3_PickUpShotgunGrenadePowerUpHealthAndDoor()
+        public void PickUpShotgunGrenadePowerUpHealthAndDoor()
         {
             Start();
             Run("call GameController.load_level lvl_2");
@@ -103,7 +103,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job4_FoundVictimFollowsAndSwapsWithTheHero()
+        public void FoundVictimFollowsAndSwapsWithTheHero()
         {
             Start();
             Run("d", "w");
@@ -118,7 +118,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job5_EvacuationShowsLiftsAndCancelLowersTheHero()
+        public void EvacuationShowsLiftsAndCancelLowersTheHero()
         {
             Start();
             Assert.False(Evacuation.gameObject.activeSelf);
@@ -139,7 +139,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job6_FinishScreenReportsTheLevelAndNextLevelLoads()
+        public void FinishScreenReportsTheLevelAndNextLevelLoads()
         {
             ToEvacuation(true);
             Run("call GameUi._confirm 1");
@@ -160,7 +160,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job7_ProgressSurvivesAQuitAndTheMenuShowsIt()
+        public void ProgressSurvivesAQuitAndTheMenuShowsIt()
         {
             ToEvacuation(true);
             Run("call GameUi._confirm 1", "press fin_menu");
